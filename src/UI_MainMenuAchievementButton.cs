@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class UI_MainMEnUAchievementButton : MonoBehaviour {
+
+	void OnPress(bool isPress)
+	{
+		if(isPress)
+		{
+			return;
+		}
+
+		// Replaces the current scene, unlike the additive achievements button.
+		Application.LoadLevel("AchievementsAndProgress");
+
+	}
+
+}

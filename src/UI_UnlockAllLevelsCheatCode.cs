@@ -1,0 +1,48 @@
+using PRIROZA;
+using UnityEngine;
+
+public class UI_UnlockAllLevelsCheatCode : MonoBehaviour
+{	
+	// Use this for initialization
+	void Start ()
+	{
+	
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+		// GetKey is true on every frame the key is held, so each action repeats while it is down.
+		if (Input.GetKey(KeyCode.X))
+		{
+			GetComponent<UILabel>().text = "ALL LEVELS UNLOCKED";
+			GetComponent<UILabel>().alpha = 1;
+		    // Progress 8 stands for all levels unlocked and 1 for a reset to the start.
+		    GC_Data.SetCurrentLevelProgress(8);
+		}
+		
+		if (Input.GetKey(KeyCode.R))
+		{
+		    GetComponent<UILabel>().text = "PROGRESS RESET";
+		    GetComponent<UILabel>().alpha = 1;
+		    GC_Data.SetCurrentLevelProgress(1);
+		}
+
+        if (Input.GetKey(KeyCode.C))
+        {
+            GetComponent<UILabel>().text = "PlayerPrefs.DeleteAll()";
+            GetComponent<UILabel>().alpha = 1;
+            // This wipes every PlayerPrefs key, not only this game's progress.
+            PlayerPrefs.DeleteAll();
+        }
+
+        if (Input.GetKey(KeyCode.A))
+        {
+            // Holding A flips the setting every frame, so the end state depends on how many frames
+            // the key was held.
+            GC_Data.SetAccessibilitySetting(!GC_Data.GetAccessibilitySetting());
+            GetComponent<UILabel>().text = "ACCESSIBILITY : " + (GC_Data.GetAccessibilitySetting() ? "ON" : "OFF");
+            GetComponent<UILabel>().alpha = 1;
+        }
+    }
+}
