@@ -1,0 +1,45 @@
+// Stand-in for the Unity engine: Debug. Lines go to the console and to Host.Logs; errors and exceptions also to
+// Host.Errors.
+using System;
+
+namespace UnityEngine
+{
+	public static class Debug
+	{
+		public static bool isDebugBuild
+		{
+			get { return true; }
+		}
+
+		static void Write(string kind, object message, bool error)
+		{
+			string line = (kind.Length > 0 ? kind + ": " : "") + (message == null ? "Null" : message.ToString());
+			Host.Logs.Add(line);
+			if (error) Host.Errors.Add(line);
+			if (Host.echoLog) Console.WriteLine(line);
+		}
+
+		public static void Log(object message) { Write("", message, false); }
+		public static void Log(object message, Object context) { Write("", message, false); }
+		public static void LogWarning(object message) { Write("Warning", message, false); }
+		public static void LogWarning(object message, Object context) { Write("Warning", message, false); }
+		public static void LogError(object message) { Write("Error", message, true); }
+		public static void LogError(object message, Object context) { Write("Error", message, true); }
+		public static void LogException(Exception exception) { Write("Exception", exception, true); }
+		public static void LogException(Exception exception, Object context) { Write("Exception", exception, true); }
+
+		public static void DrawLine(Vector3 start, Vector3 end) { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
+		public static void DrawRay(Vector3 start, Vector3 dir) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
+		public static void Break() { }
+	}
+
+	public static class StackTraceUtility
+	{
+		public static string ExtractStackTrace()
+		{
+			return Environment.StackTrace;
+		}
+	}
+}

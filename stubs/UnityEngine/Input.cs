@@ -1,0 +1,153 @@
+// Stand-in for the Unity engine: Input, fed by the host or a test (Input.SetKey, SetAxis, SetMouseButton,
+// mousePosition, SetTouches). Down and up edges are worked out per frame, as Unity reports them.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum TouchPhase
+	{
+		Began,
+		Moved,
+		Stationary,
+		Ended,
+		Canceled
+	}
+
+	public struct Touch
+	{
+		public int fingerId;
+		public Vector2 position;
+		public Vector2 deltaPosition;
+		public float deltaTime;
+		public int tapCount;
+		public TouchPhase phase;
+	}
+
+	public static class Input
+	{
+		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> heldLastFrame = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> heldThisFrame = new HashSet<KeyCode>();
+		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+		static readonly bool[] mouse = new bool[3];
+		static readonly bool[] mouseLastFrame = new bool[3];
+		static readonly bool[] mouseThisFrame = new bool[3];
+		static Touch[] touches = new Touch[0];
+
+		public static Vector3 mousePosition;
+		public static Vector3 acceleration;
+		public static bool multiTouchEnabled = true;
+
+		// ---- fed by the host or a test ----
+
+		public static void SetKey(KeyCode key, bool down)
+		{
+			if (down) held.Add(key);
+			else held.Remove(key);
+		}
+
+		public static void SetAxis(string axisName, float value)
+		{
+			axes[axisName] = value;
+		}
+
+		public static void SetMouseButton(int button, bool down)
+		{
+			mouse[button] = down;
+		}
+
+		public static void SetTouches(params Touch[] current)
+		{
+			touches = current ?? new Touch[0];
+		}
+
+		internal static void ResetInput()
+		{
+			held.Clear();
+			heldLastFrame.Clear();
+			heldThisFrame.Clear();
+			axes.Clear();
+			for (int i = 0; i < mouse.Length; i++) mouse[i] = mouseLastFrame[i] = mouseThisFrame[i] = false;
+			touches = new Touch[0];
+			mousePosition = Vector3.zero;
+			GUI.clickedButtons.Clear();
+		}
+
+		internal static void BeginFrame()
+		{
+			heldLastFrame.Clear();
+			heldLastFrame.UnionWith(heldThisFrame);
+			heldThisFrame.Clear();
+			heldThisFrame.UnionWith(held);
+			for (int i = 0; i < mouse.Length; i++)
+			{
+				mouseLastFrame[i] = mouseThisFrame[i];
+				mouseThisFrame[i] = mouse[i];
+			}
+		}
+
+		internal static void EndGUI()
+		{
+			GUI.clickedButtons.Clear();
+		}
+
+		// ---- read by scripts ----
+
+		public static bool GetKey(KeyCode key) { return heldThisFrame.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return heldThisFrame.Contains(key) && !heldLastFrame.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { return !heldThisFrame.Contains(key) && heldLastFrame.Contains(key); }
+
+		public static bool GetMouseButton(int button) { return mouseThisFrame[button]; }
+		public static bool GetMouseButtonDown(int button) { return mouseThisFrame[button] && !mouseLastFrame[button]; }
+		public static bool GetMouseButtonUp(int button) { return !mouseThisFrame[button] && mouseLastFrame[button]; }
+
+		// A set axis wins; otherwise Horizontal and Vertical follow the arrow and WASD keys.
+		public static float GetAxis(string axisName)
+		{
+			float v;
+			if (axes.TryGetValue(axisName, out v)) return v;
+			if (axisName == "Horizontal") return Pair(KeyCode.RightArrow, KeyCode.D) - Pair(KeyCode.LeftArrow, KeyCode.A);
+			if (axisName == "Vertical") return Pair(KeyCode.UpArrow, KeyCode.W) - Pair(KeyCode.DownArrow, KeyCode.S);
+			return 0f;
+		}
+
+		public static float GetAxisRaw(string axisName)
+		{
+			return Mathf.Sign(GetAxis(axisName)) * (GetAxis(axisName) == 0f ? 0f : 1f);
+		}
+
+		static float Pair(KeyCode a, KeyCode b)
+		{
+			return GetKey(a) || GetKey(b) ? 1f : 0f;
+		}
+
+		public static int touchCount
+		{
+			get { return touches.Length; }
+		}
+
+		public static Touch GetTouch(int index)
+		{
+			return touches[index];
+		}
+	}
+
+	public enum KeyCode
+	{
+		None = 0,
+		Backspace = 8,
+		Tab = 9,
+		Return = 13,
+		Escape = 27,
+		Space = 32,
+		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		UpArrow = 273,
+		DownArrow = 274,
+		RightArrow = 275,
+		LeftArrow = 276,
+		LeftShift = 304,
+		Mouse0 = 323,
+		Mouse1 = 324
+	}
+}

@@ -1,0 +1,103 @@
+// Stand-in for the Unity engine: Resources and TextAsset. Resources.Load answers what the host registered under
+// the path (Host.RegisterResource: prefabs and other assets) or a data file under Resources/ beside the program
+// (src/Resources is copied there by the build), returned as a TextAsset.
+using System;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		byte[] data = new byte[0];
+
+		public TextAsset()
+		{
+		}
+
+		public TextAsset(string text)
+		{
+			data = Encoding.UTF8.GetBytes(text ?? "");
+		}
+
+		internal static TextAsset FromFile(string file)
+		{
+			TextAsset asset = new TextAsset();
+			asset.data = File.ReadAllBytes(file);
+			asset.name = Path.GetFileNameWithoutExtension(file);
+			return asset;
+		}
+
+		public string text
+		{
+			get
+			{
+				string s = Encoding.UTF8.GetString(data);
+				return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
+			}
+		}
+
+		public byte[] bytes
+		{
+			get { return data; }
+		}
+
+		public override string ToString()
+		{
+			return text;
+		}
+	}
+
+	public class ScriptableObject : Object
+	{
+		public static ScriptableObject CreateInstance(Type type)
+		{
+			return (ScriptableObject)Activator.CreateInstance(type, true);
+		}
+
+		public static T CreateInstance<T>() where T : ScriptableObject
+		{
+			return (T)CreateInstance(typeof(T));
+		}
+	}
+
+	public static class Resources
+	{
+		// The folder data files are read from: Resources/ beside the program.
+		public static string folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+
+		public static Object Load(string path)
+		{
+			return Load(path, typeof(Object));
+		}
+
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			Object asset = Host.FindResource(path);
+			if (asset == null) asset = LoadFile(path);
+			return asset != null && systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
+		}
+
+		public static T Load<T>(string path) where T : Object
+		{
+			return (T)Load(path, typeof(T));
+		}
+
+		static Object LoadFile(string path)
+		{
+			string full = Path.Combine(folder, path);
+			string dir = Path.GetDirectoryName(full);
+			if (!Directory.Exists(dir)) return null;
+			foreach (string file in Directory.GetFiles(dir, Path.GetFileName(full) + ".*"))
+			{
+				if (Path.GetFileNameWithoutExtension(file) == Path.GetFileName(full)) return TextAsset.FromFile(file);
+			}
+			return null;
+		}
+
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			return new AsyncOperation { isDoneFlag = true, progressValue = 1f };
+		}
+	}
+}
