@@ -26,6 +26,11 @@ namespace UnityEngine
 			ticking.Clear();
 		}
 
+		// Before anything else in a frame (network answers that arrived are handed over here).
+		internal static void FrameBegin()
+		{
+		}
+
 		internal static void FixedStep()
 		{
 		}

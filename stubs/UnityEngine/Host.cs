@@ -177,6 +177,7 @@ namespace UnityEngine
 			Time.realTime += frameDeltaTime;
 			Time.currentTime += frameDeltaTime * Time.timeScale;
 			Input.BeginFrame();
+			EngineSystems.FrameBegin();
 			RunStarts();
 			while (Time.currentFixedTime + Time.fixedDeltaTime <= Time.currentTime && Time.timeScale > 0f)
 			{
