@@ -108,7 +108,7 @@ namespace UnityEngine
 			double m10 = xy + wz, m11 = 1.0 - (xx + zz), m12 = yz - wx;
 			double m20 = xz - wy, m22 = 1.0 - (xx + yy);
 
-			// cos x from the z column pair, so x stays exact near +-90 where asin would not.
+			// cos x from m10 and m11, so x stays exact near +-90 where asin would not.
 			double cosX = Math.Sqrt(m10 * m10 + m11 * m11);
 			double ex = Math.Atan2(-m12, cosX);
 			double ey, ez;

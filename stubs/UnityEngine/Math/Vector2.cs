@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: UnityEngine.Vector2, a 2D vector with the members src/ and the other
-// stand-ins call. == compares with Unity's tolerance; a Vector3 converts to and from it implicitly (z dropped / 0).
+// stand-ins call. A Vector3 converts to and from it implicitly (z dropped / 0).
 using System;
 using System.Globalization;
 
@@ -27,19 +27,11 @@ namespace UnityEngine
 		{
 			get
 			{
-				Vector2 v = this;
-				v.Normalize();
-				return v;
+				float mag = magnitude;
+				if (mag > 1e-5f)
+					return this / mag;
+				return zero;
 			}
-		}
-
-		public void Normalize()
-		{
-			float mag = magnitude;
-			if (mag > 1e-5f)
-				this = this / mag;
-			else
-				this = zero;
 		}
 
 		public static float Dot(Vector2 lhs, Vector2 rhs)
@@ -72,36 +64,11 @@ namespace UnityEngine
 
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-		public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-		public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
 		public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
-
-		public static bool operator ==(Vector2 lhs, Vector2 rhs)
-		{
-			return (lhs - rhs).sqrMagnitude < 9.99999944E-11f;
-		}
-
-		public static bool operator !=(Vector2 lhs, Vector2 rhs)
-		{
-			return !(lhs == rhs);
-		}
 
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
-
-		public override bool Equals(object other)
-		{
-			if (!(other is Vector2))
-				return false;
-			Vector2 v = (Vector2)other;
-			return x.Equals(v.x) && y.Equals(v.y);
-		}
-
-		public override int GetHashCode()
-		{
-			return x.GetHashCode() ^ (y.GetHashCode() << 2);
-		}
 
 		public override string ToString()
 		{
