@@ -1,0 +1,4 @@
+namespace GAPI
+{
+	public delegate void GAPICompleteHandler();
+}

@@ -1,0 +1,12 @@
+namespace GAPI
+{
+	public enum GAPIEnvironmentType
+	{
+		EXTDEV,
+		INTEGRATION,
+		LIVE,
+		SANDBOX,
+		STAGING,
+		TEST
+	}
+}

@@ -1,0 +1,8 @@
+namespace GAPI
+{
+	public enum GAPIRequestMethod
+	{
+		GET,
+		POST
+	}
+}

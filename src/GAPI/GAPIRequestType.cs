@@ -1,0 +1,8 @@
+namespace GAPI
+{
+	public enum GAPIRequestType
+	{
+		GAPI,
+		GAPI_TALKBACK
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace GAPI
+{
+	public class SendToAFriend : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
+{
+	protected Singleton()
+	{
+	}
+}
