@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 namespace GAPI
@@ -41,7 +42,19 @@ namespace GAPI
 			{
 				fields.Add(Uri.EscapeDataString(field.Key) + "=" + Uri.EscapeDataString(field.Value == null ? string.Empty : field.Value.ToString()));
 			}
-			new WWW(EvreNex.environment.GetStatsUrl() + "?" + string.Join("&", fields.ToArray()));
+			StartCoroutine(Send(new WWW(EvreNex.environment.GetStatsUrl() + "?" + string.Join("&", fields.ToArray()))));
+		}
+		
+		private IEnumerator Send(WWW www)
+		{
+			while(!www.isDone)
+			{
+				yield return null;
+			}
+			if(!string.IsNullOrEmpty(www.error))
+			{
+				Debug.Log("[EvreNex] Stats event failed: " + www.error);
+			}
 		}
 	}
 }
