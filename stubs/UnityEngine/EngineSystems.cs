@@ -24,6 +24,8 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			ticking.Clear();
+			Physics2D.ResetState();
+			Physics.ResetState();
 		}
 
 		// Before anything else in a frame (network answers that arrived are handed over here).
@@ -33,6 +35,8 @@ namespace UnityEngine
 
 		internal static void FixedStep()
 		{
+			Physics2D.Simulate();
+			Physics.Simulate();
 		}
 
 		internal static void FrameStep()
@@ -49,11 +53,15 @@ namespace UnityEngine
 		internal static void Added(Component c)
 		{
 			if (c is IEngineTick) ticking.Add(c);
+			Physics2D.Register(c);
+			Physics.Register(c);
 		}
 
 		internal static void Removed(Component c)
 		{
 			ticking.Remove(c);
+			Physics2D.Unregister(c);
+			Physics.Unregister(c);
 		}
 
 		internal static void Activated(Component c)

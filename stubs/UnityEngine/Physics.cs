@@ -1,0 +1,203 @@
+// Stand-in for the Unity engine: 3D physics as plain geometry. Rays are cast against box colliders in their own
+// space (a ray that starts inside a collider does not hit it, as in Unity); the default mask leaves out layer 2,
+// Ignore Raycast. Each fixed step non-kinematic bodies move by their velocity (and gravity), then every pair of
+// overlapping colliders where at least one side has a Rigidbody (kinematic too) gets OnTriggerEnter/Stay/Exit
+// (when either is a trigger) or OnCollisionEnter/Stay/Exit, on the collider's object and on its body's object.
+// A collider that is disabled, deactivated or destroyed ends its contacts without an exit message (Unity 4).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public static class Physics
+	{
+		const int DefaultRaycastLayers = ~(1 << 2);
+		// Colliders closer than this count as touching (Unity's default contact offset).
+		const float ContactOffset = 0.01f;
+
+		internal static readonly Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+
+		static readonly List<Collider> colliders = new List<Collider>();
+		static readonly List<Rigidbody> bodies = new List<Rigidbody>();
+		static readonly Dictionary<long, Contact> contacts = new Dictionary<long, Contact>();
+		static int step;
+
+		sealed class Contact
+		{
+			public Collider a, b;
+			public int generationA, generationB;
+			public bool trigger;
+			public int step;
+		}
+
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			List<RaycastHit> hits = Cast(new Ray(origin, direction), distance, layerMask, direction == Vector3.zero);
+			hitInfo = hits.Count > 0 ? hits[0] : new RaycastHit();
+			return hits.Count > 0;
+		}
+
+		// Every collider on the ray, nearest first.
+		public static RaycastHit[] RaycastAll(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			return Cast(ray, distance, layerMask, ray.direction == Vector3.zero).ToArray();
+		}
+
+		static List<RaycastHit> Cast(Ray ray, float distance, int layerMask, bool noDirection)
+		{
+			List<RaycastHit> hits = new List<RaycastHit>();
+			if (noDirection) return hits;
+			foreach (Collider c in colliders.ToArray())
+			{
+				if (!c.Live || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+				float d;
+				if (!c.IntersectRay(ray, out d) || d > distance) continue;
+				hits.Add(new RaycastHit { hitCollider = c, hitPoint = ray.GetPoint(d), hitDistance = d });
+			}
+			hits.Sort((x, y) => x.hitDistance.CompareTo(y.hitDistance));
+			return hits;
+		}
+
+		// ---- the simulation (EngineSystems) ----
+
+		internal static void Register(Component c)
+		{
+			if (c is Collider) colliders.Add((Collider)c);
+			else if (c is Rigidbody) bodies.Add((Rigidbody)c);
+		}
+
+		internal static void Unregister(Component c)
+		{
+			if (c is Collider) colliders.Remove((Collider)c);
+			else if (c is Rigidbody) bodies.Remove((Rigidbody)c);
+		}
+
+		internal static void ResetState()
+		{
+			colliders.Clear();
+			bodies.Clear();
+			contacts.Clear();
+			step = 0;
+		}
+
+		static bool LiveBody(Component body)
+		{
+			return !body.destroyed && body.gameObject.InScene && body.gameObject.activeInHierarchy;
+		}
+
+		// The outermost body the component moves with (joints are not simulated: a body inside another body's
+		// hierarchy is carried by it).
+		static Rigidbody RootBody(Transform from)
+		{
+			Rigidbody root = null;
+			for (Transform t = from; t != null; t = t.parentTransform)
+			{
+				Rigidbody body = t.gameObject.GetComponent<Rigidbody>();
+				if (body != null) root = body;
+			}
+			return root;
+		}
+
+		internal static void Simulate()
+		{
+			float dt = Time.fixedDeltaTime;
+			foreach (Rigidbody body in bodies.ToArray())
+			{
+				if (!LiveBody(body) || body.isKinematic || RootBody(body.transform) != body) continue;
+				if (body.useGravity) body.velocity += gravity * dt;
+				if (body.velocity != Vector3.zero) body.transform.position += body.velocity * dt;
+			}
+			UpdateContacts();
+		}
+
+		static void UpdateContacts()
+		{
+			step++;
+			List<Collider> live = new List<Collider>();
+			List<Rigidbody> roots = new List<Rigidbody>();
+			List<Bounds> boxes = new List<Bounds>();
+			foreach (Collider c in colliders.ToArray())
+			{
+				if (!c.Live) continue;
+				live.Add(c);
+				roots.Add(RootBody(c.transform));
+				boxes.Add(c.bounds);
+			}
+			List<Contact> entered = new List<Contact>(), stayed = new List<Contact>(), exited = new List<Contact>();
+			for (int i = 0; i < live.Count; i++)
+			{
+				if (roots[i] == null) continue;
+				for (int j = 0; j < live.Count; j++)
+				{
+					if (j == i || roots[j] == roots[i]) continue;
+					if (roots[j] != null && j < i) continue;
+					Collider a = live[i], b = live[j];
+					bool trigger = a.isTrigger || b.isTrigger;
+					if (!Touching(boxes[i], boxes[j], trigger ? 0f : ContactOffset)) continue;
+					if (a.GetInstanceID() > b.GetInstanceID())
+					{
+						Collider swap = a;
+						a = b;
+						b = swap;
+					}
+					long key = ((long)a.GetInstanceID() << 32) | (uint)b.GetInstanceID();
+					Contact contact;
+					if (contacts.TryGetValue(key, out contact) && contact.generationA == a.generation && contact.generationB == b.generation && contact.trigger == trigger)
+					{
+						contact.step = step;
+						stayed.Add(contact);
+						continue;
+					}
+					contact = new Contact { a = a, b = b, generationA = a.generation, generationB = b.generation, trigger = trigger, step = step };
+					contacts[key] = contact;
+					entered.Add(contact);
+				}
+			}
+			foreach (KeyValuePair<long, Contact> pair in new List<KeyValuePair<long, Contact>>(contacts))
+			{
+				Contact contact = pair.Value;
+				if (contact.step == step) continue;
+				contacts.Remove(pair.Key);
+				// A collider that left the simulation ends the contact silently.
+				if (contact.a.Live && contact.b.Live && contact.generationA == contact.a.generation && contact.generationB == contact.b.generation) exited.Add(contact);
+			}
+			foreach (Contact contact in exited) Deliver(contact, "Exit");
+			foreach (Contact contact in entered) Deliver(contact, "Enter");
+			foreach (Contact contact in stayed) Deliver(contact, "Stay");
+		}
+
+		static bool Touching(Bounds a, Bounds b, float skin)
+		{
+			Vector3 amin = a.min, amax = a.max, bmin = b.min, bmax = b.max;
+			return amin.x <= bmax.x + skin && bmin.x <= amax.x + skin && amin.y <= bmax.y + skin && bmin.y <= amax.y + skin
+				&& amin.z <= bmax.z + skin && bmin.z <= amax.z + skin;
+		}
+
+		static void Deliver(Contact contact, string phase)
+		{
+			if (contact.trigger)
+			{
+				Send(contact.a, "OnTrigger" + phase, contact.b);
+				Send(contact.b, "OnTrigger" + phase, contact.a);
+			}
+			else
+			{
+				Send(contact.a, "OnCollision" + phase, new Collision(contact.b));
+				Send(contact.b, "OnCollision" + phase, new Collision(contact.a));
+			}
+		}
+
+		// To the collider's object and, when the collider sits on a child of its body, to the body's object too.
+		static void Send(Collider self, string message, object argument)
+		{
+			GameObject go = self.gameObject;
+			if (go.destroyed || !go.activeInHierarchy) return;
+			Messages.Send(go, message, argument, SendMessageOptions.DontRequireReceiver);
+			Rigidbody body = self.attachedRigidbody;
+			if (body != null && body.gameObject != go && body.gameObject.activeInHierarchy)
+			{
+				Messages.Send(body.gameObject, message, argument, SendMessageOptions.DontRequireReceiver);
+			}
+		}
+	}
+}
