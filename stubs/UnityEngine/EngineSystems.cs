@@ -24,11 +24,13 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			ticking.Clear();
+			WWW.AbortAll();
 		}
 
 		// Before anything else in a frame (network answers that arrived are handed over here).
 		internal static void FrameBegin()
 		{
+			WWW.DeliverAll();
 		}
 
 		internal static void FixedStep()

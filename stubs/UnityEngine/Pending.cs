@@ -4,10 +4,4 @@ namespace UnityEngine
 	public class Rigidbody2D : Component { }
 	public class Rigidbody : Component { }
 	public class Collider2D : Component { }
-	public class Renderer : Component { }
-	public class AudioSource : Behaviour { }
-	public class Camera : Behaviour { }
-	public class Animation : Behaviour { }
-	public class ParticleSystem : Component { }
-	public class GUIText : Behaviour { }
 }
