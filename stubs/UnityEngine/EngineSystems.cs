@@ -26,11 +26,13 @@ namespace UnityEngine
 			ticking.Clear();
 			Physics2D.ResetState();
 			Physics.ResetState();
+			WWW.AbortAll();
 		}
 
 		// Before anything else in a frame (network answers that arrived are handed over here).
 		internal static void FrameBegin()
 		{
+			WWW.DeliverAll();
 		}
 
 		internal static void FixedStep()
