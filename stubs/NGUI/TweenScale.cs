@@ -1,0 +1,14 @@
+// Stand-in for NGUI: TweenScale, tweens its object's local scale from `from` to `to` (see UITweener for the
+// timing).
+using UnityEngine;
+
+public class TweenScale : UITweener
+{
+	public Vector3 from = Vector3.one;
+	public Vector3 to = Vector3.one;
+
+	protected override void OnUpdate(float factor, bool isFinished)
+	{
+		transform.localScale = from * (1f - factor) + to * factor;
+	}
+}
