@@ -1,6 +1,6 @@
 // Stand-in for the "Advanced C# Messenger" event bus: the one listener table shared by Messenger,
 // Messenger<T> and Messenger<T,U>, message name -> multicast delegate. It lives for the whole run (no
-// clean-up on level load). A message keeps the signature of its first listener; a listener or broadcast
+// clean-up on level load; the engine stand-in's Host.Reset, a new run, empties it). A message keeps the signature of its first listener; a listener or broadcast
 // with another signature throws.
 using System;
 using System.Collections.Generic;
@@ -8,6 +8,11 @@ using System.Collections.Generic;
 internal static class MessengerTable
 {
 	private static readonly Dictionary<string, Delegate> s_Listeners = new Dictionary<string, Delegate>();
+
+	static MessengerTable()
+	{
+		UnityEngine.Host.OnReset += s_Listeners.Clear;
+	}
 
 	public static void Add(string eventType, Delegate listener)
 	{
