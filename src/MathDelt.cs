@@ -1,5 +1,8 @@
+global using VitaTools.Maths.Delt;
 using UnityEngine;
 
+namespace VitaTools.Maths.Delt
+{
 /// <summary>
 /// Std speed adjusters
 /// </summary>
@@ -349,4 +352,5 @@ public class MathDelt
         return new_posn_2;
     }
 	#endregion
+}
 }

@@ -1,5 +1,8 @@
+global using VitaTools.Maths.Lerp;
 using UnityEngine;
 
+namespace VitaTools.Maths.Lerp
+{
 public class MathLerp
 {
     public static float ParamF(float _a, float _b, float _v)
@@ -29,4 +32,5 @@ public class MathLerp
         float val = Mathf.Sqrt(_t);
         return val;
     }
+}
 }

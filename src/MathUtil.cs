@@ -1,6 +1,9 @@
+global using VitaTools.Maths.Angle;
 using System;
 using UnityEngine;
 
+namespace VitaTools.Maths.Angle
+{
 public class MathUtil
 {
     public const float SQRT_TWO = 1.41421356237309504880f;
@@ -55,4 +58,5 @@ public class MathUtil
         Vector3 posn = new Vector3(s1 * Mathf.Cos(r2), Mathf.Cos(r1), s1 * Mathf.Sin(r2));
         return posn;
     }
+}
 }

@@ -38,7 +38,7 @@ public class MobileControls : MonoBehaviour
 
 	public void SetHoverButtonAvailability()
 	{
-		if( FindObjectOfType<DalekControl>().airControlType == DalekControl.eAirControlType.None )
+		if( FindObjectOfType<DalekControl>().airControlType == DalekControl.AirControlType.None )
 		{
 			m_ButtonList[1].gameObject.GetComponent<UIButton>().enabled = false;
 			m_ButtonList[1].alpha = 0.5f;

@@ -94,7 +94,7 @@ public class UI_AchievementScrollView : MonoBehaviour
 					if (ach.progress >= 100) {
 
 						if (PRIROZA.GC_Data.HasAnimatedAchievementWithID (PRIROZA.GAPI_Center.achievements.achievementList [index].unlockableId)) {
-							achievement.GetComponent<UI_AchievementObject> ().SetLock (false, false);
+							achievement.GetComponent<UI_AchievementObject> ().SetLock (false, false, 0);
 						} else {
 
 							if (!pagesToAnimate.Contains (i)) {
@@ -107,12 +107,12 @@ public class UI_AchievementScrollView : MonoBehaviour
 
 							// Records the unlock as animated so later visits show it unlocked
 							// without replaying.
-							PRIROZA.GC_Data.SetHasAnimatedAchievementWithID (PRIROZA.GAPI_Center.achievements.achievementList [index].unlockableId, true);
+							PRIROZA.GC_Data.SetHasAnimatedAchievementWithID (PRIROZA.GAPI_Center.achievements.achievementList [index].unlockableId, 1);
 
 						}
 
 					} else {
-						achievement.GetComponent<UI_AchievementObject> ().SetLock (true, false);
+						achievement.GetComponent<UI_AchievementObject> ().SetLock (true, false, 0);
 					}
 
 				}

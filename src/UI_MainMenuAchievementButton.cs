@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class UI_MainMEnUAchievementButton : MonoBehaviour {
+public class UI_MainMenuAchievementButton : MonoBehaviour {
 
 	void OnPress(bool isPress)
 	{

@@ -1,9 +1,12 @@
 // Stand-in for the Unity engine: Resources and TextAsset. Resources.Load answers what the host registered under
 // the path (Host.RegisterResource: prefabs and other assets) or a data file under Resources/ beside the program
-// (src/Resources is copied there by the build), returned as a TextAsset.
+// (src/Resources is copied there by the build), returned as a TextAsset; a .asset file is a ScriptableObject
+// written as XML whose root element names its class, returned as that class (read with XmlSerializer).
 using System;
 using System.IO;
 using System.Text;
+using System.Xml;
+using System.Xml.Serialization;
 
 namespace UnityEngine
 {
@@ -90,9 +93,32 @@ namespace UnityEngine
 			if (!Directory.Exists(dir)) return null;
 			foreach (string file in Directory.GetFiles(dir, Path.GetFileName(full) + ".*"))
 			{
-				if (Path.GetFileNameWithoutExtension(file) == Path.GetFileName(full)) return TextAsset.FromFile(file);
+				if (Path.GetFileNameWithoutExtension(file) != Path.GetFileName(full)) continue;
+				return Path.GetExtension(file) == ".asset" ? LoadScriptableObject(file) : TextAsset.FromFile(file);
 			}
 			return null;
+		}
+
+		static Object LoadScriptableObject(string file)
+		{
+			using (XmlReader reader = XmlReader.Create(file))
+			{
+				reader.MoveToContent();
+				Type type = null;
+				foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+				{
+					Type t = assembly.GetType(reader.LocalName);
+					if (t != null && typeof(ScriptableObject).IsAssignableFrom(t)) type = t;
+				}
+				if (type == null)
+				{
+					Debug.LogError("The asset " + file + " names no ScriptableObject class (" + reader.LocalName + ").");
+					return null;
+				}
+				ScriptableObject asset = (ScriptableObject)new XmlSerializer(type).Deserialize(reader);
+				asset.name = Path.GetFileNameWithoutExtension(file);
+				return asset;
+			}
 		}
 
 		public static AsyncOperation UnloadUnusedAssets()
