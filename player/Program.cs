@@ -1,11 +1,9 @@
 // The start: plays Unity's part for the start-up scene and nothing more. It starts the server stand-in
 // in-process (port STUB_SERVER_PORT, kill switch STUB_KILL_SWITCH), registers the start-up scene (index 0,
 // "Bootstrap": the Bootstrap object with its failedMessage and unavailableMessage children, inactive) and an
-// empty next scene, runs frames in real time until the scene asks for the next level, shows a message or the
-// time limit passes, and prints the outcome after the log.
+// empty next scene, runs frames until the scene asks for the next level, shows a message or the time limit
+// passes, and prints the outcome after the log.
 using System;
-using System.Diagnostics;
-using System.Threading;
 using UnityEngine;
 
 namespace Player
@@ -39,30 +37,11 @@ namespace Player
 			Host.RegisterScene(1, "NextLevel", () => { });
 			Host.LoadScene(0);
 
-			// Frames run at the pace of real time, as on a device, so the download gets the time Bootstrap allows it.
+			Host.RunUntil(() => Host.LevelRequests.Count > 0 || unavailableMessage.activeSelf || failedMessage.activeSelf, TimeLimit);
 			string outcome = "timed out";
-			Stopwatch clock = Stopwatch.StartNew();
-			while (Time.realtimeSinceStartup < TimeLimit)
-			{
-				Host.Step();
-				if (Host.LevelRequests.Count > 0)
-				{
-					outcome = "next level requested: " + Application.loadedLevel;
-					break;
-				}
-				if (unavailableMessage.activeSelf)
-				{
-					outcome = "unavailable message shown";
-					break;
-				}
-				if (failedMessage.activeSelf)
-				{
-					outcome = "failed message shown";
-					break;
-				}
-				int ahead = (int)(Time.realtimeSinceStartup * 1000f - clock.ElapsedMilliseconds);
-				if (ahead > 0) Thread.Sleep(ahead);
-			}
+			if (Host.LevelRequests.Count > 0) outcome = "next level requested: " + Application.loadedLevel;
+			else if (unavailableMessage.activeSelf) outcome = "unavailable message shown";
+			else if (failedMessage.activeSelf) outcome = "failed message shown";
 
 			PlayerPrefs.Save();
 			server.Stop();
