@@ -41,7 +41,7 @@ public class Condition : SyntaxElement
 	/// </summary>
 	public override void Visit(SyntaxElement.Visitor visitor, int x, int y)
 	{
-		visitor(this, x, y);
+		visitor(this, x, y, new IAttachedObject[] { nextAttachedObject() });
 		
 		foreach(Condition condition in ifConditions)
 		{

@@ -28,9 +28,9 @@ public abstract partial class SyntaxElement
                 Indent = true
             };
 
-            // The cast assumes XmlWriter.Create returns an XmlTextWriter; if it returns another
-            // writer type this throws InvalidCastException.
-            var xtw = (XmlTextWriter)XmlWriter.Create(mstr, settings);
+            // XmlWriter.Create does not return an XmlTextWriter, so one is made directly on the
+            // same stream and encoding.
+            var xtw = new XmlTextWriter(mstr, myEncoding);
             xtw.Formatting = Formatting.Indented;
             xtw.Indentation = 4;
 

@@ -1,0 +1,382 @@
+using UnityEngine;
+using System.Collections;
+
+//Purpose of class: the Dalek of the coding puzzle (tag Player); it carries out the blocks of a run one at a time
+//and tells the run, through completeingAction, when it is busy
+public class Dalek : MonoBehaviour
+{
+	[HideInInspector]
+	public PlayButton pb;
+	[HideInInspector]
+	public bool completeingAction;
+
+	//materials the colour block changes
+	public Material upperBodyMaterial;
+	public Material bodyMaterial;
+	public Material ballsMaterial;
+	public Material plateMaterial;
+	public Material beltMaterial;
+
+	//colours of the colour block
+	public Color redCol;
+	public Color yellowCol;
+	public Color yellowBallCol;
+	public Color yellowBallSpecCol;
+	public Color yellowPlateCol;
+	public Color yellowPlateSpecCol;
+	public Color yellowBeltCol;
+	public Color yellowBeltSpecCol;
+	public Color blackCol;
+	public Color blackBallCol;
+	public Color blackPlateCol;
+	public Color blackBeltCol;
+	public Color greenCol;
+	public Color greenBallCol;
+	public Color greenBallSpecCol;
+	public Color greenPlateCol;
+	public Color greenPlateSpecCol;
+	public Color greenBeltSpecCol;
+	public Color blueCol;
+	public Color blueBallCol;
+	public Color blueBallSpecCol;
+	public Color bluePlateCol;
+	public Color bluePlateSpecCol;
+	public Color blueBeltCol;
+	public Color blueBeltSpecCol;
+	public Color whiteCol;
+	public Color whiteBallCol;
+	public Color whiteBallSpecCol;
+	public Color whitePlateCol;
+	public Color whitePlateSpecCol;
+	public Color whiteBeltCol;
+	public Color whiteBeltSpecCol;
+
+	//the Dalek's own colours, put back by a reset
+	public Color bodyOriginalColor;
+	public Color ballsOriginalColor;
+	public Color ballsSpecOriginalColor;
+	public Color plateOriginalColor;
+	public Color plateSpecOriginalColor;
+	public Color beltOriginalColor;
+	public Color beltSpecOriginalColor;
+
+	//one tile of the floor grid and the time the Dalek takes over each move
+	[SerializeField]
+	private float tileSize = 1.0f;
+	[SerializeField]
+	private float moveTime = 1.0f;
+	[SerializeField]
+	private float turnTime = 0.5f;
+	[SerializeField]
+	private float hoverHeight = 1.0f;
+	[SerializeField]
+	private float hoverTime = 0.5f;
+
+	private bool hovering;
+	private bool dying;
+
+	public void Move()
+	{
+		StartCoroutine(MoveForward());
+	}
+
+	public void Turn(int degrees)
+	{
+		StartCoroutine(TurnBy(degrees));
+	}
+
+	public void Wait()
+	{
+		StartCoroutine(WaitASecond());
+	}
+
+	public void Shoot()
+	{
+		StartCoroutine(ShootBullet());
+	}
+
+	public void Hover(GameObject effect)
+	{
+		StartCoroutine(ChangeLevel(effect, true));
+	}
+
+	public void Drop(GameObject effect)
+	{
+		StartCoroutine(ChangeLevel(effect, false));
+	}
+
+	public void Speak(AudioClip phrase)
+	{
+		StartCoroutine(SpeakPhrase(phrase));
+	}
+
+	/// <summary>
+	/// Puts the burn object's material on the floor tile under the Dalek and returns that tile, with the
+	/// material it had, so the burn can be undone; null when there is no tile under the Dalek.
+	/// </summary>
+	public Renderer Burn(GameObject burnObject, out Material originalMaterial)
+	{
+		originalMaterial = null;
+		RaycastHit hit;
+		if (burnObject == null || !FloorBelow(out hit) || hit.collider.renderer == null)
+			return null;
+
+		Renderer tile = hit.collider.renderer;
+		originalMaterial = tile.material;
+		tile.material = burnObject.renderer.material;
+		return tile;
+	}
+
+	/// <summary>
+	/// Shot, or fallen out of the level: the Dalek topples and, like the stop button, the run is reset. Asked
+	/// for every frame while the Dalek is below the level, so it starts once.
+	/// </summary>
+	public void StartDalekDeathAnimation()
+	{
+		if (!dying)
+		{
+			dying = true;
+			StopAllCoroutines();
+			StartCoroutine(DeathAnimation());
+		}
+	}
+
+	public void ResetDalekAnimations()
+	{
+		StopAllCoroutines();
+		completeingAction = false;
+		dying = false;
+		hovering = false;
+		Transform effect = transform.FindChild("HoverEffect");
+		if (effect != null)
+		{
+			effect.gameObject.SetActive(false);
+		}
+	}
+
+	/// <summary>
+	/// Puts the bullet back in the gun with its count at zero, and stands up the enemies it knocked over.
+	/// </summary>
+	public void ResetDalekBullet()
+	{
+		BulletControl bulletControl = GetComponentInChildren<BulletControl>();
+		bulletControl.StopBulletAnimation();
+		bulletControl.StopDieAnimation();
+		bulletControl.bullet = false;
+		bulletControl.bulletCount = 0;
+		bulletControl.col = null;
+		bulletControl.transform.localPosition = bulletControl.startPos1;
+		bulletControl.transform.localScale = bulletControl.startSize;
+		bulletControl.GetComponent<MeshRenderer>().enabled = false;
+		bulletControl.collider.enabled = false;
+
+		foreach (GameObject knockedOver in BulletControl.turnOn)
+		{
+			if (knockedOver != null)
+			{
+				knockedOver.SetActive(true);
+			}
+		}
+		BulletControl.turnOn.Clear();
+	}
+
+	public void ResetDalekColor()
+	{
+		upperBodyMaterial.color = bodyOriginalColor;
+		bodyMaterial.color = bodyOriginalColor;
+		ballsMaterial.color = ballsOriginalColor;
+		ballsMaterial.SetColor("_SpecColor", ballsSpecOriginalColor);
+		plateMaterial.color = plateOriginalColor;
+		plateMaterial.SetColor("_SpecColor", plateSpecOriginalColor);
+		beltMaterial.color = beltOriginalColor;
+		beltMaterial.SetColor("_SpecColor", beltSpecOriginalColor);
+	}
+
+	IEnumerator MoveForward()
+	{
+		completeingAction = true;
+		Vector3 startPos = transform.position;
+		Vector3 endPos = startPos + transform.forward * tileSize;
+		float elapsedTime = 0.0f;
+		while (elapsedTime < moveTime)
+		{
+			transform.position = Vector3.Lerp(startPos, endPos, elapsedTime / moveTime);
+			elapsedTime += Time.deltaTime;
+			yield return null;
+		}
+		transform.position = endPos;
+
+		// Off the edge of the floor a Dalek that is not hovering falls.
+		RaycastHit hit;
+		if (!hovering && !FloorBelow(out hit))
+		{
+			yield return StartCoroutine(Fall());
+		}
+		completeingAction = false;
+	}
+
+	IEnumerator TurnBy(int degrees)
+	{
+		completeingAction = true;
+		Vector3 startRot = transform.localRotation.eulerAngles;
+		// Rounded so that turn after turn the Dalek stays square to the grid.
+		Vector3 endRot = new Vector3(startRot.x, Mathf.Round(startRot.y + degrees), startRot.z);
+		float elapsedTime = 0.0f;
+		while (elapsedTime < turnTime)
+		{
+			transform.localRotation = Quaternion.Euler(Vector3.Lerp(startRot, endRot, elapsedTime / turnTime));
+			elapsedTime += Time.deltaTime;
+			yield return null;
+		}
+		transform.localRotation = Quaternion.Euler(endRot);
+		completeingAction = false;
+	}
+
+	IEnumerator WaitASecond()
+	{
+		completeingAction = true;
+		yield return new WaitForSeconds(1.0f);
+		completeingAction = false;
+	}
+
+	/// <summary>
+	/// Fires at whatever is straight ahead from the Dalek's middle; every shot is counted, hit or not.
+	/// </summary>
+	IEnumerator ShootBullet()
+	{
+		completeingAction = true;
+		BulletControl bulletControl = GetComponentInChildren<BulletControl>();
+		bulletControl.bulletCount++;
+		AudioManager.PlayOneShot(bulletControl.bulletShootSound);
+
+		RaycastHit hit;
+		int layer = gameObject.layer;
+		gameObject.layer = 2;
+		bool hitSomething = Physics.Raycast(new Vector3(transform.position.x, transform.position.y + collider.bounds.size.y / 2, transform.position.z), transform.forward, out hit, 5000);
+		gameObject.layer = layer;
+
+		if (hitSomething)
+		{
+			bulletControl.GetComponent<MeshRenderer>().enabled = true;
+			bulletControl.StartBulletAnimation(hit.collider.gameObject, hit.distance);
+		}
+		// The bullet takes one second to reach what it hits.
+		yield return new WaitForSeconds(1.0f);
+		completeingAction = false;
+	}
+
+	/// <summary>
+	/// Hover rises one level, drop comes back down one; the Dalek is at one of the two levels, so asking for
+	/// the level it is already at does nothing.
+	/// </summary>
+	IEnumerator ChangeLevel(GameObject effect, bool up)
+	{
+		completeingAction = true;
+		if (effect == null)
+		{
+			Transform effectTransform = transform.FindChild("HoverEffect");
+			if (effectTransform != null)
+				effect = effectTransform.gameObject;
+		}
+
+		if (hovering != up)
+		{
+			hovering = up;
+			if (up && effect != null)
+			{
+				effect.SetActive(true);
+			}
+
+			Vector3 startPos = transform.position;
+			Vector3 endPos = startPos + (up ? Vector3.up : Vector3.down) * hoverHeight;
+			float elapsedTime = 0.0f;
+			while (elapsedTime < hoverTime)
+			{
+				transform.position = Vector3.Lerp(startPos, endPos, elapsedTime / hoverTime);
+				elapsedTime += Time.deltaTime;
+				yield return null;
+			}
+			transform.position = endPos;
+
+			if (!up)
+			{
+				if (effect != null)
+				{
+					effect.SetActive(false);
+				}
+				RaycastHit hit;
+				if (!FloorBelow(out hit))
+				{
+					yield return StartCoroutine(Fall());
+				}
+			}
+		}
+		completeingAction = false;
+	}
+
+	IEnumerator SpeakPhrase(AudioClip phrase)
+	{
+		completeingAction = true;
+		if (phrase != null)
+		{
+			AudioManager.PlayImmediateOneShot(phrase, AudioManager.Channel.Player);
+			while (AudioManager.IsChannelPlaying(AudioManager.Channel.Player))
+			{
+				yield return null;
+			}
+		}
+		completeingAction = false;
+	}
+
+	/// <summary>
+	/// Falls until it is below the level, where it dies; the collider is off meanwhile and is put back on
+	/// by PlayButton.SetUpDalek.
+	/// </summary>
+	IEnumerator Fall()
+	{
+		GetComponentInChildren<BoxCollider>().enabled = false;
+		float speed = 0.0f;
+		while (transform.position.y >= -20.0f)
+		{
+			speed += 9.81f * Time.deltaTime;
+			transform.position += Vector3.down * speed * Time.deltaTime;
+			yield return null;
+		}
+		StartDalekDeathAnimation();
+	}
+
+	IEnumerator DeathAnimation()
+	{
+		completeingAction = true;
+		Vector3 startRot = transform.localRotation.eulerAngles;
+		// Lies on its side, as a shot enemy does.
+		Vector3 endRot = new Vector3(startRot.x, startRot.y, -90.0f);
+		float elapsedTime = 0.0f;
+		while (elapsedTime < 0.5f)
+		{
+			transform.localRotation = Quaternion.Euler(Vector3.Lerp(startRot, endRot, elapsedTime / 0.5f));
+			elapsedTime += Time.deltaTime;
+			yield return null;
+		}
+		transform.localRotation = Quaternion.Euler(endRot);
+		yield return new WaitForSeconds(1.0f);
+
+		if (pb != null)
+		{
+			Time.timeScale = 1;
+			pb.Reset();
+		}
+	}
+
+	/// <summary>
+	/// Casts straight down from the Dalek, leaving its own collider out as the condition blocks do.
+	/// </summary>
+	bool FloorBelow(out RaycastHit hit)
+	{
+		int layer = gameObject.layer;
+		gameObject.layer = 2;
+		bool floor = Physics.Raycast(transform.position, Vector3.down, out hit, 5000);
+		gameObject.layer = layer;
+		return floor;
+	}
+}
