@@ -18,8 +18,8 @@ public class Junction11 : ReachCertainPoint
     public override void WinningSolution(SyntaxElement syntaxElement)
     {
         GameObject incorrectObject = GameObject.Find("IncorrectConditionPopUp").gameObject;
-        // The repeat is made with 1000 iterations, but the wait is the only thing appended to it;
-        // the if below is inserted at the top level after it.
+        // The repeat is made with 1000 iterations; the if below is inserted into it, and the wait is
+        // appended after it.
         ScopeBlock count = new RepeatCommand(false, incorrectObject);
         count.Parameter = "1000";
         syntaxElement.insertAtEnd(count);

@@ -62,8 +62,8 @@ public class Junction5 : Winning
 	{
 
          incorrectConditionObject = GameObject.Find("IncorrectConditionPopUp").gameObject;
-         // The repeat is given 4 iterations, but only the turn is appended to it; every other step
-         // goes to the top level.
+         // The repeat is given 4 iterations; the hover and move inserted next go into it, the turn is
+         // appended after it and the later steps follow the turn.
          ScopeBlock count = new RepeatCommand(false, incorrectConditionObject);
          count.Parameter = "4";
          syntaxElement.insertAtEnd(count);

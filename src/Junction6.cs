@@ -62,8 +62,8 @@ public class Junction6 : Winning
         syntaxElement.insertAtEnd(new TurnAction(90));
         
         GameObject incorrectObject = GameObject.Find("IncorrectConditionPopUp").gameObject;
-        // The repeat is given 5 iterations, but only the trailing wait is appended to it; the move
-        // and burn steps are inserted at the top level.
+        // The repeat is given 5 iterations; the move, burn and move inserted next go into it, and the
+        // wait is appended after it.
         ScopeBlock count = new RepeatCommand(false, incorrectObject);
         count.Parameter = "5";
         syntaxElement.insertAtEnd(count);

@@ -40,8 +40,8 @@ public class Junction7 : Winning
     {
 
         GameObject incorrectObject = GameObject.Find("IncorrectConditionPopUp").gameObject;
-        // Repeat of 100 with only the wait appended to it; the shoot-or-turn check sits at the top
-        // level.
+        // Repeat of 100; the shoot-or-turn check inserted next goes into it, and the wait is appended
+        // after it.
         ScopeBlock count = new RepeatCommand(false, incorrectObject);
         count.Parameter = "100";
         syntaxElement.insertAtEnd(count);
