@@ -220,7 +220,7 @@ public class Dalek : MonoBehaviour
 		completeingAction = true;
 		Vector3 startRot = transform.localRotation.eulerAngles;
 		// Rounded so that turn after turn the Dalek stays square to the grid.
-		Vector3 endRot = new Vector3(startRot.x, Mathf.Round(startRot.y + degrees), startRot.z);
+		Vector3 endRot = new Vector3(startRot.x, Mathf.RoundToInt(startRot.y + degrees), startRot.z);
 		float elapsedTime = 0.0f;
 		while (elapsedTime < turnTime)
 		{
@@ -250,15 +250,17 @@ public class Dalek : MonoBehaviour
 		AudioManager.PlayOneShot(bulletControl.bulletShootSound);
 
 		RaycastHit hit;
+		Vector3 gun = new Vector3(transform.position.x, transform.position.y + collider.bounds.size.y / 2, transform.position.z);
 		int layer = gameObject.layer;
 		gameObject.layer = 2;
-		bool hitSomething = Physics.Raycast(new Vector3(transform.position.x, transform.position.y + collider.bounds.size.y / 2, transform.position.z), transform.forward, out hit, 5000);
+		bool hitSomething = Physics.Raycast(gun, transform.forward, out hit, 5000);
 		gameObject.layer = layer;
 
 		if (hitSomething)
 		{
+			// The bullet flies as far as the near side of what it hits.
 			bulletControl.GetComponent<MeshRenderer>().enabled = true;
-			bulletControl.StartBulletAnimation(hit.collider.gameObject, hit.distance);
+			bulletControl.StartBulletAnimation(hit.collider.gameObject, Vector3.Distance(gun, hit.collider.ClosestPointOnBounds(gun)));
 		}
 		// The bullet takes one second to reach what it hits.
 		yield return new WaitForSeconds(1.0f);

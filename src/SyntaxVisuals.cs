@@ -875,13 +875,13 @@ public class SyntaxVisuals : MonoBehaviour,SyntaxElement.IAttachedObject
 					bool containsRepeat = (syntaxElement as IfCommand).ContainsRepeat();
 					if(containsRepeat && isInsideRepeat)
 					{
-						(container.syntaxElement.GetRepeatInside().append(syntaxElement));
+						container.syntaxElement.GetRepeatInside().append(syntaxElement);
 						return;
 					}
 					else if(containsRepeat )
 					{
 
-						(container.syntaxElement.append(syntaxElement));
+						container.syntaxElement.append(syntaxElement);
 						return;
 					}
 				}

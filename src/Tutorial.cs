@@ -513,7 +513,7 @@ public class Tutorial : MonoBehaviour
     GameObject getGameObject(string s)
     {
         CommandUnlocking cu = GameObject.Find("CommandList").GetComponent<CommandUnlocking>();
-        GameObject[] buttonArray = cu.allCommands;
+        List<GameObject> buttonArray = cu.allCommands;
 
         foreach (GameObject g in buttonArray)
         {
