@@ -48,8 +48,8 @@ public class FunctionCommand : ScopeBlock
 	}
 
 	/// <summary>
-	/// The first block of the body; PlayButton asks this twice per step, so it changes nothing. An empty body
-	/// ends the call at once.
+	/// The first block of the body; PlayButton asks this twice per step, so finding it changes nothing. An
+	/// empty body ends the call at once.
 	/// </summary>
 	public override SyntaxElement GetNextSteppable(GameObject target)
 	{
