@@ -91,7 +91,7 @@ namespace UnityEngine
 				bool whole = t.Assembly == engine;
 				foreach (FieldInfo f in t.GetFields(Flags))
 				{
-					if (f.IsNotSerialized || f.IsLiteral) continue;
+					if (f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 					if (!whole && (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || !Serializable(f.FieldType))) continue;
 					if (whole && f.IsInitOnly) continue;
 					f.SetValue(to, CloneValue(f.GetValue(from), map));

@@ -10,7 +10,6 @@ namespace UnityEngine
 		static int nextInstanceId = 1;
 
 		internal bool destroyed;
-		internal bool destroyScheduled;
 		readonly int instanceId = nextInstanceId++;
 		string objectName = "";
 
