@@ -77,10 +77,13 @@ namespace PRIROZA{
 
 		public void offlineInitialisation(){
 			// Static objects survive scene loads, so a second center reuses them.
-			if( achievements == null)
-			achievements = new GC_Achievements();
 			if( data == null)
 				data = new GC_Data();
+			if( achievements == null){
+				achievements = new GC_Achievements();
+				// The checks read the data store, so they run once both objects exist.
+				achievements.CheckAchievementsProgress();
+				}
 			}
 		
 		//BEGIN GAPI AUTHENTICATION

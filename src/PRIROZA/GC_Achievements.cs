@@ -102,12 +102,14 @@ namespace PRIROZA
 			// the stored progress is reapplied.
 			parseOfflineAchievementXML ();
 			foreach (Achievement a  in achievementList) {
-				// Missing keys default to 0. Unlocked is not restored here, so after a restart
-				// achievements read as locked even when their stored progress is 100.
+				// Missing keys default to 0.
 				a.progress = PlayerPrefs.GetFloat (a.unlockableId + "_progress", 0);
+				a.unlocked = a.progress >= 100;
 			}
 
-			CheckAchievementsProgress ();
+			// At start-up GAPI_Center runs the checks once the data store exists too.
+			if (GAPI_Center.GAPI_CenterInitialised ())
+				CheckAchievementsProgress ();
 			
 		
 			status = GAPI_status.offline;
@@ -872,6 +874,7 @@ namespace PRIROZA
 		public void StunAnEnemy()
 		{
 			m_enemiesStunnedInLevel ++;
+			GC_Data.IncrementEnemiesStunned(1);
 		}
 		public void ShotAShield()
 		{
@@ -1025,8 +1028,8 @@ namespace PRIROZA
 		public void CheckAchievementsProgress()
 		{
 			// The play count is bumped here, not in FinishedLevel, so every call to this method
-			// counts another play of the current level. That includes the call from
-			// offlineInitialisation, which runs from the constructor and after online errors.
+			// counts another play of the current level. That includes the calls at start-up and
+			// from offlineInitialisation after online errors.
 			if (m_currentLevel != null && m_currentLevel.Length > 0) {
 				GC_Data.IncreasePlayCountForLevel (m_currentLevel);
 			}
@@ -1096,7 +1099,6 @@ namespace PRIROZA
 			}
 
 			// stun ranks
-			GC_Data.IncrementEnemiesStunned(m_enemiesStunnedInLevel);
 			int stunTotal = GC_Data.GetTotalEnemiesStunned();
 
 			foreach(e_Achievement rank in StunRanks()){

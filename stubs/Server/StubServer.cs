@@ -34,6 +34,8 @@ namespace Server
 		public string DisplayName = Setting("STUB_USER_NAME", "Test User");
 		public HashSet<string> SecretIds = new HashSet<string>(Setting("STUB_SECRET_IDS", "52122,52151").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
 		public string StateFile = Setting("STUB_SERVER_STATE", "");
+		// When set, the kill-switch answer instead of the XML built from KillSwitch and KillCacheTime.
+		public string KillSwitchBody;
 
 		class UserState
 		{
@@ -113,6 +115,12 @@ namespace Server
 		public void SignOut()
 		{
 			lock (gate) { state.SignedIn = false; Save(); }
+		}
+
+		// Back to what a new server holds: signed out, no progress or data, no stats requests (settings stay).
+		public void Reset()
+		{
+			lock (gate) { state = new State(); statsRequests.Clear(); Save(); }
 		}
 
 		public string[] StatsRequests
@@ -199,7 +207,7 @@ namespace Server
 			{
 				if (rest.EndsWith("/killswitch.xml"))
 				{
-					string xml = "<killswitch><kill>" + (KillSwitch ? "true" : "false") + "</kill><cacheTime>" + KillCacheTime + "</cacheTime></killswitch>";
+					string xml = KillSwitchBody ?? "<killswitch><kill>" + (KillSwitch ? "true" : "false") + "</kill><cacheTime>" + KillCacheTime + "</cacheTime></killswitch>";
 					return Answer(response, 200, "text/xml", xml);
 				}
 				if (rest == "/id/status")
