@@ -117,7 +117,7 @@ public class GapiShell : MonoBehaviour {
 	
 	void setAchievement(int x, int y) {
 		if (GUI.Button(new Rect(x, y, 150, 30), "Set Ach. Progress")) {
-			string achName = "2761";
+			string achName = "52103";
 			// The int overload of Random.Range excludes its maximum, so progress is a whole number
 			// from 1 to 98.
 			float progress = UnityEngine.Random.Range(1, 99);

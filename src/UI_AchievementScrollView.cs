@@ -32,9 +32,8 @@ public class UI_AchievementScrollView : MonoBehaviour
 
 	void PopulateView ()
 	{
-		// Integer division: 13 achievements give 2 pages, so the last 1 is never shown; fewer than
-		// 6 gives 0 pages and pages[0] throws.
-		int count = PRIROZA.GAPI_Center.achievements.achievementList.Count / 6;
+		// Rounded up: 13 achievements give 3 pages, the last holding 1.
+		int count = (PRIROZA.GAPI_Center.achievements.achievementList.Count + 5) / 6;
 
 		pages = new UIWidget[count];
 		pages [0] = firstPage.GetComponent<UIWidget> ();
