@@ -107,7 +107,7 @@ namespace PRIROZA
 				a.unlocked = a.progress >= 100;
 			}
 
-			// At start-up GAPI_Center runs the checks once the data store exists too.
+			// At start-up the data store does not exist yet; GAPI_Center runs the checks once it does.
 			if (GAPI_Center.GAPI_CenterInitialised ())
 				CheckAchievementsProgress ();
 			
