@@ -65,11 +65,13 @@ public class DalekShooting : AbstractShooting
 	private void OnEnable()
 	{
 		Messenger.AddListener(UIMessages.ACCESSIBILITY_ON, OnAccessibilityOn);
+		Messenger.AddListener(UIMessages.ACCESSIBILITY_OFF, OnAccessibilityOff);
 	}
 	
 	private void OnDisable()
 	{
-		Messenger.AddListener(UIMessages.ACCESSIBILITY_OFF, OnAccessibilityOff);
+		Messenger.RemoveListener(UIMessages.ACCESSIBILITY_ON, OnAccessibilityOn);
+		Messenger.RemoveListener(UIMessages.ACCESSIBILITY_OFF, OnAccessibilityOff);
 	}
 	
 	private void OnAccessibilityOff()

@@ -4,9 +4,9 @@ public class EnemyStunner : MonoBehaviour
 {
     void OnTriggerEnter2D(Collider2D other)
     {
-        if (other.collider != null)
+        if (other != null)
         {
-            GameObject player = other.collider.gameObject;
+            GameObject player = other.gameObject;
             EnemyPassiveBehavior epb = player.GetComponent<EnemyPassiveBehavior>();
             if (epb != null)
             {

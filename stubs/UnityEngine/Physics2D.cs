@@ -11,7 +11,8 @@
 //   OnTriggerEnter2D/Stay2D/Exit2D (argument: the other collider) when either is a trigger, else
 //   OnCollisionEnter2D/Stay2D/Exit2D (a Collision2D), on the collider's object and on its body's object when that
 //   is a parent. Solid colliders within a small skin count as touching. A collider that is disabled, deactivated
-//   or destroyed ends its contacts without an exit message, as in Unity 4; enabled again, it enters anew.
+//   or destroyed ends its contacts without an exit message, as in Unity 4 (also when a message of the same step
+//   switched it off: its other messages of that step are dropped); enabled again, it enters anew.
 using System;
 using System.Collections.Generic;
 
@@ -288,7 +289,7 @@ namespace UnityEngine
 				if (contact.step == step) continue;
 				contacts.Remove(pair.Key);
 				// A collider that left the simulation ends the contact silently.
-				if (contact.a.Live && contact.b.Live && contact.generationA == contact.a.generation && contact.generationB == contact.b.generation) exited.Add(contact);
+				if (Current(contact)) exited.Add(contact);
 			}
 			foreach (Contact contact in exited) Deliver(contact, "Exit");
 			foreach (Contact contact in entered) Deliver(contact, "Enter");
@@ -297,6 +298,8 @@ namespace UnityEngine
 
 		static void Deliver(Contact contact, string phase)
 		{
+			// A collider that an earlier message of this step switched off or destroyed gets no more of them.
+			if (!Current(contact)) return;
 			if (contact.trigger)
 			{
 				Send(contact.a, "OnTrigger" + phase + "2D", contact.b);
@@ -307,6 +310,11 @@ namespace UnityEngine
 				Send(contact.a, "OnCollision" + phase + "2D", new Collision2D(contact.b));
 				Send(contact.b, "OnCollision" + phase + "2D", new Collision2D(contact.a));
 			}
+		}
+
+		static bool Current(Contact contact)
+		{
+			return contact.a.Live && contact.b.Live && contact.generationA == contact.a.generation && contact.generationB == contact.b.generation;
 		}
 
 		// To the collider's object and, when the collider sits on a child of its body, to the body's object too.
