@@ -30,7 +30,7 @@ public class MenuMusic : MonoBehaviour
     }
     void Update()
     {
-        if (!audio.isPlaying)
+        if (musicSource == gameObject && !audio.isPlaying)
         {
             // Advances and wraps, e.g. with 3 tracks: 0, 1, 2, 0.
             current_track = (current_track + 1) % musicTracks.Length;

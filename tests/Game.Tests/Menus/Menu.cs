@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using PRIROZA;
+using UnityEngine;
+
+namespace Menus;
+
+// Builds what the menu, audio and end-of-level scripts look up: objects with their components, the offline
+// GAPI_Center with a saved game, the loading screen, star rows, the player body and the scenes they load.
+public static class Menu
+{
+	static int sceneCount;
+
+	static Menu()
+	{
+		Host.OnReset += () => sceneCount = 0;
+	}
+
+	public static AudioClip Clip(string name, float length = 1f)
+	{
+		return new AudioClip(name, length);
+	}
+
+	public static GameObject Obj(string name, Transform parent = null)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.parent = parent;
+		return go;
+	}
+
+	public static T Add<T>(string name, Transform parent = null) where T : Component
+	{
+		return Obj(name, parent).AddComponent<T>();
+	}
+
+	// An inspector field the script keeps private ([SerializeField]).
+	public static void Set(Component target, string field, object value)
+	{
+		target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
+	}
+
+	public static UILabel Label(string name, Transform parent, string text = "")
+	{
+		UILabel label = Add<UILabel>(name, parent);
+		label.text = text;
+		return label;
+	}
+
+	// The saved game ("key:value,...") as PlayerPrefs hold it, then the GAPI object that restores it offline: the
+	// achievements look up its EvreNex, left unstarted (no web service), and its GAPI_Center starts offline. It
+	// outlives scene loads, as GAPI_Init keeps it.
+	public static void Gapi(string saved = null)
+	{
+		if (saved != null) PlayerPrefs.SetString("dataDictionary", saved);
+		Host.Build(() =>
+		{
+			GameObject go = Obj("EvreNex");
+			go.AddComponent<GAPI.EvreNex>().enabled = false;
+			go.AddComponent<GAPI_Center>();
+			UnityEngine.Object.DontDestroyOnLoad(go);
+		});
+	}
+
+	public static Dictionary<string, int> Saved()
+	{
+		Dictionary<string, int> d = new Dictionary<string, int>();
+		foreach (string pair in PlayerPrefs.GetString("dataDictionary").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+		{
+			string[] kv = pair.Split(':');
+			d[kv[0]] = int.Parse(kv[1]);
+		}
+		return d;
+	}
+
+	// Registers scenes by name (empty unless a builder is given), numbered in order.
+	public static void Scene(string name, System.Action build = null)
+	{
+		Host.RegisterScene(++sceneCount, name, build ?? ((System.Action)(() => { })));
+	}
+
+	public static void Scenes(params string[] names)
+	{
+		foreach (string name in names) Scene(name);
+	}
+
+	// A loading screen: the progress label and the clipped bar inside a 400 wide widget.
+	public static UIPreloaderScreen LoadingScreen(Transform parent = null, bool active = false)
+	{
+		UIPreloaderScreen screen = Add<UIPreloaderScreen>("LoadingScreen", parent);
+		screen.progressLabel = Label("Progress", screen.transform);
+		UIWidget bar = Add<UIWidget>("Bar", screen.transform);
+		bar.width = 400;
+		screen.clipView = Add<UI_PreloaderClipView>("Clip", bar.transform);
+		screen.clipView.gameObject.AddComponent<UIPanel>().baseClipRegion = new Vector4(0, 0, 400, 40);
+		screen.gameObject.SetActive(active);
+		return screen;
+	}
+
+	// The ExitJunction scene: its loading screen loads ExitJunction.levelToLoad.
+	public static void ExitJunctionScene()
+	{
+		Scene("ExitJunction", () => LoadingScreen(null, true).gameObject.AddComponent<ExitJunction>());
+	}
+
+	public static float ClipWidth(UIPreloaderScreen screen)
+	{
+		return screen.clipView.GetComponent<UIPanel>().baseClipRegion.z;
+	}
+
+	// Three stars, each a 100 wide clip panel with the tweens UI_Star restarts.
+	public static UIStarContainer Stars(Transform parent)
+	{
+		UIStarContainer stars = Add<UIStarContainer>("Stars", parent);
+		stars.m_stars = new UI_Star[3];
+		for (int i = 0; i < 3; i++)
+		{
+			UI_Star star = Add<UI_Star>("Star" + i, stars.transform);
+			star.m_panel = star.gameObject.AddComponent<UIPanel>();
+			star.m_panel.baseClipRegion = new Vector4(0, 0, 100, 100);
+			star.m_animationSpeed = 400;
+			star.gameObject.AddComponent<TweenScale>().enabled = false;
+			star.gameObject.AddComponent<TweenRotation>().enabled = false;
+			star.fillSound = Clip("fill", 0.1f);
+			star.spinSound = Clip("spin", 0.1f);
+			stars.m_stars[i] = star;
+		}
+		return stars;
+	}
+
+	// How much of each star is filled (0..1).
+	public static float[] Fill(UIStarContainer stars)
+	{
+		float[] fill = new float[stars.m_stars.Length];
+		for (int i = 0; i < fill.Length; i++) fill[i] = (float)Math.Round(stars.m_stars[i].m_panel.baseClipRegion.z) / 100f;
+		return fill;
+	}
+
+	// The player's body as triggers see it: a weightless box tagged PlayerBody, moving at the given velocity.
+	public static Rigidbody2D PlayerBody(Vector2 position, Vector2 velocity)
+	{
+		GameObject go = Obj("PlayerBody");
+		go.tag = "PlayerBody";
+		go.transform.position = position;
+		go.AddComponent<BoxCollider2D>();
+		Rigidbody2D body = go.AddComponent<Rigidbody2D>();
+		body.gravityScale = 0;
+		body.velocity = velocity;
+		return body;
+	}
+
+	public static T Trigger<T>(string name, Vector2 position, Vector2 size) where T : Component
+	{
+		GameObject go = Obj(name);
+		go.transform.position = position;
+		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+		box.isTrigger = true;
+		box.size = size;
+		return go.AddComponent<T>();
+	}
+
+	public static AudioSource Channel(string name)
+	{
+		return GameObject.Find(name).GetComponent<AudioSource>();
+	}
+}
+
+public abstract class MenuTest : GameTest, IDisposable
+{
+	public void Dispose()
+	{
+		Screen.width = 1024;
+		Screen.height = 768;
+	}
+
+	protected static List<string> Played
+	{
+		get { return AudioSource.played; }
+	}
+}
