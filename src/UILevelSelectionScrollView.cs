@@ -107,7 +107,7 @@ public class UILevelSelectionScrollView : MonoBehaviour {
 			int indexToHighlight = Mathf.Clamp(PRIROZA.GC_Data.GetCurrentLevelProgress(), 1, maxLevel);
 			SelectLevel(indexToHighlight);
 		}
-		else if(PRIROZA.GAPI_Center.data != null && PRIROZA.GAPI_Center.data.previousScene.Contains("Platformer"))
+		else if(PRIROZA.GAPI_Center.data != null && PRIROZA.GAPI_Center.data.previousScene != null && PRIROZA.GAPI_Center.data.previousScene.Contains("Platformer"))
 		{
 			// Scene "Platformer3" leaves "3", so level 4 is highlighted next; a non-numeric
 			// remainder makes int.Parse throw.

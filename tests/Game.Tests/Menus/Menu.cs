@@ -127,11 +127,11 @@ public static class Menu
 		return stars;
 	}
 
-	// How much of each star is filled (0..1).
+	// How much of each star is filled, to a tenth (an empty star keeps a 1 unit clip).
 	public static float[] Fill(UIStarContainer stars)
 	{
 		float[] fill = new float[stars.m_stars.Length];
-		for (int i = 0; i < fill.Length; i++) fill[i] = (float)Math.Round(stars.m_stars[i].m_panel.baseClipRegion.z) / 100f;
+		for (int i = 0; i < fill.Length; i++) fill[i] = (float)Math.Round(stars.m_stars[i].m_panel.baseClipRegion.z / 100f, 1);
 		return fill;
 	}
 
