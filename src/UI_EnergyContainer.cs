@@ -63,6 +63,8 @@ public class UI_EnergyContainer : MonoBehaviour
 		// Calculate how much artron needs to be added.
 		float artronStep = (m_artronInLevel * deltaTime) / m_animationTime;
 		m_currentArtronDisplayed += artronStep;
+		// Clamp it.
+		m_currentArtronDisplayed = Mathf.Clamp( m_currentArtronDisplayed, 0, m_collectedArtron );
 		
 		// Do animations for the star tweening depending on animation step.
 		if( 	(m_currentArtronDisplayed >= m_artronInLevel * 0.33 && m_animationStep == 0 )
@@ -86,8 +88,6 @@ public class UI_EnergyContainer : MonoBehaviour
 		}
 		
 		// Set Artron label.
-		// Clamp it.
-		m_currentArtronDisplayed = Mathf.Clamp( m_currentArtronDisplayed, 0, m_collectedArtron );
 		// The sound plays only when the shown whole number goes up, not on every frame.
 		int artronText = (int)m_currentArtronDisplayed;
 		if (artronText > m_lastCountDisplay)
