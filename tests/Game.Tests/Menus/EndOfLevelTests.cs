@@ -32,14 +32,7 @@ public class EndOfLevelTests : MenuTest
 		control.m_jetpackCollider = Menu.Add<PolygonCollider2D>("Jetpack", go.transform);
 		control.cushionParticles = new List<ParticleSystem>();
 		control.idleSounds = new[] { Menu.Clip("idle") };
-		DalekShield shield = Menu.Add<DalekShield>("Shield", go.transform);
-		GameObject sprite = Menu.Obj("ShieldSprite", shield.transform);
-		Menu.Set(shield, "m_SpriteObject", sprite);
-		Menu.Set(shield, "m_SpriteRenderer", sprite.AddComponent<SpriteRenderer>());
-		Menu.Set(shield, "m_RechargeSprite", Menu.Add<SpriteRenderer>("Recharge", shield.transform));
-		shield.gameObject.AddComponent<CircleCollider2D>();
-		Menu.Set(shield, "m_ShowCurve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
-		Menu.Set(shield, "m_HideCurve", new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0)));
+		DalekShield shield = Menu.Shield(go.transform);
 		control.m_ShieldObject = shield.gameObject;
 		DalekShooting gun = Menu.Add<DalekShooting>("Gun", go.transform);
 		Menu.Set(gun, "m_ShootConfigList", new[] { new DalekShooting.ShootConfig() });

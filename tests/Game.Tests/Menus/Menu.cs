@@ -148,6 +148,20 @@ public static class Menu
 		return body;
 	}
 
+	// A Dalek's shield with the sprites, curves and collider its states use; it starts hidden (protecting).
+	public static DalekShield Shield(Transform dalek)
+	{
+		DalekShield shield = Add<DalekShield>("Shield", dalek);
+		GameObject sprite = Obj("ShieldSprite", shield.transform);
+		Set(shield, "m_SpriteObject", sprite);
+		Set(shield, "m_SpriteRenderer", sprite.AddComponent<SpriteRenderer>());
+		Set(shield, "m_RechargeSprite", Add<SpriteRenderer>("Recharge", shield.transform));
+		Set(shield, "m_ShowCurve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
+		Set(shield, "m_HideCurve", new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0)));
+		shield.gameObject.AddComponent<CircleCollider2D>();
+		return shield;
+	}
+
 	public static T Trigger<T>(string name, Vector2 position, Vector2 size) where T : Component
 	{
 		GameObject go = Obj(name);
