@@ -18,13 +18,8 @@ public class LevelSelectTests : MenuTest
 	{
 		Menu.Scene("LevelSelect", () =>
 		{
-			UIPanel panel = Menu.Add<UIPanel>("ScrollView");
-			panel.clipping = UIDrawCall.Clipping.SoftClip;
-			panel.baseClipRegion = new Vector4(0, 0, 800, 400);
-			panel.gameObject.AddComponent<UIScrollView>();
-			UICenterOnChild center = panel.gameObject.AddComponent<UICenterOnChild>();
+			UIPanel panel = Menu.ScrollView("ScrollView", 800);
 			view = panel.gameObject.AddComponent<UILevelSelectionScrollView>();
-			Menu.Add<UIGrid>("Grid", panel.transform);
 			view.blockerTween = Menu.Add<TweenAlpha>("Blocker");
 			view.blockerTween.gameObject.AddComponent<UIWidget>().alpha = 0;
 			view.blockerTween.from = 0;
@@ -55,20 +50,16 @@ public class LevelSelectTests : MenuTest
 			play.click = Menu.Clip("click");
 			play.loadingScreen = Menu.LoadingScreen();
 			bar.playButton = play.gameObject;
-			left = Arrow("Left", UIScrollViewButton.UIScrollViewButtonDirection.left, center);
-			right = Arrow("Right", UIScrollViewButton.UIScrollViewButtonDirection.right, center);
+			left = Arrow("Left", UIScrollViewButton.UIScrollViewButtonDirection.left, panel);
+			right = Arrow("Right", UIScrollViewButton.UIScrollViewButtonDirection.right, panel);
 		});
 		Host.LoadScene("LevelSelect");
 	}
 
-	GameObject Arrow(string name, UIScrollViewButton.UIScrollViewButtonDirection direction, UICenterOnChild center)
+	GameObject Arrow(string name, UIScrollViewButton.UIScrollViewButtonDirection direction, UIPanel panel)
 	{
-		UIScrollViewButton arrow = Menu.Add<UIScrollViewButton>(name);
-		arrow.gameObject.AddComponent<UIButton>();
-		arrow.gameObject.AddComponent<UISprite>();
-		arrow.direction = direction;
+		UIScrollViewButton arrow = Menu.Arrow(name, direction, panel);
 		arrow.levelSelection = view;
-		arrow.centerOnChild = center;
 		return arrow.gameObject;
 	}
 

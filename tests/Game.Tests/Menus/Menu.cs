@@ -135,6 +135,29 @@ public static class Menu
 		return fill;
 	}
 
+	// A clipped scroll view (width x 400) that centres on its pages, with a grid to lay them out.
+	public static UIPanel ScrollView(string name, float width)
+	{
+		UIPanel panel = Add<UIPanel>(name);
+		panel.clipping = UIDrawCall.Clipping.SoftClip;
+		panel.baseClipRegion = new Vector4(0, 0, width, 400);
+		panel.gameObject.AddComponent<UIScrollView>();
+		panel.gameObject.AddComponent<UICenterOnChild>();
+		Add<UIGrid>("Grid", panel.transform);
+		return panel;
+	}
+
+	// A page arrow of the scroll view (its level or achievement list is set by the caller).
+	public static UIScrollViewButton Arrow(string name, UIScrollViewButton.UIScrollViewButtonDirection direction, UIPanel view)
+	{
+		UIScrollViewButton arrow = Add<UIScrollViewButton>(name);
+		arrow.gameObject.AddComponent<UIButton>();
+		arrow.gameObject.AddComponent<UISprite>();
+		arrow.direction = direction;
+		arrow.centerOnChild = view.GetComponent<UICenterOnChild>();
+		return arrow;
+	}
+
 	// The player's body as triggers see it: a weightless box tagged PlayerBody, moving at the given velocity.
 	public static Rigidbody2D PlayerBody(Vector2 position, Vector2 velocity)
 	{
@@ -178,12 +201,14 @@ public static class Menu
 	}
 }
 
+// The menu tests' base: after each test the screen size and frame time some tests change are put back.
 public abstract class MenuTest : GameTest, IDisposable
 {
 	public void Dispose()
 	{
 		Screen.width = 1024;
 		Screen.height = 768;
+		Host.frameDeltaTime = 1f / 60f;
 	}
 
 	protected static List<string> Played

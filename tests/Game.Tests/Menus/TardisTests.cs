@@ -38,20 +38,14 @@ public class TardisTests : MenuTest
 	{
 		Menu.Scene("PuzzleSelect", () =>
 		{
-			UIPanel panel = Menu.Add<UIPanel>("ScrollView");
-			panel.clipping = UIDrawCall.Clipping.SoftClip;
-			panel.baseClipRegion = new Vector4(0, 0, 800, 400);
-			panel.gameObject.AddComponent<UIScrollView>();
+			UIPanel panel = Menu.ScrollView("ScrollView", 800);
 			UILevelSelectionScrollView pages = panel.gameObject.AddComponent<UILevelSelectionScrollView>();
 			pages.pages = new UIWidget[0];
 			UITardisChallengesScrollView challenges = panel.gameObject.AddComponent<UITardisChallengesScrollView>();
 			challenges.tardisTrainingButtonPrefab = ButtonPrefab();
 			challenges.levelInformation = Enumerable.Range(1, 11).Select(i => Challenge(i, i == 11 ? "BurnSandBox" : "Junction" + i)).ToArray();
-			UIScrollViewButton arrow = Menu.Add<UIScrollViewButton>("Right");
-			arrow.gameObject.AddComponent<UIButton>();
-			arrow.direction = UIScrollViewButton.UIScrollViewButtonDirection.right;
+			UIScrollViewButton arrow = Menu.Arrow("Right", UIScrollViewButton.UIScrollViewButtonDirection.right, panel);
 			arrow.levelSelection = pages;
-			arrow.centerOnChild = panel.gameObject.AddComponent<UICenterOnChild>();
 			right = arrow.gameObject;
 			description = Menu.Add<UITardisLevelDescriptionContainer>("Description");
 			description.levelTitleLabel = Menu.Label("Title", description.transform);
