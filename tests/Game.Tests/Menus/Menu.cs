@@ -201,7 +201,8 @@ public static class Menu
 	}
 }
 
-// The menu tests' base: after each test the screen size and frame time some tests change are put back.
+// The menu tests' base: after each test the screen size, frame time and frame rate some tests change are put
+// back.
 public abstract class MenuTest : GameTest, IDisposable
 {
 	public void Dispose()
@@ -209,6 +210,7 @@ public abstract class MenuTest : GameTest, IDisposable
 		Screen.width = 1024;
 		Screen.height = 768;
 		Host.frameDeltaTime = 1f / 60f;
+		Application.targetFrameRate = -1;
 	}
 
 	protected static List<string> Played

@@ -32,8 +32,8 @@ public class TardisTests : MenuTest
 	}
 
 	// The PuzzleSelect scene: the 800 x 400 challenges scroll view that builds its pages (none serialized: an empty
-	// array, as the inspector keeps it), the page arrow, the
-	// description of the chosen challenge and the play button with its loading screen.
+	// array, as the inspector keeps it), the page arrow, the description of the chosen challenge and the play
+	// button with its loading screen.
 	void Scene()
 	{
 		Menu.Scene("PuzzleSelect", () =>
