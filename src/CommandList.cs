@@ -32,7 +32,10 @@ public class CommandList
 		ACTION_BUTTON,
 		LOGIC_BUTTON,
 		CONDITION_BUTTON,
-		SAVED_BUTTON
+		SAVED_BUTTON,
+		MY_COMMAND_1,
+		MY_COMMAND_2,
+		MY_COMMAND_3
 	}
 
 	public enum Buttons

@@ -37,13 +37,14 @@ public class Condition : SyntaxElement
 	}
 	
 	/// <summary>
-	/// Children are visited in the same cell row, each one column to the right of the previous.
+	/// Children are visited in the same cell row, each one column to the right of the previous. A
+	/// copy of the list is walked, since a visitor may put a child back in its slot (LoadFunction).
 	/// </summary>
 	public override void Visit(SyntaxElement.Visitor visitor, int x, int y)
 	{
 		visitor(this, x, y, new IAttachedObject[] { nextAttachedObject() });
 		
-		foreach(Condition condition in ifConditions)
+		foreach(Condition condition in ifConditions.ToArray())
 		{
 			condition.Visit(visitor, x, y); 
 			x++;

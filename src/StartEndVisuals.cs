@@ -149,7 +149,7 @@ public class StartEndVisuals: SyntaxVisuals
         GetComponent<UIWidget>().UpdateAnchors();        
         }
 
-	public void UpdateTargetBoxes(SyntaxElement.IAttachedObject[] targets)
+	public override void UpdateTargetBoxes(SyntaxElement.IAttachedObject[] targets)
 		{
 		base.UpdateTargetBoxes(targets); 
 		// Blocks dropped on this marker's target box are re-parented to the root container.
