@@ -35,6 +35,7 @@ public class Dalek : MonoBehaviour
 	public Color greenBallSpecCol;
 	public Color greenPlateCol;
 	public Color greenPlateSpecCol;
+	public Color greenBeltCol;
 	public Color greenBeltSpecCol;
 	public Color blueCol;
 	public Color blueBallCol;

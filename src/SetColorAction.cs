@@ -62,7 +62,7 @@ public class SetColorAction : Action
 			d.plateMaterial.color = d.greenPlateCol;
 			d.plateMaterial.SetColor("_SpecColor", d.greenPlateSpecCol);
 			//Green Belt
-			d.beltMaterial.color = d.greenBallCol;
+			d.beltMaterial.color = d.greenBeltCol;
 			d.beltMaterial.SetColor("_SpecColor", d.greenBeltSpecCol);
 		}
 		if(temp.ToLower() == "blue") {

@@ -12,8 +12,7 @@ public class Touching : Condition {
 	public override bool GetAnswer(GameObject g)
 	{
 		touching = false;
-		// Matches the parameter against the names DalekSpace collected; that object is deactivated
-		// after every check, match or not.
+		// Matches the parameter against the names DalekSpace collected.
 		foreach(string temp in g.GetComponentInChildren<DalekSpace>().casts)
 		{
 			if(check (g, temp))
@@ -21,14 +20,12 @@ public class Touching : Condition {
 				touching = true;
 				if(conditionType == Condition.ConditionType.NOT)
 					touching = !touching;
-				g.GetComponentInChildren<DalekSpace>().gameObject.SetActive(false);
 				return touching;
 			}
 		}
 		
 		if(conditionType == Condition.ConditionType.NOT)
 			touching = !touching;
-		g.GetComponentInChildren<DalekSpace>().gameObject.SetActive(false);
 		return touching;
 	}
 	private bool check(GameObject g, string temp)

@@ -200,9 +200,10 @@ public class PuzzleScene
 		{
 			Set(dalek, m, new Material((Shader)null) { name = m });
 		}
+		int n = 0;
 		foreach (FieldInfo f in typeof(Dalek).GetFields())
 		{
-			if (f.FieldType == typeof(Color)) f.SetValue(dalek, NamedColor(f.Name));
+			if (f.FieldType == typeof(Color)) f.SetValue(dalek, new Color(++n / 64f, 0.5f, 1, 1));
 		}
 		GameObject bulletObject = Child(dalekObject, "BulletControl", typeof(MeshRenderer), typeof(BoxCollider), typeof(BulletControl));
 		bulletObject.transform.localPosition = new Vector3(0, 0.5f, 0.5f);
@@ -533,11 +534,6 @@ public class PuzzleScene
 		return list;
 	}
 
-	static Color NamedColor(string field)
-	{
-		return new Color((field.Length * 37 % 100) / 100f, (field.GetHashCode() & 0xff) / 255f, field[0] / 255f, 1);
-	}
-
 	// ---- the 3D level ----
 
 	// A floor tile (1 x 1, its top just under the Dalek's feet) at the grid cell x, z.
@@ -553,7 +549,15 @@ public class PuzzleScene
 	// Tiles from (0, 0) along +z up to (0, length - 1).
 	public void Row(int length)
 	{
-		for (int z = 1; z < length; z++) Tile(0, z);
+		Floor(0, 0, length - 1);
+	}
+
+	// Tiles on the cells minX..maxX, 0..maxZ.
+	public void Floor(int minX, int maxX, int maxZ)
+	{
+		for (int x = minX; x <= maxX; x++)
+			for (int z = 0; z <= maxZ; z++)
+				if (x != 0 || z != 0) Tile(x, z);
 	}
 
 	// A cube standing on the cell x, z (a wall, a switch...).
@@ -578,6 +582,7 @@ public class PuzzleScene
 		Set(d, "dalekGun", Child(e, "Gun"));
 		Set(d, "dalekManipulator", Child(e, "Manipulator"));
 		Set(d, "win", winning);
+		Child(e, "CenterOfSpin").SetActive(false);
 		GameObject gun = Child(e, "Bullet", typeof(MeshRenderer), typeof(BoxCollider));
 		gun.collider.enabled = false;
 		d.bullet = gun;
@@ -658,13 +663,13 @@ public class PuzzleScene
 	// Presses Play and runs until the run has ended (won or not) and been reset.
 	public void Run(float maxSeconds = 120)
 	{
-		Play(maxSeconds);
+		Play(null, maxSeconds);
 		Finish(maxSeconds);
 	}
 
 	// Presses Play and runs until the last step is over, before the run resets; returns the steps taken, a block
 	// stepped several times in a row once ("Start Move Left Repeat Move End").
-	public string Play(float maxSeconds = 120)
+	public string Play(System.Action eachFrame = null, float maxSeconds = 120)
 	{
 		List<string> steps = new List<string>();
 		SyntaxElement last = null;
@@ -674,6 +679,7 @@ public class PuzzleScene
 			SyntaxElement step = (SyntaxElement)Get(play, "steppable");
 			if (step != null && step != last) steps.Add(Name(step));
 			last = step;
+			if (eachFrame != null) eachFrame();
 			return (bool)Get(play, "ended");
 		}, maxSeconds);
 		if (!ended) throw new TimeoutException("the run did not end: " + string.Join(" ", steps));
