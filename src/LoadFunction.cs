@@ -310,16 +310,15 @@ public class LoadFunction : MonoBehaviour
                     g.GetComponent<ConditionVisuals>().LoadingIn = true;
                     g.GetComponent<ConditionVisuals>().LeftOfOrAnd = true;
                     // For AND and OR, conditions arrive in pairs: the first seen is left of the
-                    // operator and the second is right, after which the counter restarts. With two
-                    // pairs, the counter goes 0 to 1, 1 back to 1, then 1 to 1 again, so only the
-                    // first condition of the whole load counts as a fresh left side.
+                    // operator and the second is right, after which the counter restarts.
                     if (conditionCount == 1)
                     {
 
                         g.GetComponent<ConditionVisuals>().LeftOfOrAnd = false;
                         conditionCount = 0;
                     }
-                    conditionCount++;
+                    else
+                        conditionCount++;
                 }
                 Destroy(g.GetComponent<UIDragDropContainer>());
                 // The attached object is cleared around SetUpCondition and restored afterwards, so

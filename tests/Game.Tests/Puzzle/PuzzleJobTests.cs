@@ -47,7 +47,6 @@ public class PuzzleJobTests : GameTest
 		Assert.NotNull(s.Palette("Move").transform.Find("TutorialHand(Clone)"));
 		GameObject logicGlow = s.Palette("Logic_Button").transform.Find("Glow").gameObject;
 		Assert.True(logicGlow.activeSelf);
-		s.Palette("Logic_Button").GetComponent<UIButton>().onClick.Add(new EventDelegate(s.glow, "StopGlow"));
 		UICamera.Click(s.Palette("Logic_Button"));
 		s.Drop("Move", s.After(s.startPoint));
 		Assert.False(logicGlow.activeSelf);
@@ -218,14 +217,28 @@ public class PuzzleJobTests : GameTest
 	[Fact]
 	public void P7_TheTimelineSnapsAndTheArrowsScrollALongProgram()
 	{
-		PuzzleScene s = PuzzleScene.Build(typeof(Junction4), null, actions);
-		s.timeline.OnClick();
+		GameObject pages = null;
+		PuzzleScene s = PuzzleScene.Build(typeof(Junction4), l => pages = PageButtons(), actions);
+		UICamera.Click(s.timeline.gameObject);
 		Host.Run(0.6f);
 		Assert.Equal(0, s.timeline.transform.localPosition.y);
-		s.timeline.transform.localPosition = new Vector3(0, 330, 0);
-		UICamera.Drag(s.timeline.gameObject, s.timeline.gameObject, new Vector2(0, -10));
+		// Let go where the finger took it, 200 up, the panel snaps to the nearest snap point.
+		UICamera.Press(s.timeline.gameObject, true);
+		UICamera.DragTo(s.timeline.gameObject, new Vector2(0, 10));
+		s.timeline.transform.localPosition = new Vector3(0, 200, 0);
+		UICamera.Press(s.timeline.gameObject, false);
 		Assert.Equal(370, s.timeline.transform.localPosition.y);
 		Assert.Equal(3, s.timeline.snapPoint);
+
+		// Page buttons spring a panel from page to page and hide at either end.
+		GameObject left = GameObject.Find("PageLeft"), right = GameObject.Find("PageRight");
+		UICamera.Click(right);
+		UICamera.Click(right);
+		Host.Run(1);
+		Assert.Equal(new Vector3(-1000, 0, 0), pages.transform.localPosition);
+		Assert.False(right.activeSelf);
+		UICamera.Click(left);
+		Assert.True(right.activeSelf);
 
 		GameObject last = s.startPoint;
 		for (int i = 0; i < 8; i++) last = s.Drop("Shoot", s.After(last));
@@ -246,6 +259,24 @@ public class PuzzleJobTests : GameTest
 		Host.Run(1);
 		Assert.Equal(-384, s.rootScope.transform.localPosition.x);
 		PuzzleScene.NoErrors();
+	}
+
+	static GameObject PageButtons()
+	{
+		GameObject pages = PuzzleScene.Child(null, "Pages", typeof(SpringPanel));
+		pages.GetComponent<SpringPanel>().enabled = false;
+		GameObject left = null, right = null;
+		foreach (string name in new[] { "PageLeft", "PageRight" })
+		{
+			GameObject b = PuzzleScene.Child(null, name, typeof(BoxCollider), typeof(ScrollerButtons));
+			PuzzleScene.Set(b.GetComponent<ScrollerButtons>(), "scrollTargets", new[] { Vector3.zero, new Vector3(-500, 0, 0), new Vector3(-1000, 0, 0) });
+			PuzzleScene.Set(b.GetComponent<ScrollerButtons>(), "scroller", pages.GetComponent<SpringPanel>());
+			PuzzleScene.Set(b.GetComponent<ScrollerButtons>(), "left", name == "PageLeft");
+			if (left == null) left = b; else right = b;
+		}
+		PuzzleScene.Set(left.GetComponent<ScrollerButtons>(), "otherButton", right);
+		PuzzleScene.Set(right.GetComponent<ScrollerButtons>(), "otherButton", left);
+		return pages;
 	}
 
 	[Fact]

@@ -142,4 +142,78 @@ public class PuzzleRuleTests : GameTest
 		s.Finish();
 		P.NoErrors();
 	}
+
+	[Theory]
+	[InlineData("Move", "3", "7", "37")]
+	[InlineData("Move", "0", "0", "0")]
+	[InlineData("Wait", "9", "0", "90")]
+	[InlineData("Repeat", "1", "2", "12")]
+	public void TwoDigitDropDownsGiveTensAndOnes(string block, string tens, string ones, string parameter)
+	{
+		PuzzleScene s = PuzzleScene.Build(typeof(SandBox), null, C.MOVE, C.WAIT, C.REPEAT);
+		GameObject b = s.Drop(block, s.After(s.startPoint));
+		UICamera.Choose(b.transform.Find("DropDownRight").gameObject, "5");
+		UICamera.Choose(b.transform.Find("DropDownLeft").gameObject, tens);
+		UICamera.Choose(b.transform.Find("DropDownRight").gameObject, ones);
+		Assert.Equal(parameter, P.Element(b).Parameter);
+		P.NoErrors();
+	}
+
+	[Fact]
+	public void AnIfWithoutAWholeConditionShowsThePopUpAndEndsTheRun()
+	{
+		PuzzleScene s = PuzzleScene.Build(typeof(SandBox), l => l.Row(3), C.MOVE, C.IF, C.AND, C.FACING);
+		GameObject iff = s.Drop("If", s.After(s.startPoint));
+		s.Drop("Move", s.After(iff));
+		Assert.Equal("Start If", s.Play());
+		Assert.True(s.incorrectPopUp.activeSelf);
+		s.Finish();
+		s.incorrectPopUp.SetActive(false);
+
+		s.Drop("Facing", iff);
+		s.Drop("And", iff);
+		Assert.Equal("Start If[Facing:Enemy AND ](|) Move(1) End", s.Program());
+		Assert.Equal("Start If", s.Play());
+		Assert.True(s.incorrectPopUp.activeSelf);
+		s.Finish();
+		P.NoErrors();
+	}
+
+	[Fact]
+	public void ASavedProgramLoadsBackWithEveryBlockAndCondition()
+	{
+		PuzzleScene s = PuzzleScene.Build(typeof(SandBox), null, C.MOVE, C.COLOR, C.IF, C.REPEAT, C.AND, C.OR, C.NOT, C.FACING, C.NEXTTO, C.TOUCHING, C.THREAT);
+		GameObject first = s.Drop("If", s.After(s.startPoint));
+		s.Drop("Facing", first);
+		s.Drop("And", first);
+		s.DropAt("NextTo", first, 200);
+		GameObject second = s.Drop("If", s.After(first));
+		s.Drop("Touching", second);
+		s.Drop("Or", second);
+		s.DropAt("Threat", second, 200);
+		s.Drop("Not", second);
+		GameObject move = s.Drop("Move", s.Box(((IfCommand)P.Element(second)).noBranch, TargetBox.AddType.StartOfScope));
+		s.Drop("Repeat", move);
+		GameObject color = s.Drop("Color", s.After(second));
+		UICamera.Choose(color.transform.Find("DropDown").gameObject, "Red");
+		string program = s.Program();
+		Assert.Equal("Start If[Facing:Enemy AND NextTo:red](|) If[Touching:Wall OR NOT Threat:True](|Repeat(1){Move(1)}) SetColor(Red) End", program);
+
+		s.ui.GetComponent<SaveFunction>().SaveCommandsToPlayerPref("program");
+		UICamera.Press(s.trashCan, true);
+		UICamera.Click(s.clearAllPopUp.transform.Find("YesButton").gameObject);
+		Host.Step();
+		Assert.Equal("Start End", s.Program());
+		s.rootScope.GetComponent<LoadFunction>().LoadInFunctionFromPref("program");
+		Host.Step();
+		Assert.Equal(program, s.Program());
+		s.root.syntaxElement.Visit((e, x, y, c) =>
+		{
+			if (e.NameOfObject == null) return;
+			Assert.True(e.attachedObject != null, e.NameOfObject + " has no block");
+			if (e is Condition) Assert.Equal("If(Clone)", ((SyntaxVisuals)e.attachedObject).transform.parent.name);
+		}, 0, 0);
+		Assert.Equal("red", s.rootScope.transform.Find("If(Clone)/NextTo(Clone)/DropDown").GetComponent<UIPopupList>().value);
+		P.NoErrors();
+	}
 }

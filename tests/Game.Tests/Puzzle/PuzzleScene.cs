@@ -4,15 +4,19 @@ using System.Reflection;
 using System.Text;
 using UnityEngine;
 
-// The coding puzzle's scene, built for tests with what its scripts look up by name, tag and inspector field:
-// the UI (palette blocks under PalettePanel, CommandUnlocking and CommandList, the timeline with RootScope and its
-// Start/End markers, Play, Stop, fast-forward, pause, the bin with its clear-all pop-up, the My Command pop-ups,
-// the opening and winning pop-ups) at y 5000, above a 3D floor with the Dalek (tag Player) at the origin facing +z.
-//   PuzzleScene s = PuzzleScene.Build(typeof(Junction2), level => ..., CommandList.commands.MOVE, ...);
-// builds it (the level callback adds the level's own objects inside the build: Tile, Prop, EnemyDalek) and runs
-// the first frames (PlayButton.Start unlocks the commands). Then: s.Drop("Move", s.Box(...)) drags a palette block
-// onto a drop target and returns the placed block; s.Run() presses Play and runs until the run is over;
-// s.Program() prints the tree ("Move(2) If[Facing:wall](Shoot|Turn) ..."); Set/Get reach inspector fields.
+// The coding puzzle's scene for tests, with what its scripts look up by name, tag and inspector field: the UI at
+// y 5000 (palette blocks under PalettePanel, CommandUnlocking and CommandList, the timeline with RootScope and its
+// Start/End markers, Play, Stop, FastForward, pause, HintButton, the bin and its clear-all pop-up, My Command
+// pop-ups, PulseCommand, the opening pop-up with its LoadFunction, the winning pop-up, LevelSpecificData and
+// PuzzleUIInformation; IncorrectConditionPopUp and Skip (NoCommandDemo) start inactive) above a 3D floor with the
+// Dalek (tag Player, BulletControl, Dalek_01Space, HoverEffect) on the cell (0, 0) facing +z, and "Winning".
+//   PuzzleScene s = PuzzleScene.Build(typeof(Junction4), level => level.Row(3), CommandList.commands.MOVE, ...);
+// builds it with the level's Winning type and the commands it unlocks (a category button is added if none is
+// given); the level callback runs inside the build (Tile, Row, Floor, Prop, EnemyDalek, Child, Set) and the first
+// frames run PlayButton.Start. Then Drop/DropAt/Drag move blocks as a finger does onto a target (Box, After, a
+// block, trashCan, scene3D); Load puts a program made with Move/Turn/If/Repeat/Function/Leaf/Named on the
+// timeline through the XML writer and LoadFunction; Play presses Play and returns the steps taken, stopping
+// before the run resets (Finish runs on); Pose, Program and NoErrors tell what came out.
 public class PuzzleScene
 {
 	public GameObject ui, rootScope, startPoint, endPoint, playButton, stopButton, fastForward, pauseButton, continueButton,
@@ -28,7 +32,7 @@ public class PuzzleScene
 	public readonly Dictionary<string, GameObject> palette = new Dictionary<string, GameObject>();
 
 	static readonly string[] digits = { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9" };
-	public static readonly string[] facingItems = { "Enemy", "Wall", "Edge", "Switch" };
+	static readonly string[] facingItems = { "Enemy", "Wall", "Edge", "Switch" };
 
 	public static PuzzleScene Build(Type winningType, Action<PuzzleScene> level, params CommandList.commands[] unlock)
 	{
@@ -133,6 +137,9 @@ public class PuzzleScene
 		Child(Child(openingPopUp, "Reward"), "Label", typeof(UILabel));
 		MakeLevelData();
 
+		GameObject pulse = Child(ui, "PulseCommand", typeof(NewCommandsGlow));
+		glow = pulse.GetComponent<NewCommandsGlow>();
+		Set(glow, "commandsToUnlock", new List<CommandList.commands>());
 		// The palette: each block is an inactive scene object, unlocked by CommandUnlocking and cloned on drag.
 		GameObject palettePanel = Child(ui, "PalettePanel", typeof(UIPanel));
 		commandTray = Child(palettePanel, "Command Tray", typeof(UI2DSprite));
@@ -173,9 +180,6 @@ public class PuzzleScene
 			if (b.GetComponent<CommandButtonAnimations>() != null) Set(b.GetComponent<CommandButtonAnimations>(), "commandButtons", Buttons(buttons));
 		}
 		MakeSaveArea(functions.ToArray(), panel);
-		GameObject pulse = Child(ui, "PulseCommand", typeof(NewCommandsGlow));
-		glow = pulse.GetComponent<NewCommandsGlow>();
-		Set(glow, "commandsToUnlock", new List<CommandList.commands>());
 		GameObject hand = Child(ui, "TutorialHand", typeof(UI2DSprite), typeof(TweenAlpha));
 		hand.transform.localPosition = new Vector3(0, -3000, 0);
 		Set(openingPopUp.GetComponentInChildren<PopUpCloseButton>(), "tutorialHand", hand);
@@ -522,6 +526,7 @@ public class PuzzleScene
 		Child(b, "Glow", typeof(UI2DSprite)).SetActive(false);
 		b.GetComponent<UIButton>().onClick.Add(new EventDelegate(b.GetComponent<CommandTray>(), "ChangeSize"));
 		b.GetComponent<UIButton>().onClick.Add(new EventDelegate(cba, "MoveButton"));
+		b.GetComponent<UIButton>().onClick.Add(new EventDelegate(glow, "StopGlow"));
 		Child(Child(b, "ToolTip"), "Pointer");
 		b.SetActive(false);
 		palette[name] = b;
@@ -653,18 +658,6 @@ public class PuzzleScene
 	public static SyntaxElement Element(GameObject block)
 	{
 		return block.GetComponent<SyntaxVisuals>().syntaxElement;
-	}
-
-	public ScopeBlock Program0
-	{
-		get { return (ScopeBlock)root.syntaxElement; }
-	}
-
-	// Presses Play and runs until the run has ended (won or not) and been reset.
-	public void Run(float maxSeconds = 120)
-	{
-		Play(null, maxSeconds);
-		Finish(maxSeconds);
 	}
 
 	// Presses Play and runs until the last step is over, before the run resets; returns the steps taken, a block
