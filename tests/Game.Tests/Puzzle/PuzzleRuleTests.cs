@@ -216,4 +216,24 @@ public class PuzzleRuleTests : GameTest
 		Assert.Equal("red", s.rootScope.transform.Find("If(Clone)/NextTo(Clone)/DropDown").GetComponent<UIPopupList>().value);
 		P.NoErrors();
 	}
+
+	public static IEnumerable<object[]> StoredPrograms()
+	{
+		foreach (string folder in new[] { "PuzzleJunctionPartials", "PuzzleJunctionAnswers" })
+			foreach (string file in System.IO.Directory.GetFiles(System.IO.Path.Combine(Resources.folder, folder)))
+				yield return new object[] { folder + "/" + System.IO.Path.GetFileNameWithoutExtension(file) };
+	}
+
+	[Theory]
+	[MemberData(nameof(StoredPrograms))]
+	public void EveryStoredProgramLoadsWithItsBlocksBetweenStartAndEnd(string path)
+	{
+		PuzzleScene s = PuzzleScene.Build(typeof(SandBox), null, C.MOVE);
+		s.rootScope.GetComponent<LoadFunction>().LoadInFunction(path);
+		Host.Step();
+		Assert.StartsWith("Start ", s.Program());
+		Assert.EndsWith(" End", s.Program());
+		s.root.syntaxElement.Visit((e, x, y, c) => Assert.True(e.NameOfObject == null || e.attachedObject != null, e.NameOfObject), 0, 0);
+		P.NoErrors();
+	}
 }
