@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// A condition that doors, platforms and enemy awareness poll. On its own it is a trigger volume that holds
-/// while the player is inside it; subclasses set triggering themselves.
+/// while the player or a boulder is inside it; subclasses set triggering themselves.
 /// </summary>
 public class PlatformCondition : MonoBehaviour
 {
@@ -36,7 +36,7 @@ public class PlatformCondition : MonoBehaviour
 
 	private void OnTriggerEnter2D( Collider2D _other )
 	{
-		if( ( _other.gameObject.CompareTag( "Player" ) || _other.gameObject.CompareTag( "PlayerBody" ) ) && !m_Inside.Contains( _other ) )
+		if( ( _other.gameObject.CompareTag( "Player" ) || _other.gameObject.CompareTag( "PlayerBody" ) || _other.GetComponent<Boulder>() != null ) && !m_Inside.Contains( _other ) )
 		{
 			m_Inside.Add( _other );
 			triggering = true;

@@ -5,7 +5,8 @@
 // - Each fixed step a non-kinematic body takes gravity * gravityScale and its forces / mass into its velocity and
 //   moves by it; then it is pushed out of the solid colliders of other bodies and of static colliders along the
 //   shallower axis of the two axis-aligned boxes, losing the velocity that went into the contact and some sliding
-//   velocity to friction. Joints are not simulated: a body inside another body's hierarchy moves with it, and
+//   velocity to friction; two bodies that meet share their velocity along the contact by mass, so a pushed body
+//   moves on with its pusher. Joints are not simulated: a body inside another body's hierarchy moves with it, and
 //   colliders of one such group never touch each other.
 // - After the step every pair of overlapping colliders where at least one side has a body (kinematic too) gets
 //   OnTriggerEnter2D/Stay2D/Exit2D (argument: the other collider) when either is a trigger, else
@@ -198,12 +199,12 @@ namespace UnityEngine
 					if (otherBody != null) share = body.mass + otherBody.mass > 0f ? otherBody.mass / (body.mass + otherBody.mass) : 0.5f;
 					float friction = Friction(mine.collider, other.collider);
 					Move(body, normal * (depth * share), shapes);
-					Stop(body, normal, friction);
 					if (otherBody != null)
 					{
 						Move(otherBody, normal * -(depth * (1f - share)), shapes);
-						Stop(otherBody, -normal, friction);
+						Meet(body, otherBody, normal, share, friction);
 					}
+					else Stop(body, normal, friction);
 				}
 				if (!pushed) break;
 			}
@@ -236,6 +237,23 @@ namespace UnityEngine
 			float slowed = Math.Min(Math.Abs(slide), friction * -into);
 			v -= tangent * (Math.Sign(slide) * slowed);
 			body.velocity = v;
+		}
+
+		// Two bodies meeting go on together along the contact: the velocities into it become their common one,
+		// weighted by mass (an inelastic collision), so a pushed body moves with its pusher; friction takes off up
+		// to friction times the closing speed from their sliding past each other, shared the same way.
+		static void Meet(Rigidbody2D a, Rigidbody2D b, Vector2 normal, float shareA, float friction)
+		{
+			float va = Vector2.Dot(a.velocity, normal), vb = Vector2.Dot(b.velocity, normal);
+			if (va >= vb) return;
+			float common = va * (1f - shareA) + vb * shareA;
+			a.velocity += normal * (common - va);
+			b.velocity += normal * (common - vb);
+			Vector2 tangent = new Vector2(-normal.y, normal.x);
+			float slide = Vector2.Dot(a.velocity - b.velocity, tangent);
+			float slowed = Math.Sign(slide) * Math.Min(Math.Abs(slide), friction * (vb - va));
+			a.velocity -= tangent * (slowed * shareA);
+			b.velocity += tangent * (slowed * (1f - shareA));
 		}
 
 		// Mixed as the square root of the product, each side's material or Unity's default.

@@ -12,7 +12,8 @@ using UnityEngine;
 //   under "DalekRoot", a "Body" child tagged PlayerBody, a "Gun" bone under the flip node), then the builder's level.
 // - Level pieces: Ground(x, top, width), Box(...) on any layer, Volume<T>(x, bottom, w, h) (a trigger with T),
 //   Checkpoint, Collectible, TouchControls (buttons for UICamera.Press), Enemy(x, y[, prefab]) returning a Rig to
-//   give AwarenessBox / Awareness<T> and Patrol / ChaseAndShoot / PatrolAndShoot.
+//   give AwarenessBox / Awareness<T> and Patrol / ChaseAndShoot / PatrolAndShoot. Follow() makes the camera
+//   follow the Dalek.
 // - Set(obj, "m_Field", v) / Get set and read inspector fields (private too); Hold(key, s) feeds a key for s seconds;
 //   FireEnemyShot(from, to); Live("Name") lists live objects by name prefix; Clip(name) names a sound, so
 //   AudioSource.played shows it; Counter("m_...") reads an achievement counter.
@@ -125,6 +126,12 @@ public sealed class PlatformerScene
 		{
 			target.SendMessage("Set" + message + (pressed ? "Down" : "Up"));
 		}
+	}
+
+	// The main camera follows the Dalek (PlatformerCamera, zoom 10 to 20).
+	public PlatformerCamera Follow()
+	{
+		return Set(camera.gameObject.AddComponent<PlatformerCamera>(), "m_Target", control);
 	}
 
 	// ---- enemies ----
