@@ -31,6 +31,7 @@ public class FixedCameraTrigger : MonoBehaviour {
 	{
 		if (other.gameObject.CompareTag("Player"))
 		{
+			fixedMode = false;
 			ExitFixedMode();
 		}
 

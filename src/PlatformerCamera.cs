@@ -255,8 +255,8 @@ public class PlatformerCamera : MonoBehaviour {
 
         m_Mode = CameraMode.Fixed;
 
-        // Compares against the full rect height; the rect only ever grows for a wider fixed zoom.
-        if (_zoom > m_MaxRect.size.y)
+        // The rect only ever grows, when a fixed zoom shows more than it holds.
+        if (_zoom * 2 > m_MaxRect.size.y)
         {
             Camera camera = this.gameObject.camera;
             m_MaxRect.size = new Vector2(camera.aspect * _zoom, _zoom) * 2;
@@ -269,7 +269,7 @@ public class PlatformerCamera : MonoBehaviour {
 
         m_Mode = CameraMode.FixedZoom;
 
-        if (_zoom > m_MaxRect.size.y)
+        if (_zoom * 2 > m_MaxRect.size.y)
         {
             Camera camera = this.gameObject.camera;
             m_MaxRect.size = new Vector2(camera.aspect * _zoom, _zoom) * 2;

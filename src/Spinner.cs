@@ -9,12 +9,11 @@ public class Spinner : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Turns about Y at 30 degrees per second since level load, wrapped at 360, which is one full
-	/// turn every 12 seconds.
+	/// Turns about Y at rotationSpeed degrees per second since level load, wrapped at 360.
 	/// </summary>
 	private void Update()
 	{
-		transform.localRotation = Quaternion.Euler(0f, Time.timeSinceLevelLoad * 30f % 360, 0f);	
+		transform.localRotation = Quaternion.Euler(0f, Time.timeSinceLevelLoad * rotationSpeed % 360, 0f);	
 
 	}
 
