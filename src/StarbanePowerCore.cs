@@ -111,7 +111,7 @@ public class StarbanePowerCore : MonoBehaviour
 			explosionTime += Time.deltaTime;
 			
 			// Rays fade in from 0 to full alpha over 0.5 seconds.
-			float alphaTop = Mathf.Clamp( m_topRays.color.a+(Time.deltaTime/0.5f)*1, 0, 255);
+			float alphaTop = Mathf.Clamp( m_topRays.color.a+(Time.deltaTime/0.5f)*1, 0, 1);
 			m_topRays.color = new Color(	m_topRays.color.r,
 			                            	m_topRays.color.g,
 			                            	m_topRays.color.b,
