@@ -14,6 +14,7 @@ public class SubtitleController : MonoBehaviour
 
 	public void ParseFile ()
 	{
+		entries.Clear ();
 		TextAsset subFile = (TextAsset)Resources.Load ("Subtitles/" + filename);
 		if (subFile != null) {
 			// Splitting on both CR and LF yields empty lines for CRLF, which the trim check drops.
@@ -25,8 +26,6 @@ public class SubtitleController : MonoBehaviour
 					// Tab-separated: column 0 is the time in seconds, column 2 the text; column 1
 					// is ignored. float.Parse throws on a bad time.
 					if (parts.Length >= 3) {
-						// Entries accumulate; Awake and CutsceneController both call this, so each
-						// line can be added twice.
 						entries.Add (new Entry (float.Parse (parts [0]), parts [2]));
 					}
 				}

@@ -1,8 +1,8 @@
 // Stand-in for the Easy Movie Texture video player (MediaPlayerCtrl): no file is opened, decoded, shown or
 // heard. Load(name), or Start with m_strFileName set in the inspector, "plays" the video when m_bAutoPlay is
-// on: isPlaying is true from then on, and the played time advances by the real frame time (Time.timeScale
-// does not slow a video) until the video's length, when it stops (isPlaying false) or, with m_bLoop, starts
-// over. Stop ends it at once. GetVideoTexture answers a blank Texture2D named like the file; the volume is
+// on: isPlaying is true from the next frame on (a player opens the file first), and the played time advances
+// by the real frame time (Time.timeScale does not slow a video) until the video's length, when it stops
+// (isPlaying false) or, with m_bLoop, starts over. Stop ends it at once. GetVideoTexture answers a blank Texture2D named like the file; the volume is
 // only stored.
 // Stand-in only: defaultVideoLength (5 s) is the length of every video, SetVideoLength(fileName, seconds)
 // sets one video's length (fileName as given to Load or m_strFileName); both go back to the default on
@@ -42,7 +42,7 @@ public class MediaPlayerCtrl : MonoBehaviour
 
 	public bool isPlaying
 	{
-		get { return m_Playing; }
+		get { return m_Playing && Time.frameCount != m_StartFrame; }
 	}
 
 	public float volume

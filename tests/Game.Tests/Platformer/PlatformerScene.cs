@@ -41,15 +41,21 @@ public sealed class PlatformerScene
 		Host.Build(() =>
 		{
 			s.MakeCamera();
-			GameObject gapi = new GameObject("GAPI");
-			gapi.AddComponent<GAPI.EvreNex>().enabled = false;
-			gapi.AddComponent<GAPI_Center>();
+			Gapi();
 			s.playerShot = Shot("PlayerProjectile");
 			s.enemyShot = Shot("EnemyProjectile");
 			s.MakeDalek(dalekX, dalekY);
 			if (level != null) level(s);
 		});
 		return s;
+	}
+
+	// The online service object, offline: its EvreNex is there but switched off.
+	public static GAPI_Center Gapi()
+	{
+		GameObject gapi = new GameObject("GAPI");
+		gapi.AddComponent<GAPI.EvreNex>().enabled = false;
+		return gapi.AddComponent<GAPI_Center>();
 	}
 
 	// ---- the level ----
