@@ -156,7 +156,7 @@ public class DalekControl : MonoBehaviour
             SMAnimController anim = GetComponent<SMAnimController>();
 
             anim.SetIdleAnim( "Damaged_Idle" );
-            anim.SetMoveAnim( "Dmaged_Moving" );
+            anim.SetMoveAnim( "Damaged_Moving" );
 
             anim.SetInvalid();
         }
