@@ -26,6 +26,8 @@ namespace UnityEngine
 
 		public override bool Equals(object other)
 		{
+			// Itself, destroyed or not, so a list still finds a destroyed object to remove it.
+			if (ReferenceEquals(this, other)) return true;
 			Object o = other as Object;
 			if (o == null && other != null) return false;
 			return this == o;
