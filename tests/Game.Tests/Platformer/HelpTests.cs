@@ -93,11 +93,9 @@ public class HelpTests : GameTest
 	[Fact]
 	public void AHelpZoneShowsItsHintOnceALife()
 	{
-		Panel p = null;
 		PlatformerScene s = PlatformerScene.Build(l =>
 		{
-			l.Ground(0f, 0f, 200f);
-			p = HelpPanel();
+			HelpPanel();
 			Trigger(l, 6f, "Press space to stun", "tutorial_icon_spacebar", 0f);
 		});
 		List<string> shown = new List<string>();

@@ -138,7 +138,9 @@ public class MechanismTests : GameTest
 			go.GetComponent<Collider2D>().sharedMaterial = new PhysicsMaterial2D { friction = 1f };
 			boulder = go.AddComponent<Boulder>();
 			boulder.pushingSound = PlatformerScene.Clip("pushing");
+			boulder.landInGooSound = PlatformerScene.Clip("goo");
 			plate = l.Volume<PlatformCondition>(16f, 0f, 12f, 1f);
+			PlatformerScene.Box("GoopHazard", 0, 16f, 1f, 12f, 1f, true);
 			door = Door(30f, plate);
 		});
 		Host.Run(0.2f);
@@ -147,6 +149,8 @@ public class MechanismTests : GameTest
 		Input.SetKey(KeyCode.RightArrow, false);
 		Assert.True(s.DalekPosition.x < 8f);
 		Assert.Contains("pushing", AudioSource.played);
+		Host.Step();
+		Assert.Contains("goo", AudioSource.played);
 		Assert.True(Host.RunUntil(() => Y(door) > 8.5f, 2f));
 		Messenger.Broadcast("RESET");
 		Assert.Equal(new Vector3(4f, 1f, 0f), boulder.transform.position);

@@ -147,23 +147,19 @@ public class SceneryTests : GameTest
 			PlatformerScene.Set(vignette, "m_LayerList", new[] { layer });
 			PlatformerScene.Set(vignette, "m_GameLayer", stage);
 		});
-		Transform cam = s.camera.transform;
 		Host.Step();
 		Assert.Equal(new Vector3(26.67f, 20f, 1f).ToString(), layer.transform.localScale.ToString());
-		Assert.Equal(39.0625f, s.fade.transform.localScale.y, 3);
-		Assert.Equal(0.5f, layer.color.a);
-		cam.position = new Vector3(50f, 0f, -10f);
-		s.camera.orthographicSize = 20f;
-		Host.Step();
-		Assert.Equal(0.4f, layer.color.a, 3);
-		Assert.Equal(40f, layer.transform.localScale.y);
-		Assert.Equal(78.125f, s.fade.transform.localScale.y, 3);
-		cam.position = new Vector3(0f, 0f, -10f);
-		s.camera.orthographicSize = 10f;
-		Host.Step();
-		Assert.Equal(0.4f, layer.color.a, 3);
-		Assert.Equal(20f, layer.transform.localScale.y);
-		Assert.Equal(78.125f, s.fade.transform.localScale.y, 3);
+		// Camera x and zoom -> the layer's alpha and height, the fade's height.
+		float[][] views = { new[] { 0f, 10f, 0.5f, 20f, 39.0625f }, new[] { 50f, 20f, 0.4f, 40f, 78.125f }, new[] { 0f, 10f, 0.4f, 20f, 78.125f } };
+		foreach (float[] view in views)
+		{
+			s.camera.transform.position = new Vector3(view[0], 0f, -10f);
+			s.camera.orthographicSize = view[1];
+			Host.Step();
+			Assert.Equal(view[2], layer.color.a, 3);
+			Assert.Equal(view[3], layer.transform.localScale.y, 3);
+			Assert.Equal(view[4], s.fade.transform.localScale.y, 3);
+		}
 	}
 
 	// A sprite in a tint volume eases to the tinted colour (its alpha kept) and back when it leaves.
