@@ -582,7 +582,7 @@ public class PlayButton : MonoBehaviour
 
             // Early end of the run: Junction7 once the bullet count reaches 5, or Junction10 and
             // Junction11 once the level checks as won.
-            if (levelChecker != null && (target.GetComponentInChildren<BulletControl>().bulletCount == 5 && levelChecker.GetComponent<Winning>() is Junction7 || (levelChecker.GetComponent<Winning>() is Junction11 || levelChecker.GetComponent<Winning>() is Junction10) && levelChecker.GetComponent<Winning>().CheckLevelWon(winningPopUp)))
+            if (levelChecker != null && (target.GetComponentInChildren<BulletControl>().bulletCount == 5 && levelChecker.GetComponent<Winning>() is Junction7 || (levelChecker.GetComponent<Winning>() is Junction11 || levelChecker.GetComponent<Winning>() is Junction10) && levelChecker.GetComponent<Winning>().CheckWinningCondition()))
             {
                 break;
             }

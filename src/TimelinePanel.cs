@@ -166,11 +166,11 @@ public class TimelinePanel : MonoBehaviour {
 
 		if(resetPanel)
 		{
-			if(transform.localPosition.y > snapPositions[previousSnapPoint])
+			if(transform.localPosition.y > snapPositions[previousSnapPoint] && elapsedTime < 1)
 				
 			{
-				// This loop runs in a single frame, so it is not animated over time.
-				while (elapsedTime < 1)
+				// One step a frame, over a second; then the else below lands it on the snap.
+				if (elapsedTime < 1)
 				{
 					transform.localPosition = Vector3.Lerp(startPosTimeLine, new Vector3(transform.localPosition.x, snapPositions[previousSnapPoint] , transform.localPosition.z), (elapsedTime / 1));
 					elapsedTime += Time.deltaTime ;

@@ -21,7 +21,7 @@ public class PuzzleScene
 {
 	public GameObject ui, rootScope, startPoint, endPoint, playButton, stopButton, fastForward, pauseButton, continueButton,
 		trashCan, clearAllPopUp, scene3D, incorrectPopUp, winningPopUp, openingPopUp, saveButton, savePopUp, saveInfoPopUp,
-		commandTray, dalekObject, leftArrow, rightArrow, prefabs;
+		commandTray, dalekObject, leftArrow, rightArrow, prefabs, tardis, solvePopUp, backButton, returnButton;
 	public RootSyntaxContainer root;
 	public PlayButton play;
 	public TimelinePanel timeline;
@@ -50,6 +50,7 @@ public class PuzzleScene
 		ui = Child(null, "UI Root", typeof(UIRoot), typeof(UIPanel), typeof(SaveFunction));
 		ui.layer = prefabs.layer = 5;
 		ui.transform.position = new Vector3(0, 5000, 0);
+		tardis = Child(ui, "Tardis", typeof(UISprite), typeof(TweenAlpha));
 
 		// The timeline: the tween holder tagged TimeLinePanel, the panel, RootScope and its markers.
 		GameObject holder = Child(ui, "TimeLine", typeof(UIPanel), typeof(TweenAlpha), typeof(TweenPosition));
@@ -85,7 +86,7 @@ public class PuzzleScene
 		pauseButton = PauseButton("PauseButton", "SetTimeScale0", settings, quit);
 		continueButton = PauseButton("ContinueButtonPauseContainer", "SetTimeScale1", settings, quit);
 		GameObject dragger = Child(ui, "Dragger", typeof(UIWidget));
-		GameObject hint = Child(ui, "HintButton", typeof(UIWidget), typeof(UIButton), typeof(BoxCollider), typeof(HintButton));
+		GameObject hint = Child(ui, "HintButton", typeof(UI2DSprite), typeof(UIButton), typeof(BoxCollider), typeof(HintButton));
 		Set(hint.GetComponent<HintButton>(), "playButton", play);
 		Set(hint.GetComponent<HintButton>(), "timeLine", timeline);
 		hint.GetComponent<UIWidget>().rightAnchor.target = Child(ui, "RightEdge", typeof(UIWidget)).transform;
@@ -231,7 +232,7 @@ public class PuzzleScene
 		Set(pb, "commandTray", commandTray);
 		Set(pb, "timeLine", panel);
 		Set(pb, "timeLineGlow", Child(ui, "TimeLineGlow"));
-		Set(pb, "tardis", Child(ui, "Tardis"));
+		Set(pb, "tardis", tardis);
 		Set(pb, "winningPopUp", winningPopUp);
 		Set(pb, "fastForward", fastForward);
 		Set(pb, "inputBlocker", Child(ui, "InputBlocker", typeof(BoxCollider)).GetComponent<BoxCollider>());
@@ -246,8 +247,64 @@ public class PuzzleScene
 		table.SetActive(false);
 		Set(pb, "dalekTable", table);
 		Set(skip.GetComponent<NoCommandDemo>(), "commandTray", commandTray);
+		MakeHelp(hint, skip, commandList);
 
 		if (level != null) level(this);
+	}
+
+	// The Tardis speech box, the hint button's two hints and its solve pop-up (the CorrectInstructionDemo on the
+	// button loads the answer, Yes and No on the pop-up), the back-to-menu button (inactive) and the
+	// return-to-platform button with its Yes/No pop-up.
+	void MakeHelp(GameObject hint, GameObject skip, GameObject commandList)
+	{
+		Child(tardis, "HologramHead", typeof(UISprite));
+		Child(tardis, "Label", typeof(UILabel), typeof(TweenAlpha));
+		tardis.GetComponent<UIWidget>().alpha = 0;
+		HintButton hb = hint.GetComponent<HintButton>();
+		Set(hb, "hints", new List<string> { "Move to the rocket", "Turn at the wall" });
+		Set(hb, "defaultSprite", new Sprite("hint", 80, 80));
+		Set(hb, "tardis", tardis);
+		Set(hb, "skipDalekdemoButton", skip);
+		backButton = Child(ui, "BackToMenu", typeof(UIWidget));
+		Child(backButton, "ReturnToMainMenuPopUp");
+		backButton.SetActive(false);
+		Set(hb, "backButton", backButton);
+		solvePopUp = Child(hint, "SolvePopUp", typeof(UI2DSprite));
+		Child(solvePopUp, "Pointer", typeof(UI2DSprite));
+		CorrectInstructionDemo solve = Demo(hint);
+		Set(solve, "popUp", solvePopUp);
+		Set(hint.AddComponent<LoadFunction>(), "rootScope", rootScope);
+		Set(hint.GetComponent<LoadFunction>(), "cU", commandList.GetComponent<CommandUnlocking>());
+		foreach (string answer in new[] { "YesButton", "NoButton" })
+		{
+			Set(Demo(Child(solvePopUp, answer, typeof(UI2DSprite), typeof(BoxCollider))), "buttons", new[] { playButton });
+		}
+		solvePopUp.SetActive(false);
+		Set(hb, "solvePopUp", solvePopUp);
+
+		returnButton = Child(ui, "ReturnToPlat", typeof(UI2DSprite), typeof(BoxCollider), typeof(UIButton), typeof(TweenAlpha), typeof(ReturnToPlatform));
+		returnButton.GetComponent<UI2DSprite>().sprite2D = new Sprite("return", 80, 80);
+		GameObject confirm = Child(returnButton, "ReturnPopUp");
+		foreach (GameObject b in new[] { returnButton, Child(confirm, "YesButton", typeof(BoxCollider), typeof(ReturnToPlatform)), Child(confirm, "NoButton", typeof(BoxCollider), typeof(ReturnToPlatform)) })
+		{
+			Set(b.GetComponent<ReturnToPlatform>(), "popUp", confirm);
+			Set(b.GetComponent<ReturnToPlatform>(), "mainButton", returnButton);
+			Set(b.GetComponent<ReturnToPlatform>(), "pressedSprite", new Sprite("returnPressed", 80, 80));
+		}
+		confirm.SetActive(false);
+		Set(hb, "returnToPlatformerButton", returnButton);
+		PopUpCloseButton close = openingPopUp.GetComponentInChildren<PopUpCloseButton>();
+		Set(close, "hB", hb);
+		Set(close, "returnToPlat", returnButton);
+	}
+
+	CorrectInstructionDemo Demo(GameObject button)
+	{
+		CorrectInstructionDemo d = button.AddComponent<CorrectInstructionDemo>();
+		Set(d, "pb", play);
+		Set(d, "rsc", root);
+		Set(d, "buttons", new GameObject[0]);
+		return d;
 	}
 
 	GameObject Marker(GameObject ends, string name, bool start, float x)

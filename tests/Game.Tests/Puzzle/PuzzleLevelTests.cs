@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+using C = CommandList.commands;
+using P = PuzzleScene;
+
+// Jobs P11-P18: the puzzle levels, their set-up, hints, demos and tutorials, the sandboxes, the 3D enemies and the
+// hand-over back to the platformer, each driven from the button, hook or frame that starts it.
+public class PuzzleLevelTests : GameTest
+{
+	static SyntaxElement Act<T>(string name, string parameter = null) where T : SyntaxElement, new()
+	{
+		return P.Named(new T(), name, parameter);
+	}
+
+	static SyntaxElement[] Do(params SyntaxElement[] blocks)
+	{
+		return blocks;
+	}
+
+	static readonly Dictionary<string, Func<SyntaxElement[]>> wrong = new Dictionary<string, Func<SyntaxElement[]>>
+	{
+		{ "Junction1", () => Do(Act<SetColorAction>("Color", "Red"), Act<WaitAction>("Wait", "1")) },
+		{ "Junction2", () => Do(P.Move(1), P.Turn(-90), Act<WaitAction>("Wait", "3")) },
+		{ "Junction3", () => Do(P.Move(5), P.Turn(-90), P.Move(2)) },
+		{ "Junction4", () => Do(P.Move(6), P.Turn(-90), P.Move(6)) },
+		{ "Junction5", () => Do(P.Repeat("4", P.Move(2)), P.Turn(-90), P.Move(1)) },
+		{ "Junction6", () => Do(P.Move(2), P.Turn(90), P.Repeat("5", Act<BurnAction>("Burn"), P.Move(2))) },
+		{ "Junction7", () => Do(P.Repeat("100", Act<ShootAction>("Shoot"))) },
+		{ "Junction8", () => Do(P.Repeat("10", P.Move(1), P.Turn(-90), P.If(P.Leaf("Facing", "Switch"), new[] { Act<ShootAction>("Shoot") }), P.Turn(90))) },
+		{ "Junction9", () => Do(P.Move(2), P.Turn(90), P.Move(3)) },
+		{ "Junction10", () => Do(P.Move(3)) },
+		{ "Junction11", () => Do(P.Move(3), P.Turn(-90), P.Move(2)) },
+		{ "SandBox", () => Do(P.Move(1)) },
+		{ "BurnSandBox", () => Do(P.Move(1)) },
+	};
+
+	static PuzzleScene Level(string name)
+	{
+		Action<PuzzleScene> level = PuzzleLevels.Level(name) ?? (l => l.Tile(0, 1, "Finish"));
+		return PuzzleScene.Build(typeof(Winning).Assembly.GetType(name), level, C.MOVE);
+	}
+
+	static bool Won(PuzzleScene s)
+	{
+		s.Finish();
+		bool won = s.winningPopUp.activeSelf && TransitionController.completedJunctionName == s.winning.GetType().Name;
+		s.winningPopUp.SetActive(false);
+		TransitionController.completedJunctionName = null;
+		return won;
+	}
+
+	// Each level wins with the answer "solve" plays, which is the program its WinningSolution builds, and not
+	// with a program that misses what its rule checks; the sandboxes win with nothing.
+	[Theory]
+	[InlineData("Junction1")]
+	[InlineData("Junction2")]
+	[InlineData("Junction3")]
+	[InlineData("Junction4")]
+	[InlineData("Junction5")]
+	[InlineData("Junction6")]
+	[InlineData("Junction7")]
+	[InlineData("Junction8")]
+	[InlineData("Junction9")]
+	[InlineData("Junction10")]
+	[InlineData("Junction11")]
+	[InlineData("SandBox")]
+	[InlineData("BurnSandBox")]
+	public void P11_EachLevelWinsWithItsSolutionAndNotWithAWrongProgram(string name)
+	{
+		PuzzleScene s = Level(name);
+		s.Load(wrong[name]());
+		s.Play();
+		Assert.False(Won(s), name + " accepted " + s.Program());
+		if (name.StartsWith("Junction"))
+		{
+			s.rootScope.GetComponent<LoadFunction>().LoadInFunction("PuzzleJunctionAnswers/" + name + "_FullAnswer");
+			if (name != "Junction1")
+			{
+				ScopeBlock solution = new ScopeBlock();
+				s.winning.WinningSolution(solution);
+				Assert.Equal(s.Program(), name == "Junction9" || name == "Junction10" ? P.Text(solution) : "Start " + P.Text(solution) + " End");
+			}
+			s.Play();
+			Assert.True(Won(s), name + " refused " + s.Program());
+		}
+		P.NoErrors();
+	}
+
+	// The level's information as the scene sets it: title, mission and reward, the target moves, a reward
+	// animation, the doctor's first line and a starting voice line.
+	static JunctionInformation Information(PuzzleScene l, int moves)
+	{
+		JunctionInformation ji = UnityEngine.Object.FindObjectOfType<JunctionInformation>();
+		ji.levelTitle = "Hover";
+		ji.missionText = "Cross the gap";
+		ji.rewardText = "Hover upgrade";
+		ji.missionImage = new Sprite("gap", 100, 100);
+		ji.numberOfMoves = moves;
+		ji.reward = P.Child(null, "Reward");
+		P.Child(ji.reward, "Model", typeof(Animation)).GetComponent<Animation>().AddClip(new AnimationClip("Hover", 3), "Hover");
+		ji.animationName = "Hover";
+		ji.animationSpeed = 2;
+		ji.startingSounds = new[] { new AudioClip("letsGo", 1) };
+		ji.upgradeSound = new AudioClip("upgrade", 1);
+		l.glow.doctorChatMessages = new List<string> { "Hover over the gap" };
+		return ji;
+	}
+
+	[Fact]
+	public void P12_TheOpeningScreenShowsTheLevelAndClosingItSetsTheLevelUp()
+	{
+		JunctionInformation ji = null;
+		PuzzleScene s = PuzzleScene.Build(typeof(Junction5), l => ji = Information(l, 12), C.MOVE, C.HOVER, C.REPEAT);
+		Transform popUp = s.openingPopUp.transform;
+		Assert.Equal("Hover", popUp.Find("MainTitle").GetComponent<UILabel>().text);
+		Assert.Equal("Cross the gap", popUp.Find("Mission/Label").GetComponent<UILabel>().text);
+		Assert.Same(ji.missionImage, popUp.Find("Mission").GetComponent<UI2DSprite>().sprite2D);
+		Assert.Equal("Hover upgrade", popUp.Find("Reward/Label").GetComponent<UILabel>().text);
+		PuzzleUIInformation ui = UnityEngine.Object.FindObjectOfType<PuzzleUIInformation>();
+		Assert.Equal("green1 green2", ui.leftOpeningNumberGreen.sprite2D.name + " " + ui.rightOpeningNumberGreen.sprite2D.name);
+		AnimationState hover = ji.reward.GetComponentInChildren<Animation>()["Hover"];
+		Assert.True(hover.enabled && hover.speed == 2);
+		Assert.Contains("upgrade", AudioSource.played);
+
+		UICamera.Click(popUp.Find("ContinueButton").gameObject);
+		Assert.False(s.openingPopUp.activeSelf);
+		Assert.False(ji.reward.activeSelf);
+		Assert.Equal("Start Repeat(1){} End", s.Program());
+		Assert.True(GameObject.FindGameObjectWithTag("TimeLinePanel").GetComponent<TweenPosition>().enabled);
+		Host.Run(1.5f);
+		GameObject chat = GameObject.Find("Tardis");
+		Assert.Equal("Hover over the gap", chat.GetComponentInChildren<UILabel>().text);
+		Host.Run(3);
+		Assert.Contains("letsGo", AudioSource.played);
+		P.NoErrors();
+	}
+
+	[Fact]
+	public void P13_HintsComeOneByOneWithTheDemoAndSolvePlaysTheAnswer()
+	{
+		PuzzleScene s = Level("Junction3");
+		GameObject hint = GameObject.Find("HintButton"), skip = (GameObject)P.Get(s.play, "skipNoCommandDemo");
+		UICamera.Click(hint);
+		Assert.Equal("Move to the rocket", s.tardis.GetComponentInChildren<UILabel>().text);
+		Assert.True(skip.activeSelf && !hint.collider.enabled && !s.solvePopUp.activeSelf);
+		// The demo acts out the solution on the Dalek (move 3, wait, move 2, left...), then puts it back.
+		string end = null;
+		Assert.True(Host.RunUntil(() => { if (skip.activeSelf) end = s.Pose(); return !skip.activeSelf; }, 60));
+		Assert.Equal("-3,0,5 270", end);
+		Assert.Equal("0,0,0 0", s.Pose());
+		Assert.Equal("Start End", s.Program());
+		Host.Step();
+		Assert.True(hint.collider.enabled);
+
+		UICamera.Click(hint);
+		Assert.Equal("Turn at the wall", s.tardis.GetComponentInChildren<UILabel>().text);
+		Assert.True(s.solvePopUp.activeSelf);
+		Assert.False(s.playButton.collider.enabled);
+		UICamera.Click(s.solvePopUp.transform.Find("YesButton").gameObject);
+		Assert.True(s.winning.userPressedSolve);
+		Assert.False(s.solvePopUp.activeSelf);
+		Assert.Equal("Start Move(3) Wait(2) Move(2) Left Wait(3) Move(3) Wait(3) End", s.Program());
+		Assert.True(Host.RunUntil(() => s.winningPopUp.activeSelf, 120));
+		Assert.False(skip.activeSelf);
+		P.NoErrors();
+	}
+}
