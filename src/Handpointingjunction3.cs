@@ -122,6 +122,7 @@ public class HandPointingJunction3 : MonoBehaviour
             // move on if player has pointed at the wait command
             while (!pointAtWait)
             {
+                pointAtWait = UICamera.hoveredObject != null && UICamera.hoveredObject.name.ToLower() == "wait";
                 yield return null;
             }
 

@@ -49,7 +49,7 @@ public class IfCommandVisuals : SyntaxVisuals {
             // turns it off after a Facing condition is first found.
             if (win.GetType().ToString().Contains("9") && hands)
             {
-                if (ifCommand != null && ((ifCommand.condition.GetCondition(0) is Facing) || (ifCommand.condition.GetCondition(1) is Facing)))
+                if (ifCommand != null && ((ifCommand.condition.GetNumberOfConditions() > 0 && ifCommand.condition.GetCondition(0) is Facing) || (ifCommand.condition.GetNumberOfConditions() > 1 && ifCommand.condition.GetCondition(1) is Facing)))
                 {
                     hands = false;
                     GameObject hand = GameObject.Find("TutorialHand(Clone)");

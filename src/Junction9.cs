@@ -28,11 +28,11 @@ public class Junction9 : ReachCertainPoint
     }
 
     /// <summary>
-    /// Hands must run first, or dc is null here.
+    /// Before Hands has run there is no chat panel to fade yet; the hand fades all the same.
     /// </summary>
     public void DeactivateHands(GameObject hand)
     {
-        dc.GetComponent<TweenAlpha>().PlayReverse();
+        if (dc != null) dc.GetComponent<TweenAlpha>().PlayReverse();
         hand.GetComponent<TweenAlpha>().from = 1;
         hand.GetComponent<TweenAlpha>().to = 0;
         hand.GetComponent<TweenAlpha>().enabled = true;

@@ -9,9 +9,9 @@ using P = PuzzleScene;
 // level-specific hands and hints, the enemies' resets, the bullet's hits and the way back to the platformer.
 public class PuzzleLevelRuleTests : GameTest
 {
-	static PuzzleScene Level(string name, Action<PuzzleScene> more = null)
+	static PuzzleScene Level(string name, Action<PuzzleScene> more = null, params C[] unlock)
 	{
-		return PuzzleScene.Build(typeof(Winning).Assembly.GetType(name), l => { PuzzleLevels.Level(name)(l); if (more != null) more(l); }, C.MOVE);
+		return PuzzleScene.Build(typeof(Winning).Assembly.GetType(name), l => { PuzzleLevels.Level(name)(l); if (more != null) more(l); }, unlock.Length > 0 ? unlock : new[] { C.MOVE });
 	}
 
 	// The camera zooms to the enemies, they act (without firing) and it comes back; skip stops all that at once.
@@ -71,6 +71,165 @@ public class PuzzleLevelRuleTests : GameTest
 		Assert.Equal(s.timeline.snapPositions[snap], s.timeline.transform.localPosition.y);
 		Assert.Equal(snap, s.timeline.snapPoint);
 		Assert.False(s.timeline.resetPanel);
+		P.NoErrors();
+	}
+
+	// The pointing hands of a level: NewCommandsGlow puts a hand on each new command and holds the doctor's
+	// lines; the HandPointing object plays them; a short enemy demo starts it as it does on levels 2 and 3.
+	static void Hands(PuzzleScene l, Type pointing, List<C> commands, params string[] lines)
+	{
+		if (pointing != null)
+		{
+			P.Child(null, "HandPointing", pointing);
+			EnemyDemo demo = GameObject.Find("PuzzleMainCamera").AddComponent<EnemyDemo>();
+			P.Set(demo, "enemy", new Enemy3D[0]);
+			demo.camLerpTime = demo.pauseTime = 0.1f;
+		}
+		P.Set(l.glow, "commandsToUnlock", commands);
+		l.glow.doctorChatMessages = new List<string>(lines);
+	}
+
+	static string Chat(PuzzleScene s)
+	{
+		return s.tardis.activeSelf ? s.tardis.GetComponentInChildren<UILabel>().text : "";
+	}
+
+	static void Close(PuzzleScene s)
+	{
+		UICamera.Click(s.openingPopUp.transform.Find("ContinueButton").gameObject);
+	}
+
+	[Fact]
+	public void OnLevel2TheHandsPointAtTheTraysThenAtTheNewCommands()
+	{
+		PuzzleScene s = Level("Junction2", l => Hands(l, typeof(HandPointingJunction2), new List<C> { C.MOVEMENT_BUTTON, C.ACTION_BUTTON, C.MOVE, C.TURN_LEFT, C.SHOOT },
+			"trays", "trays too", "move", "turn", "shoot"), C.MOVE, C.TURN_LEFT, C.SHOOT);
+		List<GameObject> hands = s.glow.hands;
+		GameObject.Find("ActionPalette").SetActive(false);
+		Close(s);
+		Host.Run(0.5f);
+		Assert.Equal("trays", Chat(s));
+		Assert.True(hands[0].activeSelf && !hands[1].activeSelf);
+		Host.Run(3);
+		Assert.Equal("trays too", Chat(s));
+		Assert.True(hands[1].activeSelf && !hands[0].activeSelf);
+		// The motion lines follow, from the one after the first (Update has moved the index on meanwhile).
+		UICamera.Click(s.Palette("Movement_Button"));
+		Assert.True(Host.RunUntil(() => Chat(s) == "turn", 4));
+		Assert.True(hands[3].activeSelf && !hands[1].activeSelf);
+		s.Drop("Move", s.After(s.startPoint));
+		Assert.True(hands.TrueForAll(h => h == null || !h.activeSelf));
+		P.NoErrors();
+	}
+
+	// Level 3: the movement tray, then pointing at the wait command, then at the numbers of the wait block the
+	// level holds with a hand on it, until they are changed.
+	[Fact]
+	public void OnLevel3TheHintsGoFromTheTrayToTheWaitCommandToItsNumbers()
+	{
+		GameObject wait = null;
+		PuzzleScene s = Level("Junction3", l =>
+		{
+			Hands(l, typeof(HandPointingJunction3), new List<C> { C.WAIT, C.MOVEMENT_BUTTON }, "open the tray", "point at wait", "set the wait");
+			wait = P.Child(l.ui, "Wait(Clone)");
+			foreach (string d in new[] { "DropDownLeft", "DropDownRight" }) P.Child(P.Child(wait, d), "Label", typeof(UILabel)).GetComponent<UILabel>().text = d == "DropDownLeft" ? "0" : "1";
+			P.Child(wait, "TutorialHand(Clone)");
+		}, C.MOVE, C.WAIT);
+		GameObject hand = wait.transform.Find("TutorialHand(Clone)").gameObject;
+		Close(s);
+		Host.Run(0.5f);
+		Assert.Equal("open the tray", Chat(s));
+		Assert.True(s.glow.hands[1].activeSelf);
+		UICamera.Click(s.Palette("Movement_Button"));
+		Host.Run(0.2f);
+		Assert.Equal("point at wait", Chat(s));
+		UICamera.Hover(s.Palette("Wait"), true);
+		Host.Run(0.2f);
+		Assert.Equal("set the wait", Chat(s));
+		Vector3 at = hand.transform.localPosition;
+		Host.Run(0.5f);
+		Assert.True(hand.transform.localPosition.y > at.y);
+		wait.transform.Find("DropDownRight").GetComponentInChildren<UILabel>().text = "3";
+		Host.Step(2);
+		Assert.False(hand.activeSelf);
+		P.NoErrors();
+	}
+
+	[Fact]
+	public void OnLevel8AHandShowsTheDraggerUntilTheTimelineMoves()
+	{
+		PuzzleScene s = Level("Junction8", l => { ((Junction8)l.winning).startPos = Vector3.zero; ((Junction8)l.winning).endPos = new Vector3(0, 200, 0); });
+		GameObject hand = GameObject.Find("TutorialHand");
+		Close(s);
+		Assert.Same(GameObject.Find("Dragger").transform, hand.transform.parent);
+		Host.Run(0.5f);
+		float y = hand.transform.localPosition.y;
+		Host.Run(0.5f);
+		Assert.True(hand.transform.localPosition.y > y && y > 0);
+		UICamera.Click(s.timeline.gameObject);
+		Host.Run(0.1f);
+		Assert.Equal(new Vector3(10000, 10000, 0), hand.transform.localPosition);
+		P.NoErrors();
+	}
+
+	// Level 9: a hand points at the If the level starts with; after the doctor's first line the second comes,
+	// and a Facing block in the If, placed early or late, sends the hand away (and the line when it has come).
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void OnLevel9TheHandPointsAtTheIfUntilAFacingBlockIsInIt(bool early)
+	{
+		PuzzleScene s = Level("Junction9", l =>
+		{
+			Hands(l, null, new List<C>(), "an if asks");
+			l.glow.ShowDoctorChatOnStart = true;
+			((Junction9)l.winning).secondMessage = "facing what?";
+		}, C.MOVE, C.IF, C.FACING);
+		Close(s);
+		GameObject iff = GameObject.Find("If(Clone)"), hand = iff.transform.Find("TutorialHand(Clone)").gameObject;
+		Assert.True(GameObject.Find("DalekTable").activeSelf);
+		Host.Run(1.5f);
+		Assert.Equal("an if asks", Chat(s));
+		Assert.True(hand.transform.localPosition.y > 190);
+		if (!early)
+		{
+			Host.Run(10);
+			Assert.Equal("facing what?", Chat(s));
+		}
+		s.Drop("Facing", iff);
+		Host.Run(1.5f);
+		Assert.False(hand.activeSelf);
+		Assert.Equal(!early, s.tardis.GetComponent<TweenAlpha>().direction == AnimationOrTween.Direction.Reverse);
+		P.NoErrors();
+	}
+
+	// Level 11: once the opening line is over the doctor's subtitles run, the hint button greyed meanwhile.
+	[Fact]
+	public void OnLevel11TheSubtitlesFollowTheOpeningLine()
+	{
+		PuzzleScene s = Level("Junction11", l =>
+		{
+			Junction11 j = (Junction11)l.winning;
+			j.subtitles = new[] { "one", "two", "three", "four", "five" };
+			j.waits = new[] { 1f, 1f, 1f, 1f, 1f };
+			JunctionInformation ji = UnityEngine.Object.FindObjectOfType<JunctionInformation>();
+			ji.upgradeSound = new AudioClip("upgrade", 2);
+			ji.startingSounds = new[] { new AudioClip("letsGo", 1) };
+		});
+		GameObject hint = GameObject.Find("HintButton");
+		UISprite head = s.tardis.transform.Find("HologramHead").GetComponent<UISprite>();
+		Close(s);
+		Host.Run(0.5f);
+		Assert.Equal("", Chat(s));
+		Host.Run(2);
+		Assert.Equal("one", Chat(s));
+		Assert.Equal(0.5f, hint.GetComponent<UIWidget>().alpha);
+		Host.Run(7);
+		Assert.Equal("five", Chat(s));
+		Assert.Equal("doctor chat_kane", head.spriteName);
+		Host.Run(2.5f);
+		Assert.True(hint.collider.enabled);
+		Assert.Equal(1, hint.GetComponent<UIWidget>().alpha);
 		P.NoErrors();
 	}
 }

@@ -166,4 +166,80 @@ public class PuzzleLevelTests : GameTest
 		Assert.False(skip.activeSelf);
 		P.NoErrors();
 	}
+
+	// The first level's guided tutorial: the hand pointing over five places, the command line glowing, a ghost
+	// of the next block to drag, and the steps to go through.
+	static Tutorial Tutorial(PuzzleScene l)
+	{
+		TutorialHand hand = GameObject.Find("TutorialHand").AddComponent<TutorialHand>();
+		List<Vector3> points = new List<Vector3>();
+		for (int i = 0; i < 5; i++) points.Add(new Vector3(100 * i, 0, 0));
+		P.Set(hand, "startPos", points);
+		P.Set(hand, "endPos", new List<Vector3>(points));
+		hand.playButton = l.playButton;
+		GameObject.Find("TimeLineGlow").AddComponent<TweenAlpha>();
+		P.Child(l.playButton, "Glow").SetActive(false);
+		l.ui.GetComponentInChildren<CommandUnlocking>().allCommands.Add(l.playButton);
+		CommandDraggingTutorial drag = P.Child(l.ui, "DraggingTutorial", typeof(CommandDraggingTutorial)).GetComponent<CommandDraggingTutorial>();
+		P.Set(drag, "commandsToUnlock", new List<C> { C.COLOR, C.SPEAK });
+		drag.endPos = new Vector3(-300, -200, 0);
+		Tutorial t = P.Child(null, "Tutorial", typeof(Tutorial)).GetComponent<Tutorial>();
+		P.Set(t, "buttonsToGlow", new List<CommandList.Buttons> { CommandList.Buttons.PLAYBUTTON });
+		P.Set(t, "commandsToGlow", new List<C> { C.ACTION_BUTTON, C.COLOR, C.SPEAK });
+		P.Set(t, "instructions", new List<string> { "command line", "actions", "drag colour", "pick colour", "drag speak", "pick words", "press play" });
+		P.Set(t, "numOfExtraCommandsPastActions", 1);
+		return t;
+	}
+
+	[Fact]
+	public void P14_TheTutorialGoesOnAsTheBlocksArePlacedAndEndsWithPlay()
+	{
+		Tutorial t = null;
+		PuzzleScene s = PuzzleScene.Build(typeof(Junction1), l => t = Tutorial(l), C.COLOR, C.SPEAK, C.ACTION_BUTTON);
+		UILabel chat = s.tardis.GetComponentInChildren<UILabel>();
+		GameObject hand = GameObject.Find("TutorialHand"), actions = s.Palette("Action_Button"), color = s.Palette("Color");
+		UICamera.Click(s.openingPopUp.transform.Find("ContinueButton").gameObject);
+		Assert.False(color.collider.enabled);
+		Host.Run(3.5f);
+		Assert.Equal("command line", chat.text);
+		Assert.Equal(3, hand.GetComponent<TutorialHand>().currentPosIndex);
+		Host.Run(6);
+		Assert.Equal("actions", chat.text);
+		Assert.True(actions.transform.Find("Glow").gameObject.activeSelf);
+		Host.Run(5);
+		Assert.Equal("actions", chat.text);
+
+		UICamera.Click(actions);
+		Host.Run(1);
+		Assert.Equal("drag colour", chat.text);
+		Assert.True(color.collider.enabled && s.commandTray.activeSelf);
+		// The ghost of the colour block slides to the command line, and again after 3 s without a touch.
+		GameObject ghost = null;
+		foreach (Transform c in color.transform.parent) if (c.name == "Color(Clone)") ghost = c.gameObject;
+		Host.Run(1);
+		Assert.InRange(ghost.transform.localPosition.x, -300, -280);
+		Host.Run(1.3f);
+		Assert.True(ghost.transform.localPosition.x > 0);
+
+		GameObject placed = s.Drop("Color", s.After(s.startPoint));
+		Host.Run(1);
+		Assert.Equal("pick colour", chat.text);
+		UICamera.Choose(placed.transform.Find("DropDown").gameObject, "Red");
+		Host.Run(1);
+		Assert.Equal("drag speak", chat.text);
+		placed = s.Drop("Speak", s.After(placed));
+		Host.Run(1);
+		Assert.Equal("pick words", chat.text);
+		UICamera.Choose(placed.transform.Find("DropDown").gameObject, "Obey");
+		Host.Run(1);
+		Assert.Equal("press play", chat.text);
+		Assert.True(s.playButton.collider.enabled && s.playButton.transform.Find("Glow").gameObject.activeSelf);
+
+		Assert.Equal("Start SetColor Speak End", s.Play());
+		Assert.True(t == null);
+		Assert.False(hand.activeSelf);
+		s.Finish();
+		Assert.True(s.winningPopUp.activeSelf);
+		P.NoErrors();
+	}
 }
