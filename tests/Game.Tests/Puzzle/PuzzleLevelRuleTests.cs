@@ -232,4 +232,51 @@ public class PuzzleLevelRuleTests : GameTest
 		Assert.Equal(1, hint.GetComponent<UIWidget>().alpha);
 		P.NoErrors();
 	}
+
+	// A swipe right turns the toggle on, a swipe left off; a shorter drag or a click flips it.
+	[Theory]
+	[InlineData(40f, false, true)]
+	[InlineData(-40f, true, false)]
+	[InlineData(2f, true, false)]
+	[InlineData(0f, false, true)]
+	public void ASwipeSetsTheToggleAndATapFlipsIt(float swipe, bool before, bool after)
+	{
+		GameObject slider = null;
+		UIToggle toggle = null;
+		Host.Build(() =>
+		{
+			toggle = new GameObject("Toggle").AddComponent<UIToggle>();
+			toggle.value = before;
+			slider = P.Child(null, "Slider", typeof(BoxCollider), typeof(ToggleSlideDetection));
+			slider.GetComponent<ToggleSlideDetection>().toggle = toggle;
+		});
+		Host.Step();
+		if (swipe == 0f) UICamera.Click(slider);
+		else UICamera.Drag(slider, slider, new Vector2(swipe, 0));
+		Assert.Equal(after, toggle.value);
+		P.NoErrors();
+	}
+
+	// The explore sandbox starts the Dalek on one of its spawn points, and a run starts and resets there.
+	[Fact]
+	public void TheExploreSandboxStartsTheDalekOnASpawnPoint()
+	{
+		Vector3[] points = { new Vector3(0, 0, 5), new Vector3(0, 0, 8) };
+		PuzzleScene s = PuzzleScene.Build(typeof(ExploreSandBox), l =>
+		{
+			l.Floor(0, 0, 10);
+			P.Child(l.dalekObject, "Dalek_01");
+			P.Set(l.winning, "spawnPositions", points);
+			P.Set(l.winning, "rotations", new[] { 0f, 1f });
+		}, C.MOVE);
+		Vector3 start = s.dalekObject.transform.position;
+		Assert.Contains(start, points);
+		s.Load(P.Move(2));
+		s.Play();
+		Assert.Equal(start + new Vector3(0, 0, 2), s.dalekObject.transform.position);
+		s.Finish();
+		Assert.Equal(start, s.dalekObject.transform.position);
+		Assert.False(s.winningPopUp.activeSelf);
+		P.NoErrors();
+	}
 }

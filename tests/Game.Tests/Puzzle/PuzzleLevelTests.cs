@@ -242,4 +242,130 @@ public class PuzzleLevelTests : GameTest
 		Assert.True(s.winningPopUp.activeSelf);
 		P.NoErrors();
 	}
+
+	// The glossary: three pages laid out in a clipped scroll view, arrows that page through it and hide at the ends.
+	static GameObject[] Glossary()
+	{
+		GameObject glossary = P.Child(null, "Glossary");
+		GameObject view = P.Child(glossary, "Dictionary", typeof(UIPanel), typeof(UIScrollView), typeof(Dictionary));
+		view.GetComponent<UIPanel>().baseClipRegion = new Vector4(0, 0, 800, 600);
+		view.GetComponent<UIPanel>().clipping = UIDrawCall.Clipping.SoftClip;
+		GameObject grid = P.Child(view, "Grid", typeof(UIGrid), typeof(UICenterOnChild));
+		Dictionary d = view.GetComponent<Dictionary>();
+		d.pages = new UIWidget[3];
+		for (int i = 0; i < 3; i++) d.pages[i] = P.Child(null, "Page" + i, typeof(UIWidget)).GetComponent<UIWidget>();
+		GameObject[] arrows = new GameObject[2];
+		for (int i = 0; i < 2; i++)
+		{
+			arrows[i] = P.Child(glossary, i == 0 ? "Left" : "Right", typeof(UISprite), typeof(UIButton), typeof(BoxCollider), typeof(DictionaryButtons));
+			DictionaryButtons b = arrows[i].GetComponent<DictionaryButtons>();
+			b.levelSelection = d;
+			b.centerOnChild = grid.GetComponent<UICenterOnChild>();
+			b.direction = i == 0 ? DictionaryButtons.UIScrollViewButtonDirection.left : DictionaryButtons.UIScrollViewButtonDirection.right;
+		}
+		return new[] { glossary, view, arrows[0], arrows[1] };
+	}
+
+	[Fact]
+	public void P15_TheGlossaryPagesThePaletteTogglesAndASceneClickClosesTheTray()
+	{
+		GameObject[] g = null;
+		GameObject accessibility = null;
+		PuzzleScene s = PuzzleScene.Build(typeof(Junction4), l =>
+		{
+			g = Glossary();
+			l.scene3D.AddComponent<SceneClicks3D>();
+			P.Set(l.scene3D.GetComponent<SceneClicks3D>(), "commandTray", l.commandTray);
+			accessibility = P.Child(l.ui, "Accessibility");
+			P.Child(l.ui, "Controls", typeof(PuzzleMobileControls)).GetComponent<PuzzleMobileControls>().accessibility = accessibility;
+			foreach (string name in new[] { "Motion", "Logic" })
+			{
+				GameObject palette = P.Child(l.ui, name + "Palette");
+				P.Child(l.ui, name, typeof(BoxCollider), typeof(PaletteSelectorButton)).GetComponent<PaletteSelectorButton>().palette = palette;
+				palette.SetActive(false);
+			}
+		}, C.MOVE);
+		Host.Run(0.1f);
+		Assert.False(g[0].activeSelf);
+		g[0].SetActive(true);
+		Dictionary d = g[1].GetComponent<Dictionary>();
+		Assert.Equal(800, d.pages[2].width);
+		Assert.Equal(new Vector3(1600, 0, 0), d.pages[2].transform.localPosition);
+		Host.Step();
+		Assert.Equal(0, g[2].GetComponent<UISprite>().alpha);
+		UICamera.Click(g[3]);
+		UICamera.Click(g[3]);
+		Host.Run(2);
+		Assert.Equal(2, d.currentlyDisplayed);
+		Assert.Equal(-1600, g[1].transform.localPosition.x, 0);
+		Assert.False(g[3].GetComponent<UIButton>().enabled);
+		Assert.True(g[2].GetComponent<UIButton>().enabled);
+
+		GameObject motion = GameObject.Find("Motion"), logic = GameObject.Find("Logic");
+		UICamera.Click(motion);
+		UICamera.Click(logic);
+		Assert.True(motion.GetComponent<PaletteSelectorButton>().palette.activeSelf && logic.GetComponent<PaletteSelectorButton>().palette.activeSelf);
+		UICamera.Click(logic);
+		Assert.False(logic.GetComponent<PaletteSelectorButton>().palette.activeSelf);
+
+		UICamera.Click(s.Palette("Movement_Button"));
+		Assert.True(s.commandTray.activeSelf && CommandButtonAnimations.motion);
+		UICamera.Click(s.scene3D);
+		Assert.False(s.commandTray.activeSelf || CommandButtonAnimations.motion);
+		Assert.Equal("empty", PaletteSelectorButton.previousObject);
+		Assert.False(accessibility.activeSelf);
+		Assert.Equal(45, GameObject.Find("Controls").transform.localPosition.y);
+		P.NoErrors();
+	}
+
+	// The monsters sandbox: 3 to 7 of its enemy prefabs on as many of its 8 spawn points, no prefab or turn twice
+	// in a row; the nearest, shot, only sees stars as sandbox enemies do; the level never ends in a win.
+	[Fact]
+	public void P16_TheMonstersSandboxSpawnsItsEnemiesAndRunsWithoutAWin()
+	{
+		Vector3[] points = new Vector3[8];
+		for (int i = 0; i < 8; i++) points[i] = new Vector3(0, 0, i + 2);
+		PuzzleScene s = PuzzleScene.Build(typeof(MonstersSandBox), l =>
+		{
+			l.Row(3);
+			GameObject[] prefabs = new GameObject[3];
+			for (int i = 0; i < 3; i++)
+			{
+				prefabs[i] = l.EnemyDalek(0, 0, "red" + i, GameObject.CreatePrefab("Monster" + i));
+				prefabs[i].GetComponent<Enemy3D>().sandBox = true;
+				prefabs[i] = prefabs[i].transform.parent.gameObject;
+			}
+			P.Set(l.winning, "enemies", prefabs);
+			P.Set(l.winning, "spawnPositions", points);
+			P.Set(l.winning, "rotations", new[] { 0f, 0.7f, 1f });
+		}, C.MOVE);
+		Assert.False(s.openingPopUp.activeSelf);
+		Assert.Equal(0.2f, GameObject.Find("HintButton").GetComponent<UIWidget>().alpha);
+		List<GameObject> monsters = new List<GameObject>(GameObject.FindGameObjectsWithTag("Enemy"));
+		Assert.InRange(monsters.Count, 3, 7);
+		List<Vector3> taken = new List<Vector3>();
+		string previous = null;
+		Quaternion turn = new Quaternion(9, 9, 9, 9);
+		foreach (GameObject m in monsters)
+		{
+			Transform spot = m.transform.parent;
+			Assert.Contains(spot.position, points);
+			Assert.DoesNotContain(spot.position, taken);
+			taken.Add(spot.position);
+			Assert.NotEqual(previous, m.GetComponent<Dalek3DEnemy>().color);
+			Assert.NotEqual(turn, spot.rotation);
+			previous = m.GetComponent<Dalek3DEnemy>().color;
+			turn = spot.rotation;
+		}
+
+		GameObject ahead = monsters[0];
+		foreach (GameObject m in monsters) if (m.transform.position.z < ahead.transform.position.z) ahead = m;
+		s.Load(Act<ShootAction>("Shoot"));
+		bool stars = false;
+		Assert.Equal("Start Shoot End", s.Play(() => stars |= ahead.transform.Find("CenterOfSpin").gameObject.activeSelf));
+		Assert.True(stars && ahead.activeSelf);
+		s.Finish();
+		Assert.False(s.winningPopUp.activeSelf);
+		P.NoErrors();
+	}
 }

@@ -631,10 +631,11 @@ public class PuzzleScene
 		return p;
 	}
 
-	// An enemy Dalek of the given colour on the cell x, z (tag Enemy, named EnemyDalek as NextTo and Facing ask).
-	public GameObject EnemyDalek(int x, int z, string colour)
+	// An enemy Dalek of the given colour on the cell x, z (tag Enemy, named EnemyDalek as NextTo and Facing ask),
+	// under a new spot, or under the given one (a prefab's root).
+	public GameObject EnemyDalek(int x, int z, string colour, GameObject spot = null)
 	{
-		GameObject spot = Child(null, "EnemySpot");
+		if (spot == null) spot = Child(null, "EnemySpot");
 		spot.transform.position = new Vector3(x, 0, z);
 		GameObject e = Child(spot, "EnemyDalek", typeof(BoxCollider), typeof(Dalek3DEnemy));
 		e.tag = "Enemy";
