@@ -66,13 +66,7 @@ public class ReturnToPlatform : MonoBehaviour
 			{
                 TransitionController.completedJunction = true;
                 UITardisHologramTrigger.PostPuzzleJunction = true;
-
-                // Nested inside the "YesButton" check, so this branch only runs when a name equals
-                // both strings at once.
-                if (gameObject.name == "Skip") 
-                {
-                    TransitionController.completedJunctionName = GameObject.Find("Winning").GetComponent<Winning>().GetType().Name;
-                }
+                TransitionController.completedJunctionName = GameObject.Find("Winning").GetComponent<Winning>().GetType().Name;
 
                 // Both junction flags must be set before the level load, because the next scene
                 // reads them.

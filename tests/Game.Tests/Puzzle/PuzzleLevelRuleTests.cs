@@ -279,4 +279,89 @@ public class PuzzleLevelRuleTests : GameTest
 		Assert.False(s.winningPopUp.activeSelf);
 		P.NoErrors();
 	}
+
+	// The Dalek's bullet: an enemy hit spins, topples and goes, a switch hit turns green and lowers its bridge;
+	// the reset stands the enemy up again where it was.
+	[Fact]
+	public void TheBulletTopplesAnEnemyAndFlipsASwitch()
+	{
+		GameObject bridge = null, sw = null;
+		PuzzleScene s = PuzzleScene.Build(typeof(Junction4), l =>
+		{
+			l.EnemyDalek(0, 3, "red");
+			sw = PuzzleLevels.Switch(l, 2, 0, 0);
+			bridge = P.Child(null, "Bridge", typeof(BoxCollider), typeof(Animation));
+			bridge.tag = "bridge";
+			sw.AddComponent<SwitchControls>();
+			P.Set(sw.GetComponent<SwitchControls>(), "objectToChange", bridge);
+		}, C.MOVE);
+		GameObject enemy = GameObject.Find("EnemyDalek");
+		s.Load(P.Act<ShootAction>("Shoot"), P.Turn(90), P.Act<ShootAction>("Shoot"));
+		bool spun = false, toppled = false;
+		s.Play(() =>
+		{
+			spun |= enemy.transform.Find("CenterOfSpin").gameObject.activeSelf;
+			toppled |= enemy.activeSelf && enemy.transform.localRotation.eulerAngles.z > 200;
+		});
+		Host.Run(0.5f);
+		Assert.True(spun && toppled && !enemy.activeSelf);
+		Assert.Equal(Color.green, sw.renderer.materials[4].color);
+		Assert.True(bridge.tag == "Untagged" && !bridge.collider.enabled);
+		s.Finish();
+		Assert.True(enemy.activeSelf);
+		Assert.Equal(new Vector3(0, 0, 3), enemy.transform.position);
+		P.NoErrors();
+	}
+
+	// Level 7's spawner brings the next Sontaran when the one out falls; the reset leaves only the first one out.
+	[Fact]
+	public void TheSontaranSpawnerBringsTheNextOneAndTheResetPutsThemBack()
+	{
+		PuzzleScene s = Level("Junction7");
+		GameObject[] sontarans = (GameObject[])P.Get(GameObject.Find("SpawnController").GetComponent<SontaranSpawnController>(), "sontaran");
+		SontaranSpawnController spawner = GameObject.Find("SpawnController").GetComponent<SontaranSpawnController>();
+		s.Load(P.Act<ShootAction>("Shoot"), P.Act<WaitAction>("Wait", "3"));
+		int spawned = 0;
+		Vector3 first = sontarans[0].transform.position;
+		s.Play(() => spawned = Math.Max(spawned, spawner.check));
+		Assert.Equal(1, spawned);
+		Assert.False(sontarans[0].activeSelf);
+		Assert.Single(Array.FindAll(sontarans, o => o.activeSelf));
+		s.Finish();
+		Assert.Equal(0, spawner.check);
+		Assert.True(sontarans[0].activeSelf && Array.TrueForAll(sontarans, o => o == sontarans[0] || !o.activeSelf));
+		Assert.Equal(first, sontarans[0].transform.position);
+		P.NoErrors();
+	}
+
+	// Closing a hint's pop-up brings in the return-to-platform button; it asks first, and No keeps the puzzle.
+	[Fact]
+	public void AfterAHintTheReturnButtonComesAndNoKeepsThePuzzle()
+	{
+		GameObject close = null;
+		PuzzleScene s = Level("Junction4", l =>
+		{
+			close = P.Child(P.Child(l.ui, "HintPopUp"), "Close", typeof(BoxCollider), typeof(PopUpCloseButton));
+			P.Set(close.GetComponent<PopUpCloseButton>(), "hB", GameObject.Find("HintButton").GetComponent<HintButton>());
+			P.Set(close.GetComponent<PopUpCloseButton>(), "returnToPlat", l.returnButton);
+		});
+		Sprite normal = s.returnButton.GetComponent<UI2DSprite>().sprite2D;
+		GameObject no = s.returnButton.transform.Find("ReturnPopUp/NoButton").gameObject;
+		no.GetComponent<ReturnToPlatform>().originalSprite = normal;
+		UICamera.Click(GameObject.Find("HintButton"));
+		UICamera.Click(close);
+		Assert.False(close.transform.parent.gameObject.activeSelf);
+		Assert.True(GameObject.Find("HintButton").GetComponent<HintButton>().secondRound);
+		Assert.Equal(AnimationOrTween.Direction.Forward, s.returnButton.GetComponent<TweenAlpha>().direction);
+
+		UICamera.Click(s.returnButton);
+		Assert.True(no.transform.parent.gameObject.activeSelf);
+		Assert.False(s.returnButton.GetComponent<UIButton>().enabled);
+		UICamera.Click(no);
+		Assert.False(no.transform.parent.gameObject.activeSelf);
+		Assert.Same(normal, s.returnButton.GetComponent<UI2DSprite>().sprite2D);
+		Assert.True(s.returnButton.GetComponent<UIButton>().enabled);
+		Assert.Empty(Host.LevelRequests);
+		P.NoErrors();
+	}
 }

@@ -9,11 +9,6 @@ using P = PuzzleScene;
 // hand-over back to the platformer, each driven from the button, hook or frame that starts it.
 public class PuzzleLevelTests : GameTest
 {
-	static SyntaxElement Act<T>(string name, string parameter = null) where T : SyntaxElement, new()
-	{
-		return P.Named(new T(), name, parameter);
-	}
-
 	static SyntaxElement[] Do(params SyntaxElement[] blocks)
 	{
 		return blocks;
@@ -21,14 +16,14 @@ public class PuzzleLevelTests : GameTest
 
 	static readonly Dictionary<string, Func<SyntaxElement[]>> wrong = new Dictionary<string, Func<SyntaxElement[]>>
 	{
-		{ "Junction1", () => Do(Act<SetColorAction>("Color", "Red"), Act<WaitAction>("Wait", "1")) },
-		{ "Junction2", () => Do(P.Move(1), P.Turn(-90), Act<WaitAction>("Wait", "3")) },
+		{ "Junction1", () => Do(P.Act<SetColorAction>("Color", "Red"), P.Act<WaitAction>("Wait", "1")) },
+		{ "Junction2", () => Do(P.Move(1), P.Turn(-90), P.Act<WaitAction>("Wait", "3")) },
 		{ "Junction3", () => Do(P.Move(5), P.Turn(-90), P.Move(2)) },
 		{ "Junction4", () => Do(P.Move(6), P.Turn(-90), P.Move(6)) },
 		{ "Junction5", () => Do(P.Repeat("4", P.Move(2)), P.Turn(-90), P.Move(1)) },
-		{ "Junction6", () => Do(P.Move(2), P.Turn(90), P.Repeat("5", Act<BurnAction>("Burn"), P.Move(2))) },
-		{ "Junction7", () => Do(P.Repeat("100", Act<ShootAction>("Shoot"))) },
-		{ "Junction8", () => Do(P.Repeat("10", P.Move(1), P.Turn(-90), P.If(P.Leaf("Facing", "Switch"), new[] { Act<ShootAction>("Shoot") }), P.Turn(90))) },
+		{ "Junction6", () => Do(P.Move(2), P.Turn(90), P.Repeat("5", P.Act<BurnAction>("Burn"), P.Move(2))) },
+		{ "Junction7", () => Do(P.Repeat("100", P.Act<ShootAction>("Shoot"))) },
+		{ "Junction8", () => Do(P.Repeat("10", P.Move(1), P.Turn(-90), P.If(P.Leaf("Facing", "Switch"), new[] { P.Act<ShootAction>("Shoot") }), P.Turn(90))) },
 		{ "Junction9", () => Do(P.Move(2), P.Turn(90), P.Move(3)) },
 		{ "Junction10", () => Do(P.Move(3)) },
 		{ "Junction11", () => Do(P.Move(3), P.Turn(-90), P.Move(2)) },
@@ -360,12 +355,127 @@ public class PuzzleLevelTests : GameTest
 
 		GameObject ahead = monsters[0];
 		foreach (GameObject m in monsters) if (m.transform.position.z < ahead.transform.position.z) ahead = m;
-		s.Load(Act<ShootAction>("Shoot"));
+		s.Load(P.Act<ShootAction>("Shoot"));
 		bool stars = false;
 		Assert.Equal("Start Shoot End", s.Play(() => stars |= ahead.transform.Find("CenterOfSpin").gameObject.activeSelf));
 		Assert.True(stars && ahead.activeSelf);
 		s.Finish();
 		Assert.False(s.winningPopUp.activeSelf);
+		P.NoErrors();
+	}
+
+	// Level 10 with a CyberMan up the Dalek's path, facing it, and a CyberMat beside it: while a program runs the
+	// Dalek patrols, the door opens, the CyberMat goes through its moves and the CyberMan raises its arm and fires;
+	// the shot Dalek dies and the run resets, and every enemy with it.
+	[Fact]
+	public void P17_TheEnemiesActWhileAProgramRunsAndResetWithIt()
+	{
+		GameObject cyberMan = null, arm = null, shot = null, cyberMat = null;
+		PuzzleScene s = PuzzleScene.Build(typeof(Junction10), l =>
+		{
+			PuzzleLevels.Level("Junction10")(l);
+			GameObject spot = P.Child(null, "CyberManSpot");
+			spot.transform.position = new Vector3(0, 0, 8);
+			cyberMan = P.Child(spot, "CyberMan", typeof(BoxCollider), typeof(CyberMan));
+			spot.transform.rotation = Quaternion.Euler(0, 180, 0);
+			cyberMan.tag = "Enemy";
+			cyberMan.GetComponent<BoxCollider>().center = new Vector3(0, 1, 0);
+			cyberMan.GetComponent<BoxCollider>().size = new Vector3(0.8f, 2, 0.8f);
+			CyberMan c = cyberMan.GetComponent<CyberMan>();
+			arm = P.Child(cyberMan, "Arm");
+			P.Set(c, "arm", arm.transform);
+			P.Set(c, "armRotation", new Vector3(-90, 0, 0));
+			c.killSound = new[] { new AudioClip("deleted", 1) };
+			shot = P.Child(cyberMan, "Bullet", typeof(MeshRenderer), typeof(BoxCollider), typeof(BulletControl));
+			shot.transform.localPosition = c.bulletStart = new Vector3(0, 0.5f, 0.5f);
+			shot.GetComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.2f);
+			shot.GetComponent<BoxCollider>().enabled = shot.renderer.enabled = false;
+			c.bullet = shot;
+			GameObject matSpot = P.Child(null, "CyberMatSpot", typeof(Animation));
+			foreach (string clip in new[] { "CyberMatIdol", "CyberMatMove", "CyberMatFrozen" }) matSpot.GetComponent<Animation>().AddClip(new AnimationClip(clip, 1), clip);
+			cyberMat = P.Child(matSpot, "Cybermat_final", typeof(BoxCollider), typeof(CyberMat));
+			cyberMat.tag = "Enemy";
+			cyberMat.GetComponent<CyberMat>().waitInterval = 2;
+			cyberMat.GetComponent<CyberMat>().bullet = P.Child(cyberMat, "Bullet", typeof(MeshRenderer));
+			matSpot.transform.position = new Vector3(-3, 0, 3);
+		}, C.MOVE);
+		GameObject patrol = GameObject.Find("EnemyDalek"), door = GameObject.Find("Door");
+		Animation mat = cyberMat.GetComponentInParent<Animation>();
+		s.Load(P.Act<WaitAction>("Wait", "20"));
+		UICamera.Click(s.playButton);
+		Host.Run(2.5f);
+		Assert.True(patrol.transform.position.x > 3.5f);
+		Assert.True(mat.IsPlaying("CyberMatMove"));
+		Host.Run(2.5f);
+		Assert.True(door.transform.position.y > 1);
+		Assert.NotEqual(Quaternion.identity, arm.transform.localRotation);
+		Assert.True(shot.renderer.enabled && shot.transform.position.z < 8);
+		Assert.True(Host.RunUntil(() => s.dalekObject.transform.eulerAngles.z != 0, 3));
+		Assert.Contains("deleted", AudioSource.played);
+		Assert.True(Host.RunUntil(() => !s.play.runningCoroutine, 3));
+		Assert.Equal("0,0,0 0", s.Pose());
+		Assert.Equal(new Vector3(3, 0, 0), patrol.transform.position);
+		Assert.Equal(new Vector3(2, 0.5f, 2), door.transform.position);
+		Assert.True(mat.IsPlaying("CyberMatFrozen"));
+		Assert.False(shot.renderer.enabled);
+		Assert.Equal(new Vector3(0, 0.5f, 0.5f), shot.transform.localPosition);
+		P.NoErrors();
+	}
+
+	// Back to the platformer level the junction was in: after a win (Continue), skipping the junction, or
+	// returning to the platform (Yes), the ExitJunction scene loads the level and its junction completes there:
+	// the Dalek at its return point, the upgrade and the checkpoint.
+	[Theory]
+	[InlineData("ContinueButton")]
+	[InlineData("Skip")]
+	[InlineData("ReturnToPlat")]
+	public void P18_FromTheJunctionBackToItsPlatformerLevel(string button)
+	{
+		PuzzleJunction junction = null;
+		PlatformerScene level = null;
+		Menus.Menu.ExitJunctionScene();
+		Host.RegisterScene(20, "Platformer2", () => level = PlatformerScene.Build(l =>
+		{
+			l.Ground(0f, 0f, 200f);
+			junction = l.Volume<PuzzleJunction>(20f, 0f);
+			junction.levelToLoad = "Junction4";
+			PlatformerScene.Set(junction, "m_Dalek", l.control);
+			GameObject back = new GameObject("ReturnPoint");
+			back.transform.position = new Vector3(30f, 0f, 0f);
+			PlatformerScene.Set(junction, "m_ReturnPosition", back.transform);
+			PlatformerScene.Set(junction, "m_EnableShield", true);
+			PlatformerScene.Set(junction, "m_DisableList", new GameObject[0]);
+			PlatformerScene.Set(junction, "m_EnableList", new GameObject[0]);
+			l.shield.gameObject.SetActive(false);
+		}));
+		TransitionController.platformerLevel = "Platformer2";
+		PuzzleScene s = Level("Junction4");
+		if (button == "ContinueButton")
+		{
+			s.rootScope.GetComponent<LoadFunction>().LoadInFunction("PuzzleJunctionAnswers/Junction4_FullAnswer");
+			s.Play();
+			s.Finish();
+			UICamera.Click(P.Child(s.winningPopUp, button, typeof(BoxCollider), typeof(ContinueToPlatformer)));
+		}
+		else if (button == "Skip")
+		{
+			UICamera.Click(P.Child(s.ui, button, typeof(BoxCollider), typeof(ContinueToPlatformer)));
+		}
+		else
+		{
+			UICamera.Click(s.returnButton);
+			Assert.Same(((Sprite)P.Get(s.returnButton.GetComponent<ReturnToPlatform>(), "pressedSprite")), s.returnButton.GetComponent<UI2DSprite>().sprite2D);
+			UICamera.Click(s.returnButton.transform.Find("ReturnPopUp/YesButton").gameObject);
+		}
+		Assert.True(UITardisHologramTrigger.PostPuzzleJunction);
+		Assert.Equal("Platformer2", ExitJunction.levelToLoad);
+		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "Platformer2" && junction != null, 5));
+		Host.Run(0.2f);
+		Assert.False(TransitionController.completedJunction);
+		Assert.True(junction.IsTriggering());
+		Assert.Equal(30f, level.DalekPosition.x, 1);
+		Assert.True(level.shield.gameObject.activeSelf);
+		Assert.Equal("Junction4", P.Get(level.dalek.GetComponent<DalekCheckpointController>(), "lastCheckpointName"));
 		P.NoErrors();
 	}
 }

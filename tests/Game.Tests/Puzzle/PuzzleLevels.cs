@@ -87,8 +87,8 @@ public static class PuzzleLevels
 		{
 			GameObject spot = P.Child(null, "SontaranSpot");
 			spot.transform.position = points[i];
-			spot.transform.rotation = Quaternion.Euler(0, 180 - 90 * i, 0);
 			GameObject s = P.Child(spot, "Sontaran_final:Main", typeof(BoxCollider), typeof(MeshRenderer), typeof(Sontaran));
+			spot.transform.rotation = Quaternion.Euler(0, 180 - 90 * i, 0);
 			s.tag = "Enemy";
 			s.GetComponent<BoxCollider>().center = new Vector3(0, 1, 0);
 			s.GetComponent<BoxCollider>().size = new Vector3(0.8f, 2, 0.8f);

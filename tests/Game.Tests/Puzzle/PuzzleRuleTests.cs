@@ -16,19 +16,14 @@ public class PuzzleRuleTests : GameTest
 		return blocks;
 	}
 
-	static SyntaxElement Act<T>(string name, string parameter = null) where T : SyntaxElement, new()
-	{
-		return P.Named(new T(), name, parameter);
-	}
-
 	[Fact]
 	public void EveryActionBlockActsOnTheDalekAndTheResetUndoesIt()
 	{
 		GameObject tile = null, wall = null;
 		PuzzleScene s = PuzzleScene.Build(typeof(SandBox), l => { l.Row(3); tile = GameObject.Find("Tile0_2"); wall = l.Prop("Wall", -3, 2, "wall"); }, C.MOVE);
 		Material floor = tile.renderer.material;
-		s.Load(P.Move(2), P.Turn(-90), Act<WaitAction>("Wait", "2"), Act<ShootAction>("Shoot"), Act<BurnAction>("Burn"),
-			Act<HoverAction>("Hover"), Act<DropAction>("Drop"), Act<SpeakAction>("Speak", "Obey"), Act<SetColorAction>("Color", "Green"));
+		s.Load(P.Move(2), P.Turn(-90), P.Act<WaitAction>("Wait", "2"), P.Act<ShootAction>("Shoot"), P.Act<BurnAction>("Burn"),
+			P.Act<HoverAction>("Hover"), P.Act<DropAction>("Drop"), P.Act<SpeakAction>("Speak", "Obey"), P.Act<SetColorAction>("Color", "Green"));
 		float highest = 0;
 		bool effectShown = false;
 		string steps = s.Play(() =>
@@ -125,7 +120,7 @@ public class PuzzleRuleTests : GameTest
 	public void ConditionsAreSensedFromTheDalekWhereItStands(string condition, string world, bool yes)
 	{
 		PuzzleScene s = PuzzleScene.Build(typeof(SandBox), l => World(l, world), C.MOVE);
-		IfCommand test = P.If(null, Do(Act<WaitAction>("Wait", "1")), Act<ShootAction>("Shoot"));
+		IfCommand test = P.If(null, Do(P.Act<WaitAction>("Wait", "1")), P.Act<ShootAction>("Shoot"));
 		foreach (string part in condition.Split(new[] { " AND ", " OR " }, StringSplitOptions.None))
 		{
 			string[] w = part.Split(' ');
@@ -135,7 +130,7 @@ public class PuzzleRuleTests : GameTest
 		if (condition.Contains(" OR ")) test.condition.conditionType = Condition.ConditionType.OR;
 		if (condition.StartsWith("NOT")) test.condition.conditionType = Condition.ConditionType.NOT;
 		// Asked twice in a run, the question gets the same answer.
-		IfCommand again = P.If(null, Do(Act<WaitAction>("Wait", "1")), Act<ShootAction>("Shoot"));
+		IfCommand again = P.If(null, Do(P.Act<WaitAction>("Wait", "1")), P.Act<ShootAction>("Shoot"));
 		again.condition = (Condition)SyntaxElement.createFromXml(test.condition.toXmlString());
 		s.Load(test, again);
 		Assert.Equal(yes ? "Start If Wait If Wait End" : "Start If Shoot If Shoot End", s.Play());

@@ -769,6 +769,11 @@ public class PuzzleScene
 		return e;
 	}
 
+	public static SyntaxElement Act<T>(string name, string parameter = null) where T : SyntaxElement, new()
+	{
+		return Named(new T(), name, parameter);
+	}
+
 	public static MoveAction Move(int tiles)
 	{
 		return Named(new MoveAction(), "Move", tiles.ToString());
