@@ -150,8 +150,15 @@ public class ScopeBlock : SyntaxElement
 		}
 		if (!ready)
 		{
+			// A block loaded from XML has no pop-up yet; the scene's one is found, though it is inactive.
 			if (incorrectConditionObject == null)
-				incorrectConditionObject = GameObject.Find("IncorrectConditionPopUp");
+			{
+				foreach (Object o in Resources.FindObjectsOfTypeAll(typeof(GameObject)))
+				{
+					if (o.name == "IncorrectConditionPopUp")
+						incorrectConditionObject = (GameObject)o;
+				}
+			}
 			if (incorrectConditionObject != null)
 				incorrectConditionObject.SetActive(true);
 		}

@@ -2,7 +2,9 @@
 // the path (Host.RegisterResource: prefabs and other assets) or a data file under Resources/ beside the program
 // (src/Resources is copied there by the build), returned as a TextAsset; a .asset file is a ScriptableObject
 // written as XML whose root element names its class, returned as that class (read with XmlSerializer).
+// FindObjectsOfTypeAll finds the scene's objects of a type, inactive ones too.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Xml;
@@ -119,6 +121,20 @@ namespace UnityEngine
 				asset.name = Path.GetFileNameWithoutExtension(file);
 				return asset;
 			}
+		}
+
+		public static Object[] FindObjectsOfTypeAll(Type type)
+		{
+			List<Object> found = new List<Object>();
+			foreach (GameObject go in Host.SceneObjects())
+			{
+				if (type.IsInstanceOfType(go)) found.Add(go);
+				foreach (Component c in go.components)
+				{
+					if (!c.destroyed && type.IsInstanceOfType(c)) found.Add(c);
+				}
+			}
+			return found.ToArray();
 		}
 
 		public static AsyncOperation UnloadUnusedAssets()

@@ -364,4 +364,18 @@ public class PuzzleLevelRuleTests : GameTest
 		Assert.Empty(Host.LevelRequests);
 		P.NoErrors();
 	}
+
+	// Level 9 starts with an If loaded without a condition: run as it is, it shows the pop-up that says so, though
+	// the pop-up is inactive until then.
+	[Fact]
+	public void ALoadedIfWithoutAConditionShowsThePopUp()
+	{
+		PuzzleScene s = Level("Junction9", null, C.MOVE, C.IF);
+		Close(s);
+		Assert.Equal("Start If[](|) End", s.Program());
+		Assert.Equal("Start If", s.Play());
+		Assert.True(s.incorrectPopUp.activeSelf);
+		s.Finish();
+		P.NoErrors();
+	}
 }

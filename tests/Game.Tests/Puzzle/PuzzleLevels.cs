@@ -5,7 +5,8 @@ using P = PuzzleScene;
 
 // The levels Junction1..11 as their win rules and solutions ask (the level scenes are not in src): the Dalek starts
 // on (0, 0) facing +z, the solution leads it over these tiles to the Finish, the switches and enemies its checks
-// sense. Level(name) gives the builder for PuzzleScene.Build.
+// sense. Level(name) gives the builder for PuzzleScene.Build. On levels 5-8 and 11 IncorrectConditionPopUp is
+// active: their WinningSolution finds it by name (GameObject.Find), which the hint's demo needs.
 public static class PuzzleLevels
 {
 	public static Action<PuzzleScene> Level(string name)

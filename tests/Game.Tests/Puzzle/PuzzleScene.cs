@@ -8,13 +8,14 @@ using UnityEngine;
 // y 5000 (palette blocks under PalettePanel, CommandUnlocking and CommandList, the timeline with RootScope and its
 // Start/End markers, Play, Stop, FastForward, pause, HintButton, the bin and its clear-all pop-up, My Command
 // pop-ups, PulseCommand, the opening pop-up with its LoadFunction, the winning pop-up, LevelSpecificData and
-// PuzzleUIInformation; IncorrectConditionPopUp and Skip (NoCommandDemo) start inactive) above a 3D floor with the
+// PuzzleUIInformation, the Tardis speech box, the hint button's solve pop-up, BackToMenu and ReturnToPlat with its
+// Yes/No pop-up; IncorrectConditionPopUp and Skip (NoCommandDemo) start inactive) above a 3D floor with the
 // Dalek (tag Player, BulletControl, Dalek_01Space, HoverEffect) on the cell (0, 0) facing +z, and "Winning".
 //   PuzzleScene s = PuzzleScene.Build(typeof(Junction4), level => level.Row(3), CommandList.commands.MOVE, ...);
 // builds it with the level's Winning type and the commands it unlocks (a category button is added if none is
 // given); the level callback runs inside the build (Tile, Row, Floor, Prop, EnemyDalek, Child, Set) and the first
 // frames run PlayButton.Start. Then Drop/DropAt/Drag move blocks as a finger does onto a target (Box, After, a
-// block, trashCan, scene3D); Load puts a program made with Move/Turn/If/Repeat/Function/Leaf/Named on the
+// block, trashCan, scene3D); Load puts a program made with Move/Turn/Act/If/Repeat/Function/Leaf/Named on the
 // timeline through the XML writer and LoadFunction; Play presses Play and returns the steps taken, stopping
 // before the run resets (Finish runs on); Pose, Program and NoErrors tell what came out.
 public class PuzzleScene
