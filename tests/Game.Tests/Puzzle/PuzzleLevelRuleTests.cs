@@ -378,4 +378,17 @@ public class PuzzleLevelRuleTests : GameTest
 		s.Finish();
 		P.NoErrors();
 	}
+
+	// Levels 10 and 11 stop the run as soon as the Dalek is on the Finish; the win is then counted once.
+	[Fact]
+	public void OnLevel10TheRunStopsOnTheFinishAndTheWinCountsOnce()
+	{
+		PuzzleScene s = Level("Junction10", l => l.winning.WinSound = new AudioClip("won", 0.5f));
+		s.rootScope.GetComponent<LoadFunction>().LoadInFunction("PuzzleJunctionAnswers/Junction10_FullAnswer");
+		Assert.Equal("Start Wait Move Wait", s.Play());
+		s.Finish();
+		Assert.True(s.winningPopUp.activeSelf);
+		Assert.Single(AudioSource.played.FindAll(c => c == "won"));
+		P.NoErrors();
+	}
 }
