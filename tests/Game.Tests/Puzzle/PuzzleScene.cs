@@ -8,20 +8,21 @@ using UnityEngine;
 // y 5000 (palette blocks under PalettePanel, CommandUnlocking and CommandList, the timeline with RootScope and its
 // Start/End markers, Play, Stop, FastForward, pause, HintButton, the bin and its clear-all pop-up, My Command
 // pop-ups, PulseCommand, the opening pop-up with its LoadFunction, the winning pop-up, LevelSpecificData and
-// PuzzleUIInformation; IncorrectConditionPopUp and Skip (NoCommandDemo) start inactive) above a 3D floor with the
+// PuzzleUIInformation, the Tardis speech box, the hint button's solve pop-up, BackToMenu and ReturnToPlat with its
+// Yes/No pop-up; IncorrectConditionPopUp and Skip (NoCommandDemo) start inactive) above a 3D floor with the
 // Dalek (tag Player, BulletControl, Dalek_01Space, HoverEffect) on the cell (0, 0) facing +z, and "Winning".
 //   PuzzleScene s = PuzzleScene.Build(typeof(Junction4), level => level.Row(3), CommandList.commands.MOVE, ...);
 // builds it with the level's Winning type and the commands it unlocks (a category button is added if none is
 // given); the level callback runs inside the build (Tile, Row, Floor, Prop, EnemyDalek, Child, Set) and the first
 // frames run PlayButton.Start. Then Drop/DropAt/Drag move blocks as a finger does onto a target (Box, After, a
-// block, trashCan, scene3D); Load puts a program made with Move/Turn/If/Repeat/Function/Leaf/Named on the
+// block, trashCan, scene3D); Load puts a program made with Move/Turn/Act/If/Repeat/Function/Leaf/Named on the
 // timeline through the XML writer and LoadFunction; Play presses Play and returns the steps taken, stopping
 // before the run resets (Finish runs on); Pose, Program and NoErrors tell what came out.
 public class PuzzleScene
 {
 	public GameObject ui, rootScope, startPoint, endPoint, playButton, stopButton, fastForward, pauseButton, continueButton,
 		trashCan, clearAllPopUp, scene3D, incorrectPopUp, winningPopUp, openingPopUp, saveButton, savePopUp, saveInfoPopUp,
-		commandTray, dalekObject, leftArrow, rightArrow, prefabs;
+		commandTray, dalekObject, leftArrow, rightArrow, prefabs, tardis, solvePopUp, backButton, returnButton;
 	public RootSyntaxContainer root;
 	public PlayButton play;
 	public TimelinePanel timeline;
@@ -50,6 +51,7 @@ public class PuzzleScene
 		ui = Child(null, "UI Root", typeof(UIRoot), typeof(UIPanel), typeof(SaveFunction));
 		ui.layer = prefabs.layer = 5;
 		ui.transform.position = new Vector3(0, 5000, 0);
+		tardis = Child(ui, "Tardis", typeof(UISprite), typeof(TweenAlpha));
 
 		// The timeline: the tween holder tagged TimeLinePanel, the panel, RootScope and its markers.
 		GameObject holder = Child(ui, "TimeLine", typeof(UIPanel), typeof(TweenAlpha), typeof(TweenPosition));
@@ -85,7 +87,7 @@ public class PuzzleScene
 		pauseButton = PauseButton("PauseButton", "SetTimeScale0", settings, quit);
 		continueButton = PauseButton("ContinueButtonPauseContainer", "SetTimeScale1", settings, quit);
 		GameObject dragger = Child(ui, "Dragger", typeof(UIWidget));
-		GameObject hint = Child(ui, "HintButton", typeof(UIWidget), typeof(UIButton), typeof(BoxCollider), typeof(HintButton));
+		GameObject hint = Child(ui, "HintButton", typeof(UI2DSprite), typeof(UIButton), typeof(BoxCollider), typeof(HintButton));
 		Set(hint.GetComponent<HintButton>(), "playButton", play);
 		Set(hint.GetComponent<HintButton>(), "timeLine", timeline);
 		hint.GetComponent<UIWidget>().rightAnchor.target = Child(ui, "RightEdge", typeof(UIWidget)).transform;
@@ -231,7 +233,7 @@ public class PuzzleScene
 		Set(pb, "commandTray", commandTray);
 		Set(pb, "timeLine", panel);
 		Set(pb, "timeLineGlow", Child(ui, "TimeLineGlow"));
-		Set(pb, "tardis", Child(ui, "Tardis"));
+		Set(pb, "tardis", tardis);
 		Set(pb, "winningPopUp", winningPopUp);
 		Set(pb, "fastForward", fastForward);
 		Set(pb, "inputBlocker", Child(ui, "InputBlocker", typeof(BoxCollider)).GetComponent<BoxCollider>());
@@ -246,8 +248,64 @@ public class PuzzleScene
 		table.SetActive(false);
 		Set(pb, "dalekTable", table);
 		Set(skip.GetComponent<NoCommandDemo>(), "commandTray", commandTray);
+		MakeHelp(hint, skip, commandList);
 
 		if (level != null) level(this);
+	}
+
+	// The Tardis speech box, the hint button's two hints and its solve pop-up (the CorrectInstructionDemo on the
+	// button loads the answer, Yes and No on the pop-up), the back-to-menu button (inactive) and the
+	// return-to-platform button with its Yes/No pop-up.
+	void MakeHelp(GameObject hint, GameObject skip, GameObject commandList)
+	{
+		Child(tardis, "HologramHead", typeof(UISprite));
+		Child(tardis, "Label", typeof(UILabel), typeof(TweenAlpha));
+		tardis.GetComponent<UIWidget>().alpha = 0;
+		HintButton hb = hint.GetComponent<HintButton>();
+		Set(hb, "hints", new List<string> { "Move to the rocket", "Turn at the wall" });
+		Set(hb, "defaultSprite", new Sprite("hint", 80, 80));
+		Set(hb, "tardis", tardis);
+		Set(hb, "skipDalekdemoButton", skip);
+		backButton = Child(ui, "BackToMenu", typeof(UIWidget));
+		Child(backButton, "ReturnToMainMenuPopUp");
+		backButton.SetActive(false);
+		Set(hb, "backButton", backButton);
+		solvePopUp = Child(hint, "SolvePopUp", typeof(UI2DSprite));
+		Child(solvePopUp, "Pointer", typeof(UI2DSprite));
+		CorrectInstructionDemo solve = Demo(hint);
+		Set(solve, "popUp", solvePopUp);
+		Set(hint.AddComponent<LoadFunction>(), "rootScope", rootScope);
+		Set(hint.GetComponent<LoadFunction>(), "cU", commandList.GetComponent<CommandUnlocking>());
+		foreach (string answer in new[] { "YesButton", "NoButton" })
+		{
+			Set(Demo(Child(solvePopUp, answer, typeof(UI2DSprite), typeof(BoxCollider))), "buttons", new[] { playButton });
+		}
+		solvePopUp.SetActive(false);
+		Set(hb, "solvePopUp", solvePopUp);
+
+		returnButton = Child(ui, "ReturnToPlat", typeof(UI2DSprite), typeof(BoxCollider), typeof(UIButton), typeof(TweenAlpha), typeof(ReturnToPlatform));
+		returnButton.GetComponent<UI2DSprite>().sprite2D = new Sprite("return", 80, 80);
+		GameObject confirm = Child(returnButton, "ReturnPopUp");
+		foreach (GameObject b in new[] { returnButton, Child(confirm, "YesButton", typeof(BoxCollider), typeof(ReturnToPlatform)), Child(confirm, "NoButton", typeof(BoxCollider), typeof(ReturnToPlatform)) })
+		{
+			Set(b.GetComponent<ReturnToPlatform>(), "popUp", confirm);
+			Set(b.GetComponent<ReturnToPlatform>(), "mainButton", returnButton);
+			Set(b.GetComponent<ReturnToPlatform>(), "pressedSprite", new Sprite("returnPressed", 80, 80));
+		}
+		confirm.SetActive(false);
+		Set(hb, "returnToPlatformerButton", returnButton);
+		PopUpCloseButton close = openingPopUp.GetComponentInChildren<PopUpCloseButton>();
+		Set(close, "hB", hb);
+		Set(close, "returnToPlat", returnButton);
+	}
+
+	CorrectInstructionDemo Demo(GameObject button)
+	{
+		CorrectInstructionDemo d = button.AddComponent<CorrectInstructionDemo>();
+		Set(d, "pb", play);
+		Set(d, "rsc", root);
+		Set(d, "buttons", new GameObject[0]);
+		return d;
 	}
 
 	GameObject Marker(GameObject ends, string name, bool start, float x)
@@ -574,10 +632,11 @@ public class PuzzleScene
 		return p;
 	}
 
-	// An enemy Dalek of the given colour on the cell x, z (tag Enemy, named EnemyDalek as NextTo and Facing ask).
-	public GameObject EnemyDalek(int x, int z, string colour)
+	// An enemy Dalek of the given colour on the cell x, z (tag Enemy, named EnemyDalek as NextTo and Facing ask),
+	// under a new spot, or under the given one (a prefab's root).
+	public GameObject EnemyDalek(int x, int z, string colour, GameObject spot = null)
 	{
-		GameObject spot = Child(null, "EnemySpot");
+		if (spot == null) spot = Child(null, "EnemySpot");
 		spot.transform.position = new Vector3(x, 0, z);
 		GameObject e = Child(spot, "EnemyDalek", typeof(BoxCollider), typeof(Dalek3DEnemy));
 		e.tag = "Enemy";
@@ -709,6 +768,11 @@ public class PuzzleScene
 		e.NameOfObject = name;
 		e.Parameter = parameter;
 		return e;
+	}
+
+	public static SyntaxElement Act<T>(string name, string parameter = null) where T : SyntaxElement, new()
+	{
+		return Named(new T(), name, parameter);
 	}
 
 	public static MoveAction Move(int tiles)
