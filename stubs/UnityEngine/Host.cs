@@ -326,20 +326,23 @@ namespace UnityEngine
 			foreach (Component c in go.components.ToArray())
 			{
 				MonoBehaviour mb = c as MonoBehaviour;
-				if (mb != null)
-				{
-					Coroutines.StopAll(mb);
-					if (mb.onEnableCalled)
-					{
-						mb.onEnableCalled = false;
-						Messages.Message(mb, "OnDisable");
-					}
-				}
+				if (mb != null) Disable(mb);
 				else EngineSystems.Deactivated(c);
 			}
 			foreach (Transform child in go.transform.children.ToArray())
 			{
 				if (!child.destroyed && child.gameObject.activeSelfFlag) Deactivate(child.gameObject);
+			}
+		}
+
+		// Stops a script's coroutines and sends OnDisable if it had OnEnable.
+		static void Disable(MonoBehaviour mb)
+		{
+			Coroutines.StopAll(mb);
+			if (mb.onEnableCalled)
+			{
+				mb.onEnableCalled = false;
+				Messages.Message(mb, "OnDisable");
 			}
 		}
 
@@ -442,12 +445,7 @@ namespace UnityEngine
 				MonoBehaviour mb = c as MonoBehaviour;
 				if (mb != null)
 				{
-					Coroutines.StopAll(mb);
-					if (mb.onEnableCalled)
-					{
-						mb.onEnableCalled = false;
-						Messages.Message(mb, "OnDisable");
-					}
+					Disable(mb);
 					if (mb.awoken) Messages.Message(mb, "OnDestroy");
 					behaviours.Remove(mb);
 					Invokes.Cancel(mb, null);

@@ -3,7 +3,8 @@
 // Ignore Raycast. Each fixed step non-kinematic bodies move by their velocity (and gravity), then every pair of
 // overlapping colliders where at least one side has a Rigidbody (kinematic too) gets OnTriggerEnter/Stay/Exit
 // (when either is a trigger) or OnCollisionEnter/Stay/Exit, on the collider's object and on its body's object.
-// A collider that is disabled, deactivated or destroyed ends its contacts without an exit message (Unity 4).
+// A collider that is disabled, deactivated or destroyed ends its contacts without an exit message (Unity 4; also
+// when a message of the same step switched it off: its other messages of that step are dropped). See Contacts.cs.
 using System;
 using System.Collections.Generic;
 
@@ -19,16 +20,7 @@ namespace UnityEngine
 
 		static readonly List<Collider> colliders = new List<Collider>();
 		static readonly List<Rigidbody> bodies = new List<Rigidbody>();
-		static readonly Dictionary<long, Contact> contacts = new Dictionary<long, Contact>();
-		static int step;
-
-		sealed class Contact
-		{
-			public Collider a, b;
-			public int generationA, generationB;
-			public bool trigger;
-			public int step;
-		}
+		static readonly Contacts<Collider> contacts = new Contacts<Collider>(c => c.Live, c => c.generation);
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
@@ -77,7 +69,6 @@ namespace UnityEngine
 			colliders.Clear();
 			bodies.Clear();
 			contacts.Clear();
-			step = 0;
 		}
 
 		static bool LiveBody(Component body)
@@ -112,7 +103,7 @@ namespace UnityEngine
 
 		static void UpdateContacts()
 		{
-			step++;
+			contacts.BeginStep();
 			List<Collider> live = new List<Collider>();
 			List<Rigidbody> roots = new List<Rigidbody>();
 			List<Bounds> boxes = new List<Bounds>();
@@ -123,7 +114,6 @@ namespace UnityEngine
 				roots.Add(RootBody(c.transform));
 				boxes.Add(c.bounds);
 			}
-			List<Contact> entered = new List<Contact>(), stayed = new List<Contact>(), exited = new List<Contact>();
 			for (int i = 0; i < live.Count; i++)
 			{
 				if (roots[i] == null) continue;
@@ -131,39 +121,11 @@ namespace UnityEngine
 				{
 					if (j == i || roots[j] == roots[i]) continue;
 					if (roots[j] != null && j < i) continue;
-					Collider a = live[i], b = live[j];
-					bool trigger = a.isTrigger || b.isTrigger;
-					if (!Touching(boxes[i], boxes[j], trigger ? 0f : ContactOffset)) continue;
-					if (a.GetInstanceID() > b.GetInstanceID())
-					{
-						Collider swap = a;
-						a = b;
-						b = swap;
-					}
-					long key = ((long)a.GetInstanceID() << 32) | (uint)b.GetInstanceID();
-					Contact contact;
-					if (contacts.TryGetValue(key, out contact) && contact.generationA == a.generation && contact.generationB == b.generation && contact.trigger == trigger)
-					{
-						contact.step = step;
-						stayed.Add(contact);
-						continue;
-					}
-					contact = new Contact { a = a, b = b, generationA = a.generation, generationB = b.generation, trigger = trigger, step = step };
-					contacts[key] = contact;
-					entered.Add(contact);
+					bool trigger = live[i].isTrigger || live[j].isTrigger;
+					if (Touching(boxes[i], boxes[j], trigger ? 0f : ContactOffset)) contacts.Touch(live[i], live[j], trigger);
 				}
 			}
-			foreach (KeyValuePair<long, Contact> pair in new List<KeyValuePair<long, Contact>>(contacts))
-			{
-				Contact contact = pair.Value;
-				if (contact.step == step) continue;
-				contacts.Remove(pair.Key);
-				// A collider that left the simulation ends the contact silently.
-				if (contact.a.Live && contact.b.Live && contact.generationA == contact.a.generation && contact.generationB == contact.b.generation) exited.Add(contact);
-			}
-			foreach (Contact contact in exited) Deliver(contact, "Exit");
-			foreach (Contact contact in entered) Deliver(contact, "Enter");
-			foreach (Contact contact in stayed) Deliver(contact, "Stay");
+			contacts.EndStep(Deliver);
 		}
 
 		static bool Touching(Bounds a, Bounds b, float skin)
@@ -173,17 +135,17 @@ namespace UnityEngine
 				&& amin.z <= bmax.z + skin && bmin.z <= amax.z + skin;
 		}
 
-		static void Deliver(Contact contact, string phase)
+		static void Deliver(Collider a, Collider b, bool trigger, string phase)
 		{
-			if (contact.trigger)
+			if (trigger)
 			{
-				Send(contact.a, "OnTrigger" + phase, contact.b);
-				Send(contact.b, "OnTrigger" + phase, contact.a);
+				Send(a, "OnTrigger" + phase, b);
+				Send(b, "OnTrigger" + phase, a);
 			}
 			else
 			{
-				Send(contact.a, "OnCollision" + phase, new Collision(contact.b));
-				Send(contact.b, "OnCollision" + phase, new Collision(contact.a));
+				Send(a, "OnCollision" + phase, new Collision(b));
+				Send(b, "OnCollision" + phase, new Collision(a));
 			}
 		}
 

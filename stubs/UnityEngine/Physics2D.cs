@@ -30,22 +30,13 @@ namespace UnityEngine
 
 		static readonly List<Collider2D> colliders = new List<Collider2D>();
 		static readonly List<Rigidbody2D> bodies = new List<Rigidbody2D>();
-		static readonly Dictionary<long, Contact> contacts = new Dictionary<long, Contact>();
-		static int step;
+		static readonly Contacts<Collider2D> contacts = new Contacts<Collider2D>(c => c.Live, c => c.generation);
 
 		sealed class Shape
 		{
 			public Collider2D collider;
 			public Rigidbody2D root;
 			public Vector2 min, max;
-		}
-
-		sealed class Contact
-		{
-			public Collider2D a, b;
-			public int generationA, generationB;
-			public bool trigger;
-			public int step;
 		}
 
 		public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers)
@@ -85,7 +76,6 @@ namespace UnityEngine
 			colliders.Clear();
 			bodies.Clear();
 			contacts.Clear();
-			step = 0;
 			gravity = defaultGravity;
 		}
 
@@ -268,8 +258,7 @@ namespace UnityEngine
 
 		static void UpdateContacts(List<Shape> shapes)
 		{
-			step++;
-			List<Contact> entered = new List<Contact>(), stayed = new List<Contact>(), exited = new List<Contact>();
+			contacts.BeginStep();
 			for (int i = 0; i < shapes.Count; i++)
 			{
 				Shape si = shapes[i];
@@ -282,57 +271,24 @@ namespace UnityEngine
 					bool trigger = a.isTrigger || b.isTrigger;
 					float skin = trigger ? 0f : ContactSkin;
 					if (si.min.x > sj.max.x + skin || sj.min.x > si.max.x + skin || si.min.y > sj.max.y + skin || sj.min.y > si.max.y + skin) continue;
-					if (a.GetInstanceID() > b.GetInstanceID())
-					{
-						Collider2D swap = a;
-						a = b;
-						b = swap;
-					}
-					long key = ((long)a.GetInstanceID() << 32) | (uint)b.GetInstanceID();
-					Contact contact;
-					if (contacts.TryGetValue(key, out contact) && contact.generationA == a.generation && contact.generationB == b.generation && contact.trigger == trigger)
-					{
-						contact.step = step;
-						stayed.Add(contact);
-						continue;
-					}
-					contact = new Contact { a = a, b = b, generationA = a.generation, generationB = b.generation, trigger = trigger, step = step };
-					contacts[key] = contact;
-					entered.Add(contact);
+					contacts.Touch(a, b, trigger);
 				}
 			}
-			foreach (KeyValuePair<long, Contact> pair in new List<KeyValuePair<long, Contact>>(contacts))
-			{
-				Contact contact = pair.Value;
-				if (contact.step == step) continue;
-				contacts.Remove(pair.Key);
-				// A collider that left the simulation ends the contact silently.
-				if (Current(contact)) exited.Add(contact);
-			}
-			foreach (Contact contact in exited) Deliver(contact, "Exit");
-			foreach (Contact contact in entered) Deliver(contact, "Enter");
-			foreach (Contact contact in stayed) Deliver(contact, "Stay");
+			contacts.EndStep(Deliver);
 		}
 
-		static void Deliver(Contact contact, string phase)
+		static void Deliver(Collider2D a, Collider2D b, bool trigger, string phase)
 		{
-			// A collider that an earlier message of this step switched off or destroyed gets no more of them.
-			if (!Current(contact)) return;
-			if (contact.trigger)
+			if (trigger)
 			{
-				Send(contact.a, "OnTrigger" + phase + "2D", contact.b);
-				Send(contact.b, "OnTrigger" + phase + "2D", contact.a);
+				Send(a, "OnTrigger" + phase + "2D", b);
+				Send(b, "OnTrigger" + phase + "2D", a);
 			}
 			else
 			{
-				Send(contact.a, "OnCollision" + phase + "2D", new Collision2D(contact.b));
-				Send(contact.b, "OnCollision" + phase + "2D", new Collision2D(contact.a));
+				Send(a, "OnCollision" + phase + "2D", new Collision2D(b));
+				Send(b, "OnCollision" + phase + "2D", new Collision2D(a));
 			}
-		}
-
-		static bool Current(Contact contact)
-		{
-			return contact.a.Live && contact.b.Live && contact.generationA == contact.a.generation && contact.generationB == contact.b.generation;
 		}
 
 		// To the collider's object and, when the collider sits on a child of its body, to the body's object too.
