@@ -196,16 +196,7 @@ public class Dalek : MonoBehaviour
 	IEnumerator MoveForward()
 	{
 		completeingAction = true;
-		Vector3 startPos = transform.position;
-		Vector3 endPos = startPos + transform.forward * tileSize;
-		float elapsedTime = 0.0f;
-		while (elapsedTime < moveTime)
-		{
-			transform.position = Vector3.Lerp(startPos, endPos, elapsedTime / moveTime);
-			elapsedTime += Time.deltaTime;
-			yield return null;
-		}
-		transform.position = endPos;
+		yield return StartCoroutine(Slide(transform.position + transform.forward * tileSize, moveTime));
 
 		// Off the edge of the floor a Dalek that is not hovering falls.
 		RaycastHit hit;
@@ -214,6 +205,17 @@ public class Dalek : MonoBehaviour
 			yield return StartCoroutine(Fall());
 		}
 		completeingAction = false;
+	}
+
+	IEnumerator Slide(Vector3 endPos, float time)
+	{
+		Vector3 startPos = transform.position;
+		for (float elapsedTime = 0.0f; elapsedTime < time; elapsedTime += Time.deltaTime)
+		{
+			transform.position = Vector3.Lerp(startPos, endPos, elapsedTime / time);
+			yield return null;
+		}
+		transform.position = endPos;
 	}
 
 	IEnumerator TurnBy(int degrees)
@@ -290,16 +292,7 @@ public class Dalek : MonoBehaviour
 				effect.SetActive(true);
 			}
 
-			Vector3 startPos = transform.position;
-			Vector3 endPos = startPos + (up ? Vector3.up : Vector3.down) * hoverHeight;
-			float elapsedTime = 0.0f;
-			while (elapsedTime < hoverTime)
-			{
-				transform.position = Vector3.Lerp(startPos, endPos, elapsedTime / hoverTime);
-				elapsedTime += Time.deltaTime;
-				yield return null;
-			}
-			transform.position = endPos;
+			yield return StartCoroutine(Slide(transform.position + (up ? Vector3.up : Vector3.down) * hoverHeight, hoverTime));
 
 			if (!up)
 			{

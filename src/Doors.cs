@@ -37,30 +37,17 @@ public class Doors : MonoBehaviour
 
 	IEnumerator OpenAndShut()
 	{
-		Vector3 openPosition = shutPosition + openOffset;
-		while(true)
+		Vector3[] stops = { shutPosition, shutPosition + openOffset };
+		for(int leg = 0; ; leg = 1 - leg)
 		{
-			yield return new WaitForSeconds(shutTime);
+			yield return new WaitForSeconds(leg == 0 ? shutTime : openTime);
 
-			float elapsedTime = 0.0f;
-			while(elapsedTime < slideTime)
+			for(float elapsedTime = 0.0f; elapsedTime < slideTime; elapsedTime += Time.deltaTime)
 			{
-				transform.localPosition = Vector3.Lerp(shutPosition, openPosition, elapsedTime / slideTime);
-				elapsedTime += Time.deltaTime;
+				transform.localPosition = Vector3.Lerp(stops[leg], stops[1 - leg], elapsedTime / slideTime);
 				yield return null;
 			}
-			transform.localPosition = openPosition;
-
-			yield return new WaitForSeconds(openTime);
-
-			elapsedTime = 0.0f;
-			while(elapsedTime < slideTime)
-			{
-				transform.localPosition = Vector3.Lerp(openPosition, shutPosition, elapsedTime / slideTime);
-				elapsedTime += Time.deltaTime;
-				yield return null;
-			}
-			transform.localPosition = shutPosition;
+			transform.localPosition = stops[1 - leg];
 		}
 	}
 }
