@@ -223,16 +223,19 @@ public class Dalek : MonoBehaviour
 		completeingAction = true;
 		Vector3 startRot = transform.localRotation.eulerAngles;
 		// Rounded so that turn after turn the Dalek stays square to the grid.
-		Vector3 endRot = new Vector3(startRot.x, Mathf.RoundToInt(startRot.y + degrees), startRot.z);
-		float elapsedTime = 0.0f;
-		while (elapsedTime < turnTime)
+		yield return StartCoroutine(Rotate(new Vector3(startRot.x, Mathf.RoundToInt(startRot.y + degrees), startRot.z), turnTime));
+		completeingAction = false;
+	}
+
+	IEnumerator Rotate(Vector3 endRot, float time)
+	{
+		Vector3 startRot = transform.localRotation.eulerAngles;
+		for (float elapsedTime = 0.0f; elapsedTime < time; elapsedTime += Time.deltaTime)
 		{
-			transform.localRotation = Quaternion.Euler(Vector3.Lerp(startRot, endRot, elapsedTime / turnTime));
-			elapsedTime += Time.deltaTime;
+			transform.localRotation = Quaternion.Euler(Vector3.Lerp(startRot, endRot, elapsedTime / time));
 			yield return null;
 		}
 		transform.localRotation = Quaternion.Euler(endRot);
-		completeingAction = false;
 	}
 
 	IEnumerator WaitASecond()
@@ -346,15 +349,7 @@ public class Dalek : MonoBehaviour
 		completeingAction = true;
 		Vector3 startRot = transform.localRotation.eulerAngles;
 		// Lies on its side, as a shot enemy does.
-		Vector3 endRot = new Vector3(startRot.x, startRot.y, -90.0f);
-		float elapsedTime = 0.0f;
-		while (elapsedTime < 0.5f)
-		{
-			transform.localRotation = Quaternion.Euler(Vector3.Lerp(startRot, endRot, elapsedTime / 0.5f));
-			elapsedTime += Time.deltaTime;
-			yield return null;
-		}
-		transform.localRotation = Quaternion.Euler(endRot);
+		yield return StartCoroutine(Rotate(new Vector3(startRot.x, startRot.y, -90.0f), 0.5f));
 		yield return new WaitForSeconds(1.0f);
 
 		if (pb != null)
