@@ -37,7 +37,7 @@ public abstract class Action : SyntaxElement
 	/// <summary>
 	/// A counted block is stepped again while units are left; after the last one the run goes on after it.
 	/// </summary>
-	protected SyntaxElement NextUnitOrAfter(GameObject target)
+	public override SyntaxElement GetNextSteppable(GameObject target)
 	{
 		if (counting && unitsLeft > 0)
 			return this;

@@ -8,9 +8,4 @@ public class MoveAction : Action
 		if (TakeUnit())
 			target.GetComponent<Dalek>().Move();
 	}
-
-	public override SyntaxElement GetNextSteppable(GameObject target)
-	{
-		return NextUnitOrAfter(target);
-	}
 }

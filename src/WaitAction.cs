@@ -8,9 +8,4 @@ public class WaitAction : Action
 		if (TakeUnit())
 			target.GetComponent<Dalek>().Wait();
 	}
-
-	public override SyntaxElement GetNextSteppable(GameObject target)
-	{
-		return NextUnitOrAfter(target);
-	}
 }
