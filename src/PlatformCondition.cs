@@ -15,8 +15,7 @@ public class PlatformCondition : MonoBehaviour
 	//	Use this for initialization
 	protected void Start()
 	{
-		m_Inside.Clear();
-		triggering = false;
+		ClearTriggering();
 	}
 
 
