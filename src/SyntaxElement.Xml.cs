@@ -22,12 +22,6 @@ public abstract partial class SyntaxElement
                 .Where(t => typeof(SyntaxElement).IsAssignableFrom(t) && t != typeof(SyntaxElement))
                 .ToArray();
 
-            var settings = new XmlWriterSettings
-            {
-                Encoding = myEncoding,
-                Indent = true
-            };
-
             // XmlWriter.Create does not return an XmlTextWriter, so one is made directly on the
             // same stream and encoding.
             var xtw = new XmlTextWriter(mstr, myEncoding);
