@@ -1,6 +1,5 @@
-// Stand-in for NGUI: NGUITools, helpers on the object hierarchy: finding a component on an object or above it,
-// adding a child copy of a prefab, and telling widgets that their parent changed (they join the panel above
-// them again).
+// Stand-in for NGUI: NGUITools, helpers on the object hierarchy: finding a component on an object or above it
+// and adding a child copy of a prefab.
 using UnityEngine;
 
 public static class NGUITools
@@ -29,13 +28,12 @@ public static class NGUITools
 			t.localRotation = Quaternion.identity;
 			t.localScale = Vector3.one;
 			go.layer = parent.layer;
-			MarkParentAsChanged(go);
 		}
 		return go;
 	}
 
+	// Nothing is drawn, so no panel needs to learn of a reparented widget.
 	public static void MarkParentAsChanged(GameObject go)
 	{
-		foreach (UIWidget w in go.GetComponentsInChildren<UIWidget>(true)) w.FindPanel();
 	}
 }

@@ -71,7 +71,6 @@ public class UIDragDropItem : MonoBehaviour
 			transform.localPosition = pos;
 		}
 		else transform.parent = homeParent;
-		NGUITools.MarkParentAsChanged(gameObject);
 	}
 
 	bool IsSelfOrChild(Transform t)

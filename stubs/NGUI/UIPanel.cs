@@ -2,7 +2,6 @@
 // (baseClipRegion: centre x, y and size z, w in the panel's space, shifted by clipOffset). Nothing is drawn or
 // clipped; the region is kept because callers size their pages and scroll by it. An unclipped panel's view is
 // the screen (Screen.width x Screen.height), centred on the panel's clip offset.
-using System.Collections.Generic;
 using UnityEngine;
 
 public class UIPanel : UIRect
@@ -12,8 +11,6 @@ public class UIPanel : UIRect
 	[SerializeField] UIDrawCall.Clipping panelClipping = UIDrawCall.Clipping.None;
 	[SerializeField] Vector4 clipRegion = new Vector4(0f, 0f, 300f, 200f);
 	[SerializeField] Vector2 panelClipOffset = Vector2.zero;
-
-	internal readonly List<UIWidget> widgets = new List<UIWidget>();
 
 	public int depth
 	{
@@ -80,18 +77,8 @@ public class UIPanel : UIRect
 		return sides;
 	}
 
-	// Makes the widget one of this panel's widgets (leaving the panel it was in).
+	// Nothing is drawn, so a panel keeps no list of its widgets.
 	public void AddWidget(UIWidget w)
 	{
-		if (w == null || w.panel == this) return;
-		if (w.panel != null) w.panel.RemoveWidget(w);
-		w.panel = this;
-		widgets.Add(w);
-	}
-
-	internal void RemoveWidget(UIWidget w)
-	{
-		widgets.Remove(w);
-		if (w.panel == this) w.panel = null;
 	}
 }

@@ -101,7 +101,7 @@ public abstract class UIRect : MonoBehaviour
 	{
 	}
 
-	protected virtual void OnEnable()
+	void OnEnable()
 	{
 		anchorAfterEnable = true;
 	}

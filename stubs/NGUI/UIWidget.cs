@@ -28,9 +28,6 @@ public class UIWidget : UIRect
 
 	public bool autoResizeBoxCollider;
 
-	// The panel that holds the widget (the nearest one above it, or the one it was added to).
-	internal UIPanel panel;
-
 	const int minSize = 2;
 
 	public Color color
@@ -84,25 +81,6 @@ public class UIWidget : UIRect
 			transform.localPosition = new Vector3(Mathf.Floor(pos.x + 0.5f), Mathf.Floor(pos.y + 0.5f), z);
 			if (autoResizeBoxCollider) ResizeCollider();
 		}
-	}
-
-	protected override void OnEnable()
-	{
-		base.OnEnable();
-		if (panel == null) FindPanel();
-	}
-
-	void OnDisable()
-	{
-		if (panel != null) panel.RemoveWidget(this);
-	}
-
-	// Joins the nearest panel above the widget (NGUITools.MarkParentAsChanged calls this after a reparent).
-	internal void FindPanel()
-	{
-		UIPanel p = NGUITools.FindInParents<UIPanel>(gameObject);
-		if (p != null) p.AddWidget(this);
-		else if (panel != null) panel.RemoveWidget(this);
 	}
 
 	// 0 = left/bottom, 1 = right/top.
