@@ -9,7 +9,7 @@ public class TweenAlpha : UITweener
 
 	UIRect rect;
 
-	protected override void OnUpdate(float factor, bool isFinished)
+	protected override void OnUpdate(float factor)
 	{
 		if (rect == null) rect = GetComponent<UIRect>();
 		if (rect != null) rect.alpha = Mathf.Lerp(from, to, factor);

@@ -9,7 +9,7 @@ public class TweenColor : UITweener
 
 	UIWidget widget;
 
-	protected override void OnUpdate(float factor, bool isFinished)
+	protected override void OnUpdate(float factor)
 	{
 		if (widget == null) widget = GetComponent<UIWidget>();
 		if (widget != null) widget.color = Color.Lerp(from, to, factor);

@@ -21,7 +21,7 @@ public class TweenWidth : UITweener
 		return widget;
 	}
 
-	protected override void OnUpdate(float factor, bool isFinished)
+	protected override void OnUpdate(float factor)
 	{
 		value = (int)Mathf.Floor(from * (1f - factor) + to * factor + 0.5f);
 	}

@@ -1,10 +1,8 @@
 // Stand-in for NGUI: UITweener, the base of the Tween* components. An enabled tween moves its factor from 0 to 1
-// (or back, when playing in reverse) over `duration` seconds after `delay`, once per frame from its Start and
-// Update, on unscaled time when ignoreTimeScale is set (the default) and on game time otherwise, and applies the
-// eased factor to its property. Style Once stops at the end: the tween disables itself and runs onFinished
-// (with UITweener.current set); Loop starts over; PingPong turns round. Play/PlayForward/PlayReverse enable it
-// and apply the current factor at once. Easing: Linear, EaseIn (quadratic), EaseOut, EaseInOut (smoothstep),
-// then the animationCurve when one is set.
+// (or back, when playing in reverse) over `duration` seconds, once per frame from its Start and Update, on
+// unscaled time, and applies the factor, through the animationCurve when one is set, to its property. Style Once
+// stops at the end: the tween disables itself and runs onFinished (with UITweener.current set); PingPong turns
+// round. PlayForward/PlayReverse enable it and apply the current factor at once.
 using System.Collections.Generic;
 using AnimationOrTween;
 using UnityEngine;
@@ -14,32 +12,18 @@ public abstract class UITweener : MonoBehaviour
 	public enum Style
 	{
 		Once,
-		Loop,
 		PingPong
-	}
-
-	public enum Method
-	{
-		Linear,
-		EaseIn,
-		EaseOut,
-		EaseInOut
 	}
 
 	public static UITweener current;
 
 	public Style style = Style.Once;
-	public Method method = Method.Linear;
-	public float delay;
 	public float duration = 1f;
-	public bool ignoreTimeScale = true;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 	public AnimationCurve animationCurve;
 
 	float factor;
 	float amountPerDelta = 1f;
-	bool clockStarted;
-	float startTime;
 	int advancedFrame = -1;
 
 	static UITweener()
@@ -78,22 +62,9 @@ public abstract class UITweener : MonoBehaviour
 	{
 		if (advancedFrame == Time.frameCount) return;
 		advancedFrame = Time.frameCount;
-		float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-		float time = ignoreTimeScale ? Time.realtimeSinceStartup : Time.time;
-		if (!clockStarted)
-		{
-			clockStarted = true;
-			startTime = time + delay;
-		}
-		if (time < startTime) return;
-		amountPerDelta = Mathf.Abs(speed) * Mathf.Sign(amountPerDelta);
-		factor += amountPerDelta * delta;
-		if (style == Style.Loop)
-		{
-			if (factor > 1f) factor -= Mathf.Floor(factor);
-			else if (factor < 0f) factor += Mathf.Floor(-factor) + 1f;
-		}
-		else if (style == Style.PingPong)
+		amountPerDelta = speed * Mathf.Sign(amountPerDelta);
+		factor += amountPerDelta * Time.unscaledDeltaTime;
+		if (style == Style.PingPong)
 		{
 			if (factor > 1f)
 			{
@@ -110,7 +81,7 @@ public abstract class UITweener : MonoBehaviour
 		if (style == Style.Once && (duration == 0f || (amountPerDelta > 0f && factor >= 1f) || (amountPerDelta < 0f && factor <= 0f)))
 		{
 			factor = Mathf.Clamp01(factor);
-			Sample(factor, true);
+			Sample(factor);
 			enabled = false;
 			if (current == null)
 			{
@@ -125,26 +96,23 @@ public abstract class UITweener : MonoBehaviour
 				}
 			}
 		}
-		else Sample(factor, false);
+		else Sample(factor);
 	}
 
-	void Sample(float f, bool isFinished)
+	void Sample(float f)
 	{
 		float v = Mathf.Clamp01(f);
-		if (method == Method.EaseIn) v = v * v;
-		else if (method == Method.EaseOut) v = 1f - (1f - v) * (1f - v);
-		else if (method == Method.EaseInOut) v = v * v * (3f - 2f * v);
 		if (animationCurve != null) v = animationCurve.Evaluate(v);
-		OnUpdate(v, isFinished);
+		OnUpdate(v);
 	}
 
-	protected abstract void OnUpdate(float factor, bool isFinished);
+	protected abstract void OnUpdate(float factor);
 
-	public void Play(bool forward)
+	void Play(bool forward)
 	{
-		amountPerDelta = forward ? Mathf.Abs(speed) : -Mathf.Abs(speed);
+		amountPerDelta = forward ? speed : -speed;
 		enabled = true;
-		Sample(factor, false);
+		Sample(factor);
 	}
 
 	public void PlayForward()
@@ -157,11 +125,10 @@ public abstract class UITweener : MonoBehaviour
 		Play(false);
 	}
 
-	// Back to the start of the current direction (0 forward, 1 in reverse); the delay counts again.
+	// Back to the start of the current direction (0 forward, 1 in reverse).
 	public void ResetToBeginning()
 	{
-		clockStarted = false;
 		factor = amountPerDelta < 0f ? 1f : 0f;
-		Sample(factor, false);
+		Sample(factor);
 	}
 }
