@@ -1,7 +1,7 @@
 // Stand-in for NGUI: UITable, lays its children out in a table, in child order, `columns` to a row (0: one row).
 // Each column is as wide and each row as tall as the largest child in it, measured by the widgets in the child
 // (their rectangles in the child's space), plus `padding` on each side; a child sits at the top left of its cell.
-// Inactive children take no cell when hideInactive is set. It lays out at Start and on Reposition.
+// Inactive children take no cell. It lays out at Start and on Reposition.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,7 +9,6 @@ public class UITable : MonoBehaviour
 {
 	public int columns;
 	public Vector2 padding = Vector2.zero;
-	public bool hideInactive = true;
 
 	void Start()
 	{
@@ -21,7 +20,7 @@ public class UITable : MonoBehaviour
 		List<Transform> children = new List<Transform>();
 		foreach (Transform child in transform)
 		{
-			if (!hideInactive || child.gameObject.activeSelf) children.Add(child);
+			if (child.gameObject.activeSelf) children.Add(child);
 		}
 		int count = children.Count;
 		int cols = columns > 0 ? Mathf.Min(columns, Mathf.Max(count, 1)) : Mathf.Max(count, 1);
