@@ -1,6 +1,7 @@
 // Stand-in for NGUI: UICenterOnChild, centres a child of a scroll view in the view: CenterOn springs the scroll
-// view's panel (SpringPanel) so the target's position comes to the centre of the panel's visible region, along
-// the axes the scroll view moves on. It does not re-centre by itself after drags.
+// view's panel (SpringPanel) so the target's position comes to the centre of the panel's visible region,
+// horizontally as the scroll view moves (both ways when there is no scroll view). It does not re-centre by itself
+// after drags.
 using UnityEngine;
 
 public class UICenterOnChild : MonoBehaviour
@@ -17,8 +18,7 @@ public class UICenterOnChild : MonoBehaviour
 		Vector3 center = panelTrans.TransformPoint(panel.viewCenter);
 		Transform parent = panelTrans.parent;
 		Vector3 offset = parent != null ? parent.InverseTransformPoint(target.position) - parent.InverseTransformPoint(center) : target.position - center;
-		if (scrollView != null && !scrollView.canMoveHorizontally) offset.x = 0f;
-		if (scrollView != null && !scrollView.canMoveVertically) offset.y = 0f;
+		if (scrollView != null) offset.y = 0f;
 		offset.z = 0f;
 		SpringPanel.Begin(panel.gameObject, panelTrans.localPosition - offset, springStrength);
 	}

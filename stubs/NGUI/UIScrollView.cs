@@ -1,35 +1,18 @@
 // Stand-in for NGUI: UIScrollView, scrolls the content of the UIPanel on its object: MoveRelative moves the
 // panel's transform and shifts the panel's clipOffset the opposite way, so the visible region stays on screen
-// while the content moves. A drag on the scroll view's own object (OnDrag) moves it along its movement axis, and
-// releasing it after a drag runs onDragFinished. (NGUI forwards drags from the content through a component src
-// does not name; here the gesture goes to the scroll view itself.) There is no momentum and no spring back.
+// while the content moves. A drag on the scroll view's own object (OnDrag) moves it horizontally (no caller
+// scrolls vertically), and releasing it after a drag runs onDragFinished. (NGUI forwards drags from the content
+// through a component src does not name; here the gesture goes to the scroll view itself.) There is no momentum
+// and no spring back.
 using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
-	public enum Movement
-	{
-		Horizontal,
-		Vertical,
-		Unrestricted
-	}
-
 	public delegate void OnDragNotification();
 
-	public Movement movement = Movement.Horizontal;
 	public OnDragNotification onDragFinished;
 
 	bool dragged;
-
-	internal bool canMoveHorizontally
-	{
-		get { return movement != Movement.Vertical; }
-	}
-
-	internal bool canMoveVertically
-	{
-		get { return movement != Movement.Horizontal; }
-	}
 
 	public void MoveRelative(Vector3 relative)
 	{
@@ -58,6 +41,6 @@ public class UIScrollView : MonoBehaviour
 	{
 		if (!enabled) return;
 		dragged = true;
-		MoveRelative(new Vector3(canMoveHorizontally ? delta.x : 0f, canMoveVertically ? delta.y : 0f, 0f));
+		MoveRelative(new Vector3(delta.x, 0f, 0f));
 	}
 }
