@@ -33,13 +33,7 @@ public class SpringPanel : MonoBehaviour
 		if (done) after = target;
 		transform.localPosition = after;
 		UIPanel panel = GetComponent<UIPanel>();
-		if (panel != null)
-		{
-			Vector2 offset = panel.clipOffset;
-			offset.x -= after.x - before.x;
-			offset.y -= after.y - before.y;
-			panel.clipOffset = offset;
-		}
+		if (panel != null) panel.ShiftClipOffset(after - before);
 		if (!done) return;
 		enabled = false;
 		if (onFinished != null) onFinished();

@@ -77,6 +77,14 @@ public class UIPanel : UIRect
 		return sides;
 	}
 
+	// After the panel's transform moved by `moved`, shifts the clip offset the opposite way so the visible region
+	// stays where it was.
+	internal void ShiftClipOffset(Vector3 moved)
+	{
+		panelClipOffset.x -= moved.x;
+		panelClipOffset.y -= moved.y;
+	}
+
 	// Nothing is drawn, so a panel keeps no list of its widgets.
 	public void AddWidget(UIWidget w)
 	{

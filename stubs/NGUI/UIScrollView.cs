@@ -18,11 +18,7 @@ public class UIScrollView : MonoBehaviour
 	{
 		transform.localPosition += relative;
 		UIPanel panel = GetComponent<UIPanel>();
-		if (panel == null) return;
-		Vector2 offset = panel.clipOffset;
-		offset.x -= relative.x;
-		offset.y -= relative.y;
-		panel.clipOffset = offset;
+		if (panel != null) panel.ShiftClipOffset(relative);
 	}
 
 	void OnPress(bool isPressed)
