@@ -1,6 +1,6 @@
 // Stand-in for NGUI: UICamera, NGUI's input dispatcher. NGUI raycasts the pointer into the UI and sends the
 // objects under it messages through SendMessage (to every script on the object; a handler may take no
-// parameter): OnHover(bool), OnPress(bool), OnSelect(bool), OnClick(), OnDoubleClick(), OnDragStart(),
+// parameter): OnHover(bool), OnPress(bool), OnSelect(bool), OnClick(), OnDragStart(),
 // OnDrag(Vector2 delta), OnDragOver(GameObject dragged), OnDragOut(GameObject dragged), OnDrop(GameObject dragged),
 // OnDragEnd(). Messages go only to active objects.
 //
@@ -18,8 +18,7 @@
 //   Press(go, false)           the pointer comes up over go. After a drag: OnDrop(dragged) to go (unless go is
 //                              the dragged object), OnDragEnd() to the dragged object, OnDragOut(dragged) to go,
 //                              then OnPress(false) to the pressed object. Without a drag: OnPress(false), then
-//                              OnClick() if go is the pressed object (and OnDoubleClick() for a second click on it
-//                              within 0.35 s).
+//                              OnClick() if go is the pressed object.
 //   Click(go)                  Press(go, true), Press(go, false).
 //   Drag(item, surface, delta) Press(item, true), DragTo(item, delta / 2), one frame, DragTo(surface, delta / 2),
 //                              one frame, Press(surface, false): a drag spans frames as it does with a finger.
@@ -36,8 +35,6 @@ public class UICamera : MonoBehaviour
 	public class MouseOrTouch
 	{
 		public Vector2 pos;
-		public Vector2 delta;
-		public GameObject current;
 		public GameObject pressed;
 		public GameObject dragged;
 		public bool dragStarted;
@@ -51,12 +48,9 @@ public class UICamera : MonoBehaviour
 	public static int currentTouchID = NoTouch;
 
 	const int NoTouch = -100;
-	const float doubleClickTime = 0.35f;
 
 	static MouseOrTouch activeTouch;
 	static GameObject selectedObject;
-	static GameObject lastClicked;
-	static float lastClickTime;
 
 	static UICamera()
 	{
@@ -70,7 +64,6 @@ public class UICamera : MonoBehaviour
 		currentTouchID = NoTouch;
 		activeTouch = null;
 		selectedObject = null;
-		lastClicked = null;
 	}
 
 	// Fingers (here: the one pointer) down on the screen.
@@ -149,7 +142,6 @@ public class UICamera : MonoBehaviour
 		Begin(touch);
 		try
 		{
-			touch.delta = delta;
 			touch.pos += delta;
 			Input.mousePosition = touch.pos;
 			if (!touch.dragStarted && touch.dragged != null)
@@ -160,7 +152,6 @@ public class UICamera : MonoBehaviour
 			}
 			if (over != touch.last)
 			{
-				touch.current = over;
 				hoveredObject = over;
 				if (touch.dragStarted)
 				{
@@ -204,7 +195,7 @@ public class UICamera : MonoBehaviour
 		MouseOrTouch touch = new MouseOrTouch();
 		touch.id = 0;
 		touch.pos = Input.mousePosition;
-		touch.pressed = touch.current = touch.last = touch.dragged = go;
+		touch.pressed = touch.last = touch.dragged = go;
 		activeTouch = touch;
 		Input.SetMouseButton(0, true);
 		Begin(touch);
@@ -237,7 +228,6 @@ public class UICamera : MonoBehaviour
 		Begin(touch);
 		try
 		{
-			touch.current = go;
 			hoveredObject = go;
 			if (touch.dragStarted)
 			{
@@ -249,13 +239,7 @@ public class UICamera : MonoBehaviour
 			else
 			{
 				Notify(touch.pressed, "OnPress", false);
-				if (go != null && go == touch.pressed)
-				{
-					Notify(go, "OnClick", null);
-					if (lastClicked == go && Time.realtimeSinceStartup - lastClickTime < doubleClickTime) Notify(go, "OnDoubleClick", null);
-					lastClicked = go;
-					lastClickTime = Time.realtimeSinceStartup;
-				}
+				if (go != null && go == touch.pressed) Notify(go, "OnClick", null);
 			}
 		}
 		finally
