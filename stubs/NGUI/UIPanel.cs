@@ -66,15 +66,7 @@ public class UIPanel : UIRect
 
 	public override Vector3[] GetSides(Transform relativeTo)
 	{
-		Vector2 c = viewCenter;
-		Vector2 half = GetViewSize() * 0.5f;
-		Vector3[] sides = { new Vector3(c.x - half.x, c.y), new Vector3(c.x, c.y + half.y), new Vector3(c.x + half.x, c.y), new Vector3(c.x, c.y - half.y) };
-		for (int i = 0; i < 4; i++)
-		{
-			sides[i] = transform.TransformPoint(sides[i]);
-			if (relativeTo != null) sides[i] = relativeTo.InverseTransformPoint(sides[i]);
-		}
-		return sides;
+		return Sides(viewCenter, GetViewSize() * 0.5f, relativeTo);
 	}
 
 	// After the panel's transform moved by `moved`, shifts the clip offset the opposite way so the visible region

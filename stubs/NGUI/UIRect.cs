@@ -77,6 +77,19 @@ public abstract class UIRect : MonoBehaviour
 	// The middles of the left, top, right and bottom sides, in relativeTo's space (world space when null).
 	public abstract Vector3[] GetSides(Transform relativeTo);
 
+	// The middles of the sides of a rectangle of the rect's own space (centre c, half its size), as GetSides gives
+	// them.
+	protected Vector3[] Sides(Vector2 c, Vector2 half, Transform relativeTo)
+	{
+		Vector3[] sides = { new Vector3(c.x - half.x, c.y), new Vector3(c.x, c.y + half.y), new Vector3(c.x + half.x, c.y), new Vector3(c.x, c.y - half.y) };
+		for (int i = 0; i < 4; i++)
+		{
+			sides[i] = transform.TransformPoint(sides[i]);
+			if (relativeTo != null) sides[i] = relativeTo.InverseTransformPoint(sides[i]);
+		}
+		return sides;
+	}
+
 	internal bool isAnchored
 	{
 		get { return leftAnchor.target != null || rightAnchor.target != null || bottomAnchor.target != null || topAnchor.target != null; }

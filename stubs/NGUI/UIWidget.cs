@@ -106,15 +106,8 @@ public class UIWidget : UIRect
 	public override Vector3[] GetSides(Transform relativeTo)
 	{
 		Vector3 c = LocalCorner();
-		float x0 = c.x, y0 = c.y, x1 = c.x + widgetWidth, y1 = c.y + widgetHeight;
-		float cx = (x0 + x1) * 0.5f, cy = (y0 + y1) * 0.5f;
-		Vector3[] sides = { new Vector3(x0, cy), new Vector3(cx, y1), new Vector3(x1, cy), new Vector3(cx, y0) };
-		for (int i = 0; i < 4; i++)
-		{
-			sides[i] = transform.TransformPoint(sides[i]);
-			if (relativeTo != null) sides[i] = relativeTo.InverseTransformPoint(sides[i]);
-		}
-		return sides;
+		Vector2 half = new Vector2(widgetWidth * 0.5f, widgetHeight * 0.5f);
+		return Sides(new Vector2(c.x + half.x, c.y + half.y), half, relativeTo);
 	}
 
 	// Left, bottom, right and top of the rectangle in the parent's space.
