@@ -2,7 +2,6 @@
 // (baseClipRegion: centre x, y and size z, w in the panel's space, shifted by clipOffset). Nothing is drawn or
 // clipped; the region is kept because callers size their pages and scroll by it. An unclipped panel's view is
 // the screen (Screen.width x Screen.height), centred on the panel's clip offset.
-using System.Collections.Generic;
 using UnityEngine;
 
 public class UIPanel : UIRect
@@ -12,8 +11,6 @@ public class UIPanel : UIRect
 	[SerializeField] UIDrawCall.Clipping panelClipping = UIDrawCall.Clipping.None;
 	[SerializeField] Vector4 clipRegion = new Vector4(0f, 0f, 300f, 200f);
 	[SerializeField] Vector2 panelClipOffset = Vector2.zero;
-
-	internal readonly List<UIWidget> widgets = new List<UIWidget>();
 
 	public int depth
 	{
@@ -69,29 +66,19 @@ public class UIPanel : UIRect
 
 	public override Vector3[] GetSides(Transform relativeTo)
 	{
-		Vector2 c = viewCenter;
-		Vector2 half = GetViewSize() * 0.5f;
-		Vector3[] sides = { new Vector3(c.x - half.x, c.y), new Vector3(c.x, c.y + half.y), new Vector3(c.x + half.x, c.y), new Vector3(c.x, c.y - half.y) };
-		for (int i = 0; i < 4; i++)
-		{
-			sides[i] = transform.TransformPoint(sides[i]);
-			if (relativeTo != null) sides[i] = relativeTo.InverseTransformPoint(sides[i]);
-		}
-		return sides;
+		return Sides(viewCenter, GetViewSize() * 0.5f, relativeTo);
 	}
 
-	// Makes the widget one of this panel's widgets (leaving the panel it was in).
+	// After the panel's transform moved by `moved`, shifts the clip offset the opposite way so the visible region
+	// stays where it was.
+	internal void ShiftClipOffset(Vector3 moved)
+	{
+		panelClipOffset.x -= moved.x;
+		panelClipOffset.y -= moved.y;
+	}
+
+	// Nothing is drawn, so a panel keeps no list of its widgets.
 	public void AddWidget(UIWidget w)
 	{
-		if (w == null || w.panel == this) return;
-		if (w.panel != null) w.panel.RemoveWidget(w);
-		w.panel = this;
-		widgets.Add(w);
-	}
-
-	internal void RemoveWidget(UIWidget w)
-	{
-		widgets.Remove(w);
-		if (w.panel == this) w.panel = null;
 	}
 }

@@ -28,9 +28,6 @@ public class UIWidget : UIRect
 
 	public bool autoResizeBoxCollider;
 
-	// The panel that holds the widget (the nearest one above it, or the one it was added to).
-	internal UIPanel panel;
-
 	const int minSize = 2;
 
 	public Color color
@@ -86,25 +83,6 @@ public class UIWidget : UIRect
 		}
 	}
 
-	protected override void OnEnable()
-	{
-		base.OnEnable();
-		if (panel == null) FindPanel();
-	}
-
-	void OnDisable()
-	{
-		if (panel != null) panel.RemoveWidget(this);
-	}
-
-	// Joins the nearest panel above the widget (NGUITools.MarkParentAsChanged calls this after a reparent).
-	internal void FindPanel()
-	{
-		UIPanel p = NGUITools.FindInParents<UIPanel>(gameObject);
-		if (p != null) p.AddWidget(this);
-		else if (panel != null) panel.RemoveWidget(this);
-	}
-
 	// 0 = left/bottom, 1 = right/top.
 	internal Vector2 pivotOffset
 	{
@@ -128,15 +106,8 @@ public class UIWidget : UIRect
 	public override Vector3[] GetSides(Transform relativeTo)
 	{
 		Vector3 c = LocalCorner();
-		float x0 = c.x, y0 = c.y, x1 = c.x + widgetWidth, y1 = c.y + widgetHeight;
-		float cx = (x0 + x1) * 0.5f, cy = (y0 + y1) * 0.5f;
-		Vector3[] sides = { new Vector3(x0, cy), new Vector3(cx, y1), new Vector3(x1, cy), new Vector3(cx, y0) };
-		for (int i = 0; i < 4; i++)
-		{
-			sides[i] = transform.TransformPoint(sides[i]);
-			if (relativeTo != null) sides[i] = relativeTo.InverseTransformPoint(sides[i]);
-		}
-		return sides;
+		Vector2 half = new Vector2(widgetWidth * 0.5f, widgetHeight * 0.5f);
+		return Sides(new Vector2(c.x + half.x, c.y + half.y), half, relativeTo);
 	}
 
 	// Left, bottom, right and top of the rectangle in the parent's space.
