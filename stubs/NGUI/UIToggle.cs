@@ -1,7 +1,9 @@
 // Stand-in for NGUI: UIToggle, an on/off control. A click flips it. When its value changes it runs onChange with
 // UIToggle.current set to it, and at Start it runs onChange once for its starting value (startsActive, or the
 // value set before Start), as NGUI does. While one toggle's onChange runs, toggles changed from inside it do not
-// run theirs. There is no checkmark to show.
+// run theirs. Toggles with the same non-zero group are exclusive: turning one on turns the others off (each of
+// those runs its onChange first), and a grouped toggle cannot be turned off by setting false or by a click.
+// There is no checkmark to show.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,6 +11,9 @@ public class UIToggle : MonoBehaviour
 {
 	public static UIToggle current;
 
+	static readonly List<UIToggle> list = new List<UIToggle>();
+
+	public int group;
 	public bool startsActive;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
@@ -17,7 +22,11 @@ public class UIToggle : MonoBehaviour
 
 	static UIToggle()
 	{
-		Host.OnReset += () => current = null;
+		Host.OnReset += () =>
+		{
+			current = null;
+			list.Clear();
+		};
 	}
 
 	public bool value
@@ -26,8 +35,18 @@ public class UIToggle : MonoBehaviour
 		set
 		{
 			if (!started) startsActive = value;
-			else Set(value);
+			else if (group == 0 || value) Set(value);
 		}
+	}
+
+	void OnEnable()
+	{
+		list.Add(this);
+	}
+
+	void OnDisable()
+	{
+		list.Remove(this);
 	}
 
 	void Start()
@@ -44,7 +63,20 @@ public class UIToggle : MonoBehaviour
 
 	void Set(bool state)
 	{
+		if (!started)
+		{
+			isActive = state;
+			startsActive = state;
+			return;
+		}
 		if (isActive == state) return;
+		if (state && group != 0)
+		{
+			foreach (UIToggle other in list.ToArray())
+			{
+				if (other != null && other != this && other.group == group) other.Set(false);
+			}
+		}
 		isActive = state;
 		if (current == null)
 		{
