@@ -38,20 +38,12 @@ namespace UnityEngine
 		// The body the collider moves with: the nearest Rigidbody on its object or a parent.
 		internal Rigidbody attachedRigidbody
 		{
-			get
-			{
-				for (Transform t = transform; t != null; t = t.parentTransform)
-				{
-					Rigidbody body = t.gameObject.GetComponent<Rigidbody>();
-					if (body != null) return body;
-				}
-				return null;
-			}
+			get { return FindInParents<Rigidbody>(false); }
 		}
 
 		internal bool Live
 		{
-			get { return !destroyed && enabledFlag && gameObject.InScene && gameObject.activeInHierarchy; }
+			get { return enabledFlag && Simulated; }
 		}
 
 		// Where the ray enters the collider; a ray that starts inside does not hit it (as Unity's 3D casts).

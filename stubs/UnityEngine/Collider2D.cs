@@ -16,20 +16,12 @@ namespace UnityEngine
 		// The body the collider moves with: the nearest Rigidbody2D on its object or a parent.
 		internal Rigidbody2D attachedRigidbody
 		{
-			get
-			{
-				for (Transform t = transform; t != null; t = t.parentTransform)
-				{
-					Rigidbody2D body = t.gameObject.GetComponent<Rigidbody2D>();
-					if (body != null) return body;
-				}
-				return null;
-			}
+			get { return FindInParents<Rigidbody2D>(false); }
 		}
 
 		internal bool Live
 		{
-			get { return !destroyed && enabledFlag && gameObject.InScene && gameObject.activeInHierarchy; }
+			get { return enabledFlag && Simulated; }
 		}
 
 		// The outline in world space: a closed polygon, or an open line when Closed is false.

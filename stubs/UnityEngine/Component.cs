@@ -35,6 +35,27 @@ namespace UnityEngine
 			return gameObjectRef.CompareTag(tag);
 		}
 
+		// Not destroyed, in the scene and active with its parents: what the engine's systems act on.
+		internal bool Simulated
+		{
+			get { return !destroyed && gameObjectRef.InScene && gameObjectRef.activeInHierarchy; }
+		}
+
+		// The T on this object or the nearest parent that has one (active or not); with outermost, the one
+		// highest up.
+		internal T FindInParents<T>(bool outermost) where T : Component
+		{
+			T found = null;
+			for (Transform t = transform; t != null; t = t.parentTransform)
+			{
+				T c = t.gameObject.GetComponent<T>();
+				if (c == null) continue;
+				found = c;
+				if (!outermost) break;
+			}
+			return found;
+		}
+
 		public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }
 		public T GetComponent<T>() { return gameObjectRef.GetComponent<T>(); }
 		public Component GetComponent(string type) { return gameObjectRef.GetComponent(type); }

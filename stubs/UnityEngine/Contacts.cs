@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: the pairs of touching colliders that the 2D and 3D physics keep from one fixed
 // step to the next, so that Enter, Stay and Exit go out as a pair starts touching, goes on and stops. A pair whose
 // collider was disabled, deactivated or destroyed (its generation moved on) ends without an Exit, as in Unity 4,
-// and a collider that an earlier message of the same step switched off gets no more messages of that step.
+// and a collider that an earlier message of the same step switched off gets no more messages of that step. Send
+// hands a message to the collider's object and to its body's object when that is a parent.
 using System;
 using System.Collections.Generic;
 
@@ -22,12 +23,14 @@ namespace UnityEngine
 		readonly List<Contact> stayed = new List<Contact>();
 		readonly Func<T, bool> live;
 		readonly Func<T, int> generation;
+		readonly Func<T, Component> body;
 		int step;
 
-		internal Contacts(Func<T, bool> live, Func<T, int> generation)
+		internal Contacts(Func<T, bool> live, Func<T, int> generation, Func<T, Component> body)
 		{
 			this.live = live;
 			this.generation = generation;
+			this.body = body;
 		}
 
 		internal void Clear()
@@ -85,6 +88,20 @@ namespace UnityEngine
 			foreach (Contact c in list)
 			{
 				if (live(c.a) && live(c.b) && c.generationA == generation(c.a) && c.generationB == generation(c.b)) deliver(c.a, c.b, c.trigger, phase);
+			}
+		}
+
+		// Sends a contact message to the collider's object and, when the collider sits on a child of its body, to
+		// the body's object too.
+		internal void Send(T self, string message, object argument)
+		{
+			GameObject go = self.gameObject;
+			if (go.destroyed || !go.activeInHierarchy) return;
+			Messages.Send(go, message, argument, SendMessageOptions.DontRequireReceiver);
+			Component b = body(self);
+			if (b != null && b.gameObject != go && b.gameObject.activeInHierarchy)
+			{
+				Messages.Send(b.gameObject, message, argument, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 	}

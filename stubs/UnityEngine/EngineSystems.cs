@@ -45,7 +45,7 @@ namespace UnityEngine
 		{
 			foreach (Component c in ticking.ToArray())
 			{
-				if (c.destroyed || !c.gameObject.InScene || !c.gameObject.activeInHierarchy) continue;
+				if (!c.Simulated) continue;
 				Behaviour b = c as Behaviour;
 				if (b != null && !b.enabledFlag) continue;
 				((IEngineTick)c).Tick();

@@ -20,7 +20,7 @@ namespace UnityEngine
 
 		static readonly List<Collider> colliders = new List<Collider>();
 		static readonly List<Rigidbody> bodies = new List<Rigidbody>();
-		static readonly Contacts<Collider> contacts = new Contacts<Collider>(c => c.Live, c => c.generation);
+		static readonly Contacts<Collider> contacts = new Contacts<Collider>(c => c.Live, c => c.generation, c => c.attachedRigidbody);
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
@@ -71,22 +71,11 @@ namespace UnityEngine
 			contacts.Clear();
 		}
 
-		static bool LiveBody(Component body)
-		{
-			return !body.destroyed && body.gameObject.InScene && body.gameObject.activeInHierarchy;
-		}
-
 		// The outermost body the component moves with (joints are not simulated: a body inside another body's
 		// hierarchy is carried by it).
-		static Rigidbody RootBody(Transform from)
+		static Rigidbody RootBody(Component c)
 		{
-			Rigidbody root = null;
-			for (Transform t = from; t != null; t = t.parentTransform)
-			{
-				Rigidbody body = t.gameObject.GetComponent<Rigidbody>();
-				if (body != null) root = body;
-			}
-			return root;
+			return c.FindInParents<Rigidbody>(true);
 		}
 
 		internal static void Simulate()
@@ -94,7 +83,7 @@ namespace UnityEngine
 			float dt = Time.fixedDeltaTime;
 			foreach (Rigidbody body in bodies.ToArray())
 			{
-				if (!LiveBody(body) || body.isKinematic || RootBody(body.transform) != body) continue;
+				if (!body.Simulated || body.isKinematic || RootBody(body) != body) continue;
 				if (body.useGravity) body.velocity += gravity * dt;
 				if (body.velocity != Vector3.zero) body.transform.position += body.velocity * dt;
 			}
@@ -111,7 +100,7 @@ namespace UnityEngine
 			{
 				if (!c.Live) continue;
 				live.Add(c);
-				roots.Add(RootBody(c.transform));
+				roots.Add(RootBody(c));
 				boxes.Add(c.bounds);
 			}
 			for (int i = 0; i < live.Count; i++)
@@ -139,26 +128,13 @@ namespace UnityEngine
 		{
 			if (trigger)
 			{
-				Send(a, "OnTrigger" + phase, b);
-				Send(b, "OnTrigger" + phase, a);
+				contacts.Send(a, "OnTrigger" + phase, b);
+				contacts.Send(b, "OnTrigger" + phase, a);
 			}
 			else
 			{
-				Send(a, "OnCollision" + phase, new Collision(b));
-				Send(b, "OnCollision" + phase, new Collision(a));
-			}
-		}
-
-		// To the collider's object and, when the collider sits on a child of its body, to the body's object too.
-		static void Send(Collider self, string message, object argument)
-		{
-			GameObject go = self.gameObject;
-			if (go.destroyed || !go.activeInHierarchy) return;
-			Messages.Send(go, message, argument, SendMessageOptions.DontRequireReceiver);
-			Rigidbody body = self.attachedRigidbody;
-			if (body != null && body.gameObject != go && body.gameObject.activeInHierarchy)
-			{
-				Messages.Send(body.gameObject, message, argument, SendMessageOptions.DontRequireReceiver);
+				contacts.Send(a, "OnCollision" + phase, new Collision(b));
+				contacts.Send(b, "OnCollision" + phase, new Collision(a));
 			}
 		}
 	}

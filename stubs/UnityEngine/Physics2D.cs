@@ -30,7 +30,7 @@ namespace UnityEngine
 
 		static readonly List<Collider2D> colliders = new List<Collider2D>();
 		static readonly List<Rigidbody2D> bodies = new List<Rigidbody2D>();
-		static readonly Contacts<Collider2D> contacts = new Contacts<Collider2D>(c => c.Live, c => c.generation);
+		static readonly Contacts<Collider2D> contacts = new Contacts<Collider2D>(c => c.Live, c => c.generation, c => c.attachedRigidbody);
 
 		sealed class Shape
 		{
@@ -79,21 +79,10 @@ namespace UnityEngine
 			gravity = defaultGravity;
 		}
 
-		static bool LiveBody(Rigidbody2D body)
+		// The outermost body in the hierarchy above the component (its own object included).
+		static Rigidbody2D RootBody(Component c)
 		{
-			return !body.destroyed && body.gameObject.InScene && body.gameObject.activeInHierarchy;
-		}
-
-		// The outermost body in the hierarchy above the transform (itself included).
-		static Rigidbody2D RootBody(Transform from)
-		{
-			Rigidbody2D root = null;
-			for (Transform t = from; t != null; t = t.parentTransform)
-			{
-				Rigidbody2D body = t.gameObject.GetComponent<Rigidbody2D>();
-				if (body != null) root = body;
-			}
-			return root;
+			return c.FindInParents<Rigidbody2D>(true);
 		}
 
 		internal static void Simulate()
@@ -102,10 +91,10 @@ namespace UnityEngine
 			for (int i = 0; i < bodies.Count; i++)
 			{
 				Rigidbody2D body = bodies[i];
-				if (!LiveBody(body)) continue;
+				if (!body.Simulated) continue;
 				Vector2 force = body.force;
 				body.force = Vector2.zero;
-				if (body.isKinematic || RootBody(body.transform) != body) continue;
+				if (body.isKinematic || RootBody(body) != body) continue;
 				Vector2 acceleration = gravity * body.gravityScale;
 				if (body.mass > 0f) acceleration += force / body.mass;
 				body.velocity += acceleration * dt;
@@ -127,7 +116,7 @@ namespace UnityEngine
 			{
 				Collider2D c = colliders[i];
 				if (!c.Live) continue;
-				Shape s = new Shape { collider = c, root = RootBody(c.transform) };
+				Shape s = new Shape { collider = c, root = RootBody(c) };
 				c.WorldBox(out s.min, out s.max);
 				shapes.Add(s);
 			}
@@ -281,26 +270,13 @@ namespace UnityEngine
 		{
 			if (trigger)
 			{
-				Send(a, "OnTrigger" + phase + "2D", b);
-				Send(b, "OnTrigger" + phase + "2D", a);
+				contacts.Send(a, "OnTrigger" + phase + "2D", b);
+				contacts.Send(b, "OnTrigger" + phase + "2D", a);
 			}
 			else
 			{
-				Send(a, "OnCollision" + phase + "2D", new Collision2D(b));
-				Send(b, "OnCollision" + phase + "2D", new Collision2D(a));
-			}
-		}
-
-		// To the collider's object and, when the collider sits on a child of its body, to the body's object too.
-		static void Send(Collider2D self, string message, object argument)
-		{
-			GameObject go = self.gameObject;
-			if (go.destroyed || !go.activeInHierarchy) return;
-			Messages.Send(go, message, argument, SendMessageOptions.DontRequireReceiver);
-			Rigidbody2D body = self.attachedRigidbody;
-			if (body != null && body.gameObject != go && body.gameObject.activeInHierarchy)
-			{
-				Messages.Send(body.gameObject, message, argument, SendMessageOptions.DontRequireReceiver);
+				contacts.Send(a, "OnCollision" + phase + "2D", new Collision2D(b));
+				contacts.Send(b, "OnCollision" + phase + "2D", new Collision2D(a));
 			}
 		}
 	}
