@@ -92,12 +92,6 @@ namespace UnityEngine
 			state.enabled = true;
 		}
 
-		// Stops every state and rewinds it.
-		public void Stop()
-		{
-			foreach (AnimationState state in States()) StopState(state);
-		}
-
 		static void StopState(AnimationState state)
 		{
 			state.enabled = false;

@@ -33,11 +33,5 @@ namespace UnityEngine
 		{
 			get { return stateClip == null ? 0f : stateClip.length; }
 		}
-
-		public float normalizedTime
-		{
-			get { return length > 0f ? time / length : 0f; }
-			set { time = value * length; }
-		}
 	}
 }

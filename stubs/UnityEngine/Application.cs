@@ -30,7 +30,6 @@ namespace UnityEngine
 	{
 		public static ThreadPriority backgroundLoadingPriority = ThreadPriority.Normal;
 		public static int targetFrameRate = -1;
-		public static bool runInBackground;
 
 		public static RuntimePlatform platform
 		{
@@ -45,11 +44,6 @@ namespace UnityEngine
 		public static bool isEditor
 		{
 			get { return false; }
-		}
-
-		public static bool isPlaying
-		{
-			get { return true; }
 		}
 
 		public static bool HasProLicense()
@@ -77,29 +71,14 @@ namespace UnityEngine
 			Host.RequestLoad(Host.SceneIndex(name), name, false, false);
 		}
 
-		public static void LoadLevelAdditive(int index)
-		{
-			Host.RequestLoad(index, null, true, false);
-		}
-
 		public static void LoadLevelAdditive(string name)
 		{
 			Host.RequestLoad(Host.SceneIndex(name), name, true, false);
 		}
 
-		public static AsyncOperation LoadLevelAsync(int index)
-		{
-			return Host.RequestLoad(index, null, false, true);
-		}
-
 		public static AsyncOperation LoadLevelAsync(string name)
 		{
 			return Host.RequestLoad(Host.SceneIndex(name), name, false, true);
-		}
-
-		public static AsyncOperation LoadLevelAdditiveAsync(string name)
-		{
-			return Host.RequestLoad(Host.SceneIndex(name), name, true, true);
 		}
 
 		public static bool CanStreamedLevelBeLoaded(int index)
@@ -113,11 +92,6 @@ namespace UnityEngine
 		}
 
 		// Every registered level is fully there: nothing streams.
-		public static float GetStreamProgressForLevel(int index)
-		{
-			return Host.HasScene(index) ? 1f : 0f;
-		}
-
 		public static float GetStreamProgressForLevel(string name)
 		{
 			return Host.SceneIndex(name) >= 0 ? 1f : 0f;
@@ -129,11 +103,6 @@ namespace UnityEngine
 			Host.OpenedURLs.Add(url);
 			Console.WriteLine("[Application.OpenURL] " + url);
 		}
-
-		public static void Quit()
-		{
-			Host.quitRequested = true;
-		}
 	}
 
 	public class AsyncOperation : YieldInstruction, IAwaitable
@@ -143,7 +112,6 @@ namespace UnityEngine
 		internal bool failed;
 
 		public bool allowSceneActivation = true;
-		public int priority;
 
 		public bool isDone
 		{

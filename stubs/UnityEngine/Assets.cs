@@ -27,29 +27,16 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		public int width = 64;
-		public int height = 64;
 	}
 
 	public class Texture2D : Texture
 	{
-		public Texture2D()
-		{
-		}
-
-		public Texture2D(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-		}
 	}
 
 	public class Sprite : Object
 	{
 		Rect spriteRect = new Rect(0f, 0f, 64f, 64f);
 		float pixelsPerUnit = 100f;
-
-		public Texture2D texture;
 
 		public Sprite()
 		{

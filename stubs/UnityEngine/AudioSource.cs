@@ -30,7 +30,6 @@ namespace UnityEngine
 		public bool loop;
 		public float volume = 1f;
 		public float pitch = 1f;
-		public bool mute;
 		public bool playOnAwake = true;
 		public float minDistance = 1f;
 		public float maxDistance = 500f;
@@ -44,13 +43,6 @@ namespace UnityEngine
 		public bool isPlaying
 		{
 			get { return playing && !paused; }
-		}
-
-		// Seconds into the clip.
-		public float time
-		{
-			get { return position; }
-			set { position = value; }
 		}
 
 		bool CanPlay()

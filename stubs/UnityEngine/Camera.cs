@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: Camera. Nothing is rendered. It keeps its settings and converts points between
-// screen, viewport and world space from its transform, orthographicSize (or fieldOfView for a perspective camera),
+// Stand-in for the Unity engine: Camera. Nothing is rendered. It keeps its settings and converts screen and
+// viewport points to world space from its transform, orthographicSize (or fieldOfView for a perspective camera),
 // its viewport rect and the Screen size. The aspect is the screen's, as Unity's default is. Camera.main is the
 // first active, enabled camera tagged MainCamera.
 using System;
@@ -56,16 +56,6 @@ namespace UnityEngine
 		{
 			Rect pixels = PixelRect();
 			return ViewportToWorldPoint(new Vector3((position.x - pixels.x) / pixels.width, (position.y - pixels.y) / pixels.height, position.z));
-		}
-
-		public Vector3 WorldToScreenPoint(Vector3 position)
-		{
-			Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-			float halfHeight = HalfHeight(local.z);
-			Rect pixels = PixelRect();
-			float vx = (local.x / (halfHeight * aspect) + 1f) * 0.5f;
-			float vy = (local.y / halfHeight + 1f) * 0.5f;
-			return new Vector3(pixels.x + vx * pixels.width, pixels.y + vy * pixels.height, local.z);
 		}
 	}
 }

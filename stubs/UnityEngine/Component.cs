@@ -56,48 +56,24 @@ namespace UnityEngine
 			return found;
 		}
 
-		public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }
 		public T GetComponent<T>() { return gameObjectRef.GetComponent<T>(); }
-		public Component GetComponent(string type) { return gameObjectRef.GetComponent(type); }
-		public Component[] GetComponents(Type type) { return gameObjectRef.GetComponents(type); }
 		public T[] GetComponents<T>() { return gameObjectRef.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type type) { return gameObjectRef.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() { return gameObjectRef.GetComponentInChildren<T>(); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return gameObjectRef.GetComponentsInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObjectRef.GetComponentsInChildren<T>(includeInactive); }
-		public Component GetComponentInParent(Type type) { return gameObjectRef.GetComponentInParent(type); }
 		public T GetComponentInParent<T>() { return gameObjectRef.GetComponentInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return gameObjectRef.GetComponentsInParent<T>(includeInactive); }
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			gameObjectRef.SendMessage(methodName, value, options);
 		}
 
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			gameObjectRef.SendMessage(methodName, options);
-		}
-
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			gameObjectRef.SendMessageUpwards(methodName, value, options);
-		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			gameObjectRef.BroadcastMessage(methodName, value, options);
-		}
-
 		// Unity 4 shortcut properties.
 		public Rigidbody2D rigidbody2D { get { return gameObjectRef.rigidbody2D; } }
-		public Rigidbody rigidbody { get { return gameObjectRef.rigidbody; } }
 		public Collider collider { get { return gameObjectRef.collider; } }
 		public Collider2D collider2D { get { return gameObjectRef.collider2D; } }
 		public Renderer renderer { get { return gameObjectRef.renderer; } }
 		public AudioSource audio { get { return gameObjectRef.audio; } }
 		public Camera camera { get { return gameObjectRef.camera; } }
-		public Animation animation { get { return gameObjectRef.animation; } }
 		public ParticleSystem particleSystem { get { return gameObjectRef.particleSystem; } }
 		public GUIText guiText { get { return gameObjectRef.guiText; } }
 	}

@@ -20,19 +20,9 @@ namespace UnityEngine
 		}
 
 		public static void Log(object message) { Write("", message, false); }
-		public static void Log(object message, Object context) { Write("", message, false); }
 		public static void LogWarning(object message) { Write("Warning", message, false); }
-		public static void LogWarning(object message, Object context) { Write("Warning", message, false); }
 		public static void LogError(object message) { Write("Error", message, true); }
-		public static void LogError(object message, Object context) { Write("Error", message, true); }
 		public static void LogException(Exception exception) { Write("Exception", exception, true); }
-		public static void LogException(Exception exception, Object context) { Write("Exception", exception, true); }
-
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
-		public static void Break() { }
 	}
 
 	public static class StackTraceUtility

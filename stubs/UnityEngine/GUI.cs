@@ -8,7 +8,6 @@ namespace UnityEngine
 	public static class GUI
 	{
 		internal static readonly HashSet<string> clickedButtons = new HashSet<string>();
-		static readonly List<string> drawing = new List<string>();
 		static int drawingFrame = -1;
 
 		// Texts drawn during the last frame's OnGUI calls.
@@ -38,21 +37,16 @@ namespace UnityEngine
 
 		public static bool Button(Rect position, string text) { return Pressed(text); }
 		public static void Box(Rect position, string text) { Draw(text); }
-		public static void Label(Rect position, string text) { Draw(text); }
 	}
 
 	public static class GUILayout
 	{
-		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Pressed(text); }
-		public static void Label(string text, params GUILayoutOption[] options) { GUI.Draw(text); }
+		public static bool Button(string text) { return GUI.Pressed(text); }
+		public static void Label(string text) { GUI.Draw(text); }
 		public static void BeginArea(Rect screenRect) { }
 		public static void EndArea() { }
-		public static void BeginHorizontal(params GUILayoutOption[] options) { }
+		public static void BeginHorizontal() { }
 		public static void EndHorizontal() { }
-	}
-
-	public sealed class GUILayoutOption
-	{
 	}
 
 	public class GUIContent

@@ -21,16 +21,11 @@ namespace UnityEngine
 		{
 		}
 
-		public GameObject(string name) : this(name, new Type[0])
-		{
-		}
-
-		public GameObject(string name, params Type[] components)
+		public GameObject(string name)
 		{
 			this.name = name;
 			Host.Register(this);
 			transformComponent = (Transform)AttachComponent(typeof(Transform));
-			foreach (Type t in components) AddComponent(t);
 		}
 
 		// Makes an object that is an asset (a prefab): it is not in the scene, gets no callbacks and is found by
@@ -79,13 +74,6 @@ namespace UnityEngine
 				}
 				return true;
 			}
-		}
-
-		// Unity 4's older name for activeInHierarchy / SetActive.
-		public bool active
-		{
-			get { return activeInHierarchy; }
-			set { SetActive(value); }
 		}
 
 		public void SetActive(bool value)
@@ -143,25 +131,6 @@ namespace UnityEngine
 			return c == null ? default(T) : (T)(object)c;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in LiveComponents())
-			{
-				if (c.GetType().Name == type) return c;
-			}
-			return null;
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> found = new List<Component>();
-			foreach (Component c in LiveComponents())
-			{
-				if (type.IsInstanceOfType(c)) found.Add(c);
-			}
-			return found.ToArray();
-		}
-
 		public T[] GetComponents<T>()
 		{
 			List<T> found = new List<T>();
@@ -205,13 +174,6 @@ namespace UnityEngine
 			return c == null ? default(T) : (T)(object)c;
 		}
 
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			List<Component> found = new List<Component>();
-			CollectInChildren(type, includeInactive, found, false);
-			return found.ToArray();
-		}
-
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			List<Component> found = new List<Component>();
@@ -236,47 +198,9 @@ namespace UnityEngine
 			return c == null ? default(T) : (T)(object)c;
 		}
 
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			List<T> found = new List<T>();
-			for (Transform t = transformComponent; t != null; t = t.parentTransform)
-			{
-				if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-				found.AddRange(t.gameObject.GetComponents<T>());
-			}
-			return found.ToArray();
-		}
-
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			Messages.Send(this, methodName, value, options);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			Messages.Send(this, methodName, null, options);
-		}
-
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			for (Transform t = transformComponent; t != null; t = t.parentTransform)
-			{
-				received |= Messages.Send(t.gameObject, methodName, value, SendMessageOptions.DontRequireReceiver);
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver) Messages.NoReceiver(this, methodName);
-		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			List<Component> all = new List<Component>();
-			CollectInChildren(typeof(Transform), false, all, false);
-			bool received = false;
-			foreach (Component t in all)
-			{
-				received |= Messages.Send(t.gameObject, methodName, value, SendMessageOptions.DontRequireReceiver);
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver) Messages.NoReceiver(this, methodName);
 		}
 
 		public static GameObject Find(string name)
@@ -301,11 +225,6 @@ namespace UnityEngine
 				if (go.name == name && go.activeInHierarchy) return go;
 			}
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
 		}
 
 		public static GameObject FindGameObjectWithTag(string tag)
@@ -335,7 +254,6 @@ namespace UnityEngine
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 	}

@@ -18,7 +18,6 @@ namespace UnityEngine
 		// URLs the code opened (Application.OpenURL) and the levels it asked for (Application.LoadLevel*), by name.
 		public static readonly List<string> OpenedURLs = new List<string>();
 		public static readonly List<string> LevelRequests = new List<string>();
-		public static bool quitRequested;
 		// Echoes Debug output to the console.
 		public static bool echoLog = Environment.GetEnvironmentVariable("UNITY_LOG_ECHO") != "0";
 
@@ -80,7 +79,6 @@ namespace UnityEngine
 			loading = 0;
 			loadedLevel = 0;
 			loadedLevelName = "";
-			quitRequested = false;
 			Time.Reset();
 			Input.ResetInput();
 			EngineSystems.Reset();

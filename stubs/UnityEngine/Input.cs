@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Input, fed by the host or a test (Input.SetKey, SetAxis, SetMouseButton,
-// mousePosition, SetTouches). Down and up edges are worked out per frame, as Unity reports them.
+// mousePosition, SetTouches). A key's down edge is worked out per frame, as Unity reports it.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -17,9 +17,6 @@ namespace UnityEngine
 	{
 		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
-		public float deltaTime;
-		public int tapCount;
 		public TouchPhase phase;
 	}
 
@@ -30,13 +27,10 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> heldThisFrame = new HashSet<KeyCode>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static readonly bool[] mouse = new bool[3];
-		static readonly bool[] mouseLastFrame = new bool[3];
 		static readonly bool[] mouseThisFrame = new bool[3];
 		static Touch[] touches = new Touch[0];
 
 		public static Vector3 mousePosition;
-		public static Vector3 acceleration;
-		public static bool multiTouchEnabled = true;
 
 		// ---- fed by the host or a test ----
 
@@ -67,7 +61,7 @@ namespace UnityEngine
 			heldLastFrame.Clear();
 			heldThisFrame.Clear();
 			axes.Clear();
-			for (int i = 0; i < mouse.Length; i++) mouse[i] = mouseLastFrame[i] = mouseThisFrame[i] = false;
+			for (int i = 0; i < mouse.Length; i++) mouse[i] = mouseThisFrame[i] = false;
 			touches = new Touch[0];
 			mousePosition = Vector3.zero;
 			GUI.clickedButtons.Clear();
@@ -79,11 +73,7 @@ namespace UnityEngine
 			heldLastFrame.UnionWith(heldThisFrame);
 			heldThisFrame.Clear();
 			heldThisFrame.UnionWith(held);
-			for (int i = 0; i < mouse.Length; i++)
-			{
-				mouseLastFrame[i] = mouseThisFrame[i];
-				mouseThisFrame[i] = mouse[i];
-			}
+			for (int i = 0; i < mouse.Length; i++) mouseThisFrame[i] = mouse[i];
 		}
 
 		internal static void EndGUI()
@@ -95,11 +85,8 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) { return heldThisFrame.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return heldThisFrame.Contains(key) && !heldLastFrame.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return !heldThisFrame.Contains(key) && heldLastFrame.Contains(key); }
 
 		public static bool GetMouseButton(int button) { return mouseThisFrame[button]; }
-		public static bool GetMouseButtonDown(int button) { return mouseThisFrame[button] && !mouseLastFrame[button]; }
-		public static bool GetMouseButtonUp(int button) { return !mouseThisFrame[button] && mouseLastFrame[button]; }
 
 		// A set axis wins; otherwise Horizontal and Vertical follow the arrow and WASD keys.
 		public static float GetAxis(string axisName)
@@ -109,11 +96,6 @@ namespace UnityEngine
 			if (axisName == "Horizontal") return Pair(KeyCode.RightArrow, KeyCode.D) - Pair(KeyCode.LeftArrow, KeyCode.A);
 			if (axisName == "Vertical") return Pair(KeyCode.UpArrow, KeyCode.W) - Pair(KeyCode.DownArrow, KeyCode.S);
 			return 0f;
-		}
-
-		public static float GetAxisRaw(string axisName)
-		{
-			return Mathf.Sign(GetAxis(axisName)) * (GetAxis(axisName) == 0f ? 0f : 1f);
 		}
 
 		static float Pair(KeyCode a, KeyCode b)

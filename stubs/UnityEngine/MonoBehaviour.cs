@@ -12,8 +12,6 @@ namespace UnityEngine
 		internal bool onEnableCalled;
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-		public bool useGUILayout = true;
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			return Coroutines.Start(this, routine, null);
@@ -31,24 +29,9 @@ namespace UnityEngine
 			return Coroutines.Start(this, routine, methodName);
 		}
 
-		public Coroutine StartCoroutine_Auto(IEnumerator routine)
-		{
-			return StartCoroutine(routine);
-		}
-
 		public void StopCoroutine(string methodName)
 		{
 			Coroutines.Stop(this, c => c.methodName == methodName);
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			Coroutines.Stop(this, c => c.routine == routine);
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			Coroutines.Stop(this, c => c == routine);
 		}
 
 		public void StopAllCoroutines()
@@ -58,37 +41,12 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time)
 		{
-			Invokes.Add(this, methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Invokes.Add(this, methodName, time, repeatRate);
-		}
-
-		public void CancelInvoke()
-		{
-			Invokes.Cancel(this, null);
+			Invokes.Add(this, methodName, time);
 		}
 
 		public void CancelInvoke(string methodName)
 		{
 			Invokes.Cancel(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return Invokes.IsInvoking(this, null);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Invokes.IsInvoking(this, methodName);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
 		}
 	}
 }

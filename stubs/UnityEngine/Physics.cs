@@ -44,7 +44,7 @@ namespace UnityEngine
 				if (!c.Live || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
 				float d;
 				if (!c.IntersectRay(ray, out d) || d > distance) continue;
-				hits.Add(new RaycastHit { hitCollider = c, hitPoint = ray.GetPoint(d), hitDistance = d });
+				hits.Add(new RaycastHit { hitCollider = c, hitDistance = d });
 			}
 			hits.Sort((x, y) => x.hitDistance.CompareTo(y.hitDistance));
 			return hits;
@@ -84,7 +84,7 @@ namespace UnityEngine
 			foreach (Rigidbody body in bodies.ToArray())
 			{
 				if (!body.Simulated || body.isKinematic || RootBody(body) != body) continue;
-				if (body.useGravity) body.velocity += gravity * dt;
+				body.velocity += gravity * dt;
 				if (body.velocity != Vector3.zero) body.transform.position += body.velocity * dt;
 			}
 			UpdateContacts();

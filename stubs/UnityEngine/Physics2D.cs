@@ -51,7 +51,6 @@ namespace UnityEngine
 				if (!c.Cast(start, end, out fraction) || fraction >= best) continue;
 				best = fraction;
 				hit.hitCollider = c;
-				hit.hitFraction = fraction;
 				hit.hitPoint = start + (end - start) * fraction;
 			}
 			return hit;

@@ -5,9 +5,6 @@ namespace UnityEngine
 	{
 		public static int width = 1024;
 		public static int height = 768;
-		public static float dpi = 160f;
-		public static bool fullScreen = true;
-		public static int sleepTimeout;
 	}
 
 	public static class SystemInfo
@@ -20,11 +17,6 @@ namespace UnityEngine
 		public static string operatingSystem
 		{
 			get { return Application.platform == RuntimePlatform.Android ? "Android OS (stand-in)" : "Linux (stand-in)"; }
-		}
-
-		public static string deviceUniqueIdentifier
-		{
-			get { return "standin-device-0001"; }
 		}
 	}
 

@@ -126,11 +126,6 @@ namespace UnityEngine
 			return Values.ContainsKey(key);
 		}
 
-		public static void DeleteKey(string key)
-		{
-			if (Values.Remove(key)) dirty = true;
-		}
-
 		public static void DeleteAll()
 		{
 			Values.Clear();

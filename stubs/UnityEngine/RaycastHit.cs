@@ -5,7 +5,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		internal Collider hitCollider;
-		internal Vector3 hitPoint;
 		internal float hitDistance;
 
 		public Collider collider

@@ -6,7 +6,6 @@ namespace UnityEngine
 	{
 		internal Collider2D hitCollider;
 		internal Vector2 hitPoint;
-		internal float hitFraction;
 
 		public Collider2D collider
 		{

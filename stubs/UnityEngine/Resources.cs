@@ -42,11 +42,6 @@ namespace UnityEngine
 			}
 		}
 
-		public byte[] bytes
-		{
-			get { return data; }
-		}
-
 		public override string ToString()
 		{
 			return text;
@@ -55,15 +50,6 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static ScriptableObject CreateInstance(Type type)
-		{
-			return (ScriptableObject)Activator.CreateInstance(type, true);
-		}
-
-		public static T CreateInstance<T>() where T : ScriptableObject
-		{
-			return (T)CreateInstance(typeof(T));
-		}
 	}
 
 	public static class Resources
@@ -81,11 +67,6 @@ namespace UnityEngine
 			Object asset = Host.FindResource(path);
 			if (asset == null) asset = LoadFile(path);
 			return asset != null && systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
-		}
-
-		public static T Load<T>(string path) where T : Object
-		{
-			return (T)Load(path, typeof(T));
 		}
 
 		static Object LoadFile(string path)
@@ -135,11 +116,6 @@ namespace UnityEngine
 				}
 			}
 			return found.ToArray();
-		}
-
-		public static AsyncOperation UnloadUnusedAssets()
-		{
-			return new AsyncOperation { isDoneFlag = true, progressValue = 1f };
 		}
 	}
 }

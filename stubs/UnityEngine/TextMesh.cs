@@ -1,10 +1,7 @@
-// Stand-in for the Unity engine: TextMesh, text shown in the world. It keeps the text and its colour; nothing is
-// drawn.
+// Stand-in for the Unity engine: TextMesh, text shown in the world. Scripts only hold one; nothing is drawn.
 namespace UnityEngine
 {
 	public class TextMesh : Component
 	{
-		public string text = "";
-		public Color color = Color.white;
 	}
 }

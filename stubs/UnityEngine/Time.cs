@@ -13,7 +13,6 @@ namespace UnityEngine
 		static float scale = 1f;
 
 		public static float fixedDeltaTime = 0.02f;
-		public static float maximumDeltaTime = 0.3333333f;
 
 		public static float deltaTime
 		{
@@ -25,19 +24,9 @@ namespace UnityEngine
 			get { return frameDelta; }
 		}
 
-		public static float smoothDeltaTime
-		{
-			get { return deltaTime; }
-		}
-
 		public static float time
 		{
 			get { return inFixedStep ? currentFixedTime : currentTime; }
-		}
-
-		public static float unscaledTime
-		{
-			get { return realTime; }
 		}
 
 		public static float fixedTime

@@ -44,10 +44,6 @@ namespace UnityEngine
 		{
 		}
 
-		public WWW(string url, byte[] postData) : this(url, postData, null)
-		{
-		}
-
 		// A POST when postData is given, else a GET.
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
@@ -147,11 +143,6 @@ namespace UnityEngine
 		public string error
 		{
 			get { return errorText; }
-		}
-
-		public byte[] bytes
-		{
-			get { return (byte[])body.Clone(); }
 		}
 
 		public string text

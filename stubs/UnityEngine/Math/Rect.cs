@@ -61,17 +61,6 @@ namespace UnityEngine
 			set { m_Width = value.x; m_Height = value.y; }
 		}
 
-		// Min edges inclusive, max edges exclusive.
-		public bool Contains(Vector2 point)
-		{
-			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		}
-
-		public bool Contains(Vector3 point)
-		{
-			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		}
-
 		// True when the rectangles share some area (touching edges do not count).
 		public bool Overlaps(Rect other)
 		{
