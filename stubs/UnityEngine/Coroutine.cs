@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: coroutines (Coroutine, YieldInstruction, WaitForSeconds, WaitForEndOfFrame,
-// WaitForFixedUpdate) and Invoke timers, resumed by the frame loop on simulated, time-scaled time.
+// Stand-in for the Unity engine: coroutines (Coroutine, YieldInstruction, WaitForSeconds, WaitForEndOfFrame) and
+// Invoke timers, resumed by the frame loop on simulated, time-scaled time.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -24,10 +24,6 @@ namespace UnityEngine
 	{
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
 	// Something a coroutine can wait on until it reports done (WWW, AsyncOperation).
 	internal interface IAwaitable
 	{
@@ -36,7 +32,7 @@ namespace UnityEngine
 
 	public sealed class Coroutine : YieldInstruction
 	{
-		internal enum Wait { None, Frame, Seconds, EndOfFrame, FixedUpdate, Other }
+		internal enum Wait { None, Frame, Seconds, EndOfFrame, Other }
 
 		internal MonoBehaviour owner;
 		internal string methodName;
@@ -56,7 +52,6 @@ namespace UnityEngine
 				case Wait.Frame: return phase == Wait.Frame && Time.frameCount > waitFrame;
 				case Wait.Seconds: return phase == Wait.Frame && Time.frameCount > waitFrame && Time.time >= resumeTime;
 				case Wait.EndOfFrame: return phase == Wait.EndOfFrame;
-				case Wait.FixedUpdate: return phase == Wait.FixedUpdate;
 				case Wait.Other:
 					if (phase != Wait.Frame) return false;
 					if (waitCoroutine != null) return waitCoroutine.done;
@@ -151,7 +146,6 @@ namespace UnityEngine
 					c.resumeTime = Time.time + ((WaitForSeconds)y).seconds;
 				}
 				else if (y is WaitForEndOfFrame) c.wait = Coroutine.Wait.EndOfFrame;
-				else if (y is WaitForFixedUpdate) c.wait = Coroutine.Wait.FixedUpdate;
 				else if (y is Coroutine)
 				{
 					c.wait = Coroutine.Wait.Other;

@@ -186,7 +186,6 @@ namespace UnityEngine
 					RunStarts();
 					CallAll("FixedUpdate");
 					EngineSystems.FixedStep();
-					Coroutines.Resume(Coroutine.Wait.FixedUpdate);
 				}
 				finally
 				{
