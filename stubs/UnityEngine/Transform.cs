@@ -100,14 +100,16 @@ namespace UnityEngine
 
 		public void Rotate(Vector3 eulerAngles, Space relativeTo = Space.Self)
 		{
-			Quaternion q = Quaternion.Euler(eulerAngles);
-			if (relativeTo == Space.Self) localRotation = localRot * q;
-			else rotation = q * rotation;
+			Rotate(Quaternion.Euler(eulerAngles), relativeTo);
 		}
 
 		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
 		{
-			Quaternion q = Quaternion.AngleAxis(angle, relativeTo == Space.Self ? axis : axis);
+			Rotate(Quaternion.AngleAxis(angle, axis), relativeTo);
+		}
+
+		void Rotate(Quaternion q, Space relativeTo)
+		{
 			if (relativeTo == Space.Self) localRotation = localRot * q;
 			else rotation = q * rotation;
 		}
