@@ -254,11 +254,12 @@ namespace UnityEngine
 			}
 		}
 
-		internal static IEnumerable<Object> LiveObjectsOfType(Type type)
+		// The scene's objects and components of the type; on inactive objects too when asked.
+		internal static IEnumerable<Object> LiveObjectsOfType(Type type, bool includeInactive = false)
 		{
 			foreach (GameObject go in SceneObjects())
 			{
-				if (!go.activeInHierarchy) continue;
+				if (!includeInactive && !go.activeInHierarchy) continue;
 				if (type.IsInstanceOfType(go))
 				{
 					yield return go;

@@ -116,11 +116,6 @@ namespace UnityEngine
 			return (T)FindObjectOfType(typeof(T));
 		}
 
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			return new List<Object>(Host.LiveObjectsOfType(type)).ToArray();
-		}
-
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
 			List<T> found = new List<T>();

@@ -106,16 +106,7 @@ namespace UnityEngine
 
 		public static Object[] FindObjectsOfTypeAll(Type type)
 		{
-			List<Object> found = new List<Object>();
-			foreach (GameObject go in Host.SceneObjects())
-			{
-				if (type.IsInstanceOfType(go)) found.Add(go);
-				foreach (Component c in go.components)
-				{
-					if (!c.destroyed && type.IsInstanceOfType(c)) found.Add(c);
-				}
-			}
-			return found.ToArray();
+			return new List<Object>(Host.LiveObjectsOfType(type, true)).ToArray();
 		}
 	}
 }
