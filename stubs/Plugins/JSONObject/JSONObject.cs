@@ -6,12 +6,11 @@ public class JSONObject
 {
 	public enum Type { OBJECT }
 
-	public Type type;
 	private readonly Dictionary<string, object> fields = new Dictionary<string, object>();
 
+	// The callers only build objects.
 	public JSONObject(Type t)
 	{
-		type = t;
 	}
 
 	public void AddField(string name, string val)

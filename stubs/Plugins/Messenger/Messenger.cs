@@ -63,11 +63,6 @@ public static class Messenger<T, U>
 		MessengerTable.Remove(eventType, handler);
 	}
 
-	public static void Broadcast(string eventType, T arg1, U arg2)
-	{
-		Broadcast(eventType, arg1, arg2, MessengerMode.REQUIRE_LISTENER);
-	}
-
 	public static void Broadcast(string eventType, T arg1, U arg2, MessengerMode mode)
 	{
 		Callback<T, U> callback = MessengerTable.Get<Callback<T, U>>(eventType);

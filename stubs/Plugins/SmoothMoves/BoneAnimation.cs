@@ -3,12 +3,13 @@
 // looping state wraps round, a non-looping one stops when it reaches its length and goes back to time 0 (as
 // once-wrapped clips do). User triggers call the registered delegates when the time passes them. Play and
 // CrossFade start a clip at once (no blending) from its current time and stop the others of its layer,
-// rewinding them. Nothing is drawn and no bone moves: colours and material swaps are only stored, and bones
-// are plain child transforms (one the rig lacks is made at the origin when asked for).
+// rewinding them. Nothing is drawn and no bone moves: the mesh colour is dropped, bone colours and material
+// swaps are only stored, and bones are plain child transforms (one the rig lacks is made at the origin when
+// asked for).
 // Stand-in only (a test sets them, on a prefab too, as Instantiate keeps them): AddClip(name, length, loop,
 // layer) gives a clip its length in seconds, looping and layer (a clip that is not added plays as a 1 s clip
 // on layer 0 that does not loop); AddUserTrigger(clip, time) puts a user trigger at a time in a clip.
-// meshColor, GetBoneColor and GetSwappedMaterial read back what the code set.
+// GetBoneColor and GetSwappedMaterial read back what the code set.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -22,7 +23,6 @@ namespace SmoothMoves
 		public bool updateColors;
 
 		Action<UserTriggerEvent> m_UserTriggerDelegates;
-		Color m_MeshColor = Color.white;
 		readonly Dictionary<string, Color> m_BoneColors = new Dictionary<string, Color>();
 		readonly Dictionary<Material, Material> m_MaterialSwaps = new Dictionary<Material, Material>();
 
@@ -78,18 +78,12 @@ namespace SmoothMoves
 
 		public void SetMeshColor(Color color)
 		{
-			m_MeshColor = color;
 		}
 
 		// The blend weight is not applied; the colour is stored as given.
 		public void SetBoneColor(string boneName, Color color, float blendWeight)
 		{
 			m_BoneColors[boneName] = color;
-		}
-
-		public Color meshColor
-		{
-			get { return m_MeshColor; }
 		}
 
 		public Color GetBoneColor(string boneName)
