@@ -22,8 +22,7 @@ namespace UnityEngine
 	{
 		Low = 0,
 		BelowNormal = 1,
-		Normal = 2,
-		High = 4
+		Normal = 2
 	}
 
 	public static class Application

@@ -13,8 +13,7 @@ namespace UnityEngine
 	public enum AudioRolloffMode
 	{
 		Logarithmic,
-		Linear,
-		Custom
+		Linear
 	}
 
 	public class AudioSource : Behaviour, IEngineTick, IEngineComponent
