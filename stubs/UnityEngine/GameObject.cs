@@ -11,7 +11,6 @@ namespace UnityEngine
 		internal bool activeSelfFlag = true;
 		internal bool keepOnLoad;
 		internal bool isPrefabAsset;
-		internal int sceneSerial;
 		Transform transformComponent;
 		string tagName = "Untagged";
 

@@ -31,7 +31,6 @@ namespace UnityEngine
 		static readonly Dictionary<int, KeyValuePair<string, Action>> scenesByIndex = new Dictionary<int, KeyValuePair<string, Action>>();
 		static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
 		static int loading;
-		static int sceneSerial;
 
 		class LevelLoad
 		{
@@ -237,7 +236,6 @@ namespace UnityEngine
 
 		internal static void Register(GameObject go)
 		{
-			go.sceneSerial = sceneSerial;
 			objects.Add(go);
 		}
 
@@ -553,7 +551,6 @@ namespace UnityEngine
 				loadedLevel = load.index;
 				loadedLevelName = scene.Key;
 				Time.levelLoadTime = Time.currentTime;
-				sceneSerial++;
 			}
 			Build(scene.Value);
 			foreach (MonoBehaviour mb in behaviours.ToArray())
