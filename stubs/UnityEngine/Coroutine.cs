@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: coroutines (Coroutine, YieldInstruction, WaitForSeconds, WaitForEndOfFrame,
-// WaitForFixedUpdate) and Invoke timers, resumed by the frame loop on simulated, time-scaled time.
+// Stand-in for the Unity engine: coroutines (Coroutine, YieldInstruction, WaitForSeconds, WaitForEndOfFrame) and
+// Invoke timers, resumed by the frame loop on simulated, time-scaled time.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -24,10 +24,6 @@ namespace UnityEngine
 	{
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
 	// Something a coroutine can wait on until it reports done (WWW, AsyncOperation).
 	internal interface IAwaitable
 	{
@@ -36,10 +32,9 @@ namespace UnityEngine
 
 	public sealed class Coroutine : YieldInstruction
 	{
-		internal enum Wait { None, Frame, Seconds, EndOfFrame, FixedUpdate, Other }
+		internal enum Wait { None, Frame, Seconds, EndOfFrame, Other }
 
 		internal MonoBehaviour owner;
-		internal IEnumerator routine;
 		internal string methodName;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal bool done;
@@ -57,7 +52,6 @@ namespace UnityEngine
 				case Wait.Frame: return phase == Wait.Frame && Time.frameCount > waitFrame;
 				case Wait.Seconds: return phase == Wait.Frame && Time.frameCount > waitFrame && Time.time >= resumeTime;
 				case Wait.EndOfFrame: return phase == Wait.EndOfFrame;
-				case Wait.FixedUpdate: return phase == Wait.FixedUpdate;
 				case Wait.Other:
 					if (phase != Wait.Frame) return false;
 					if (waitCoroutine != null) return waitCoroutine.done;
@@ -80,7 +74,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+			Coroutine c = new Coroutine { owner = owner, methodName = methodName };
 			c.stack.Push(routine);
 			owner.coroutines.Add(c);
 			all.Add(c);
@@ -152,7 +146,6 @@ namespace UnityEngine
 					c.resumeTime = Time.time + ((WaitForSeconds)y).seconds;
 				}
 				else if (y is WaitForEndOfFrame) c.wait = Coroutine.Wait.EndOfFrame;
-				else if (y is WaitForFixedUpdate) c.wait = Coroutine.Wait.FixedUpdate;
 				else if (y is Coroutine)
 				{
 					c.wait = Coroutine.Wait.Other;
@@ -186,7 +179,6 @@ namespace UnityEngine
 			public MonoBehaviour owner;
 			public string methodName;
 			public float time;
-			public float repeatRate;
 			public int frame;
 		}
 
@@ -197,19 +189,14 @@ namespace UnityEngine
 			pending.Clear();
 		}
 
-		internal static void Add(MonoBehaviour owner, string methodName, float delay, float repeatRate)
+		internal static void Add(MonoBehaviour owner, string methodName, float delay)
 		{
-			pending.Add(new Pending { owner = owner, methodName = methodName, time = Time.time + delay, repeatRate = repeatRate, frame = Time.frameCount });
+			pending.Add(new Pending { owner = owner, methodName = methodName, time = Time.time + delay, frame = Time.frameCount });
 		}
 
 		internal static void Cancel(MonoBehaviour owner, string methodName)
 		{
 			pending.RemoveAll(p => p.owner == (object)owner && (methodName == null || p.methodName == methodName));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-		{
-			return pending.Exists(p => p.owner == (object)owner && (methodName == null || p.methodName == methodName));
 		}
 
 		// Calls every Invoke that is due, earliest first.
@@ -223,18 +210,8 @@ namespace UnityEngine
 					if (p.frame < Time.frameCount && p.time <= Time.time && (next == null || p.time < next.time)) next = p;
 				}
 				if (next == null) return;
-				if (next.owner.destroyed)
-				{
-					pending.Remove(next);
-					continue;
-				}
-				if (next.repeatRate > 0f)
-				{
-					next.time += next.repeatRate;
-					next.frame = Time.frameCount;
-				}
-				else pending.Remove(next);
-				Messages.CallByName(next.owner, next.methodName, null, false);
+				pending.Remove(next);
+				if (!next.owner.destroyed) Messages.CallByName(next.owner, next.methodName, null, false);
 			}
 		}
 	}

@@ -18,7 +18,6 @@ namespace UnityEngine
 		// URLs the code opened (Application.OpenURL) and the levels it asked for (Application.LoadLevel*), by name.
 		public static readonly List<string> OpenedURLs = new List<string>();
 		public static readonly List<string> LevelRequests = new List<string>();
-		public static bool quitRequested;
 		// Echoes Debug output to the console.
 		public static bool echoLog = Environment.GetEnvironmentVariable("UNITY_LOG_ECHO") != "0";
 
@@ -32,7 +31,6 @@ namespace UnityEngine
 		static readonly Dictionary<int, KeyValuePair<string, Action>> scenesByIndex = new Dictionary<int, KeyValuePair<string, Action>>();
 		static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
 		static int loading;
-		static int sceneSerial;
 
 		class LevelLoad
 		{
@@ -80,7 +78,6 @@ namespace UnityEngine
 			loading = 0;
 			loadedLevel = 0;
 			loadedLevelName = "";
-			quitRequested = false;
 			Time.Reset();
 			Input.ResetInput();
 			EngineSystems.Reset();
@@ -188,7 +185,6 @@ namespace UnityEngine
 					RunStarts();
 					CallAll("FixedUpdate");
 					EngineSystems.FixedStep();
-					Coroutines.Resume(Coroutine.Wait.FixedUpdate);
 				}
 				finally
 				{
@@ -240,7 +236,6 @@ namespace UnityEngine
 
 		internal static void Register(GameObject go)
 		{
-			go.sceneSerial = sceneSerial;
 			objects.Add(go);
 		}
 
@@ -257,11 +252,12 @@ namespace UnityEngine
 			}
 		}
 
-		internal static IEnumerable<Object> LiveObjectsOfType(Type type)
+		// The scene's objects and components of the type; on inactive objects too when asked.
+		internal static IEnumerable<Object> LiveObjectsOfType(Type type, bool includeInactive = false)
 		{
 			foreach (GameObject go in SceneObjects())
 			{
-				if (!go.activeInHierarchy) continue;
+				if (!includeInactive && !go.activeInHierarchy) continue;
 				if (type.IsInstanceOfType(go))
 				{
 					yield return go;
@@ -555,7 +551,6 @@ namespace UnityEngine
 				loadedLevel = load.index;
 				loadedLevelName = scene.Key;
 				Time.levelLoadTime = Time.currentTime;
-				sceneSerial++;
 			}
 			Build(scene.Value);
 			foreach (MonoBehaviour mb in behaviours.ToArray())
