@@ -34,6 +34,11 @@ namespace UnityEngine
 			Coroutines.Stop(this, c => c.methodName == methodName);
 		}
 
+		public void StopCoroutine(IEnumerator routine)
+		{
+			Coroutines.Stop(this, c => c.routine == routine);
+		}
+
 		public void StopAllCoroutines()
 		{
 			Coroutines.Stop(this, c => true);
@@ -41,12 +46,32 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time)
 		{
-			Invokes.Add(this, methodName, time);
+			Invokes.Add(this, methodName, time, -1f);
+		}
+
+		public void InvokeRepeating(string methodName, float time, float repeatRate)
+		{
+			Invokes.Add(this, methodName, time, repeatRate);
+		}
+
+		public void CancelInvoke()
+		{
+			Invokes.Cancel(this, null);
 		}
 
 		public void CancelInvoke(string methodName)
 		{
 			Invokes.Cancel(this, methodName);
+		}
+
+		public bool IsInvoking()
+		{
+			return Invokes.IsInvoking(this, null);
+		}
+
+		public bool IsInvoking(string methodName)
+		{
+			return Invokes.IsInvoking(this, methodName);
 		}
 	}
 }
