@@ -130,7 +130,7 @@ public class DebugTests : MenuTest
 		ChaosMonkey monkey = null;
 		Host.Build(() => monkey = Menu.Add<ChaosMonkey>("ChaosMonkey"));
 		Host.Step();
-		int[] memory = (int[])typeof(ChaosMonkey).GetField("MemoryWaste", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(monkey);
+		int[] memory = (int[])Get(monkey, "MemoryWaste");
 		Assert.Equal(512 * 1024, memory.Length);
 		Assert.Equal(9, memory[0]);
 	}

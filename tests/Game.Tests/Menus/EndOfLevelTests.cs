@@ -25,8 +25,8 @@ public class EndOfLevelTests : MenuTest
 		go.AddComponent<BoxCollider2D>();
 		SMAnimController anim = go.AddComponent<SMAnimController>();
 		BoneAnimation bones = Menu.Add<BoneAnimation>("Bones", go.transform);
-		Menu.Set(anim, "m_BoneAnimation", bones);
-		Menu.Set(anim, "m_FlipNode", bones.gameObject);
+		Set(anim, "m_BoneAnimation", bones);
+		Set(anim, "m_FlipNode", bones.gameObject);
 		DalekControl control = go.AddComponent<DalekControl>();
 		control.engineList = new[] { new DalekControl.DalekEngine { moveForce = 20, maxSpeed = 8 } };
 		control.m_jetpackCollider = Menu.Add<PolygonCollider2D>("Jetpack", go.transform);
@@ -35,8 +35,8 @@ public class EndOfLevelTests : MenuTest
 		DalekShield shield = Menu.Shield(go.transform);
 		control.m_ShieldObject = shield.gameObject;
 		DalekShooting gun = Menu.Add<DalekShooting>("Gun", go.transform);
-		Menu.Set(gun, "m_ShootConfigList", new[] { new DalekShooting.ShootConfig() });
-		Menu.Set(gun, "m_Body", go.GetComponent<Rigidbody2D>());
+		Set(gun, "m_ShootConfigList", new[] { new DalekShooting.ShootConfig() });
+		Set(gun, "m_Body", go.GetComponent<Rigidbody2D>());
 		go.AddComponent<Dalek_CollectibleCounter>();
 		return control;
 	}

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using PRIROZA;
 using UnityEngine;
+using static GameTest;
 
 namespace Menus;
 
@@ -31,12 +32,6 @@ public static class Menu
 	public static T Add<T>(string name, Transform parent = null) where T : Component
 	{
 		return Obj(name, parent).AddComponent<T>();
-	}
-
-	// An inspector field the script keeps private ([SerializeField]).
-	public static void Set(Component target, string field, object value)
-	{
-		target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
 	}
 
 	public static UILabel Label(string name, Transform parent, string text = "")

@@ -66,8 +66,8 @@ public class NavigationTests : MenuTest
 			popUp.SetActive(false);
 			back = Button<BackButton>("Back");
 			tardis = Menu.Add<UIWidget>("Tardis");
-			Menu.Set(back.GetComponent<BackButton>(), "tardis", tardis);
-			Menu.Set(back.GetComponent<BackButton>(), "skipButton", Menu.Obj("Skip"));
+			Set(back.GetComponent<BackButton>(), "tardis", tardis);
+			Set(back.GetComponent<BackButton>(), "skipButton", Menu.Obj("Skip"));
 			GameObject.Find("Skip").SetActive(false);
 		});
 		Host.LoadScene("PuzzleSelect");
@@ -113,7 +113,7 @@ public class NavigationTests : MenuTest
 			foreach (GameObject b in new[] { pause, cont })
 			{
 				foreach (string field in new[] { "settingPanel", "quitPanel" })
-					Menu.Set(b.GetComponent<PauseButton>(), field, field == "quitPanel" ? quit : settings);
+					Set(b.GetComponent<PauseButton>(), field, field == "quitPanel" ? quit : settings);
 			}
 			pause.GetComponent<UIButton>().onClick.Add(new EventDelegate(pause.GetComponent<PauseButton>(), "SetTimeScale0"));
 			cont.GetComponent<UIButton>().onClick.Add(new EventDelegate(cont.GetComponent<PauseButton>(), "SetTimeScale1"));
@@ -178,8 +178,8 @@ public class NavigationTests : MenuTest
 		{
 			button = Menu.Obj("Play");
 			button.AddComponent<UIWidget>();
-			Menu.Set(button.AddComponent<PlaceholderLoadLevelButton>(), "loadLevelName", "Platformer1");
-			Menu.Set(button.GetComponent<PlaceholderLoadLevelButton>(), "dependentLevelName", "PuzzleUI");
+			Set(button.AddComponent<PlaceholderLoadLevelButton>(), "loadLevelName", "Platformer1");
+			Set(button.GetComponent<PlaceholderLoadLevelButton>(), "dependentLevelName", "PuzzleUI");
 			Menu.Label("Label", button.transform, "PLAY");
 		});
 		Host.Step();

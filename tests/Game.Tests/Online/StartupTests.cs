@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -129,7 +128,7 @@ public class StartupTests : OnlineTest
 		{
 			PasswordProtection gate = new GameObject("Password").AddComponent<PasswordProtection>();
 			label = new GameObject("Digits").AddComponent<UILabel>();
-			typeof(PasswordProtection).GetField("label", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(gate, label);
+			Set(gate, "label", label);
 			for (int i = 0; i < 7; i++)
 			{
 				buttons[i] = new GameObject("Button" + i);

@@ -8,7 +8,7 @@ public class AnimationTests : GameTest
 {
 	static bool Playing(BoneAnimation bones, string clip)
 	{
-		return (bool)PlatformerScene.Get(bones[clip], "playing");
+		return (bool)Get(bones[clip], "playing");
 	}
 
 	// A rig prefab: a BoneAnimation with its SkinnedMeshRenderer and the Dalek's clips.
@@ -31,11 +31,11 @@ public class AnimationTests : GameTest
 		placeholder.sortingLayerName = "Gameplay";
 		placeholder.sortingOrder = 7;
 		SMAnimSpawner spawner = at.AddComponent<SMAnimSpawner>();
-		PlatformerScene.Set(spawner, "m_AnimPrefab", Rig());
-		PlatformerScene.Set(spawner, "m_PlaceholderSprite", placeholder);
-		PlatformerScene.Set(spawner, "m_AnimController", l.anim);
-		PlatformerScene.Set(spawner, "m_OldMaterial", old);
-		PlatformerScene.Set(spawner, "m_SwapMaterial", swap);
+		Set(spawner, "m_AnimPrefab", Rig());
+		Set(spawner, "m_PlaceholderSprite", placeholder);
+		Set(spawner, "m_AnimController", l.anim);
+		Set(spawner, "m_OldMaterial", old);
+		Set(spawner, "m_SwapMaterial", swap);
 		return spawner;
 	}
 
@@ -110,7 +110,7 @@ public class AnimationTests : GameTest
 		sleeping.SetActive(true);
 		Host.Step();
 		Assert.Single(sleeping.GetComponentsInChildren<BoneAnimation>(true));
-		Assert.Same(sleeping.GetComponentInChildren<BoneAnimation>(), PlatformerScene.Get(s.anim, "m_BoneAnimation"));
+		Assert.Same(sleeping.GetComponentInChildren<BoneAnimation>(), Get(s.anim, "m_BoneAnimation"));
 	}
 
 	[Fact]
@@ -121,7 +121,7 @@ public class AnimationTests : GameTest
 		{
 			GameObject go = new GameObject("Prop");
 			bones = go.AddComponent<BoneAnimation>();
-			PlatformerScene.Set(go.AddComponent<SMAnimSetter>(), "m_Anim", "sway");
+			Set(go.AddComponent<SMAnimSetter>(), "m_Anim", "sway");
 			Mesh mesh = new Mesh();
 			mesh.vertices = new[] { new Vector3(-1f, 0f, 3f), new Vector3(2f, 4f, -3f), new Vector3(0f, -2f, 0f) };
 			go.AddComponent<SkinnedMeshRenderer>().sharedMesh = mesh;

@@ -75,12 +75,12 @@ public class DalekTests : GameTest
 			l.shield.gameObject.SetActive(false);
 			l.Damaged();
 			junction = l.Volume<PuzzleJunction>(6f, 0f);
-			PlatformerScene.Set(junction, "m_Dalek", l.control);
-			PlatformerScene.Set(junction, "m_EngineIndex", 1);
-			PlatformerScene.Set(junction, "m_AirControlType", DalekControl.AirControlType.Jetpack);
-			PlatformerScene.Set(junction, "m_EnableShield", true);
-			PlatformerScene.Set(junction, "m_ShootIndex", 2);
-			PlatformerScene.Set(junction, "m_RepairDamaged", true);
+			Set(junction, "m_Dalek", l.control);
+			Set(junction, "m_EngineIndex", 1);
+			Set(junction, "m_AirControlType", DalekControl.AirControlType.Jetpack);
+			Set(junction, "m_EnableShield", true);
+			Set(junction, "m_ShootIndex", 2);
+			Set(junction, "m_RepairDamaged", true);
 		});
 		Host.Run(0.2f);
 		Assert.NotEmpty(PlatformerScene.Live("Bubbles"));
@@ -185,7 +185,7 @@ public class DalekTests : GameTest
 			enemy = l.Enemy(12f, 0f);
 			guard = PlatformerScene.Box("EnemyShield", PlatformerScene.EnemyLayer, 10f, 4f, 0.5f, 4f);
 			guard.AddComponent<EnemyShield>();
-			PlatformerScene.Set(l.shooting, "m_ActiveShootIndex", gun);
+			Set(l.shooting, "m_ActiveShootIndex", gun);
 		});
 		Host.Run(0.2f);
 		PlatformerScene.Hold(KeyCode.Space, 0.1f);
@@ -208,9 +208,9 @@ public class DalekTests : GameTest
 		{
 			flip = PlatformerScene.Box("Switch", PlatformerScene.ObjectsLayer, 12f, 3f, 1f, 2f, true).AddComponent<PlatformProjectileSwitch>();
 			flip.gameObject.AddComponent<SpriteRenderer>().sprite = off;
-			PlatformerScene.Set(flip, "m_OnGraphic", on);
-			PlatformerScene.Set(flip, "m_OffGraphic", off);
-			PlatformerScene.Set(flip, "m_TriggerForever", false);
+			Set(flip, "m_OnGraphic", on);
+			Set(flip, "m_OffGraphic", off);
+			Set(flip, "m_TriggerForever", false);
 			l.camera.transform.position = new Vector3(0f, cameraY, -10f);
 		});
 		Host.Run(0.2f);
@@ -248,10 +248,10 @@ public class DalekTests : GameTest
 	{
 		PlatformerScene s = Flat(l =>
 		{
-			PlatformerScene.Set(l.shield, "m_RechargeDelay", 3f);
+			Set(l.shield, "m_RechargeDelay", 3f);
 			PlatformerScene.Rig enemy = l.Enemy(8f, 0f);
 			l.ChaseAndShoot(enemy);
-			PlatformerScene.Set(l.Awareness<EnemyAwarenessFixed>(enemy), "m_FixedTarget", l.dalek);
+			Set(l.Awareness<EnemyAwarenessFixed>(enemy), "m_FixedTarget", l.dalek);
 		});
 		CircleCollider2D collider = s.shield.GetComponent<CircleCollider2D>();
 		Assert.True(Host.RunUntil(() => !s.shield.IsProtecting(), 6f));

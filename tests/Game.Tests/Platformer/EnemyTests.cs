@@ -71,9 +71,9 @@ public class EnemyTests : GameTest
 		{
 			l.Ground(0f, 0f, 200f);
 			eyes = l.Awareness<EnemyAwarenessFixedTimed>(l.Enemy(20f, 0f));
-			PlatformerScene.Set(eyes, "m_FixedTarget", l.dalek);
-			PlatformerScene.Set(eyes, "m_OffTime", 0.5f);
-			PlatformerScene.Set(eyes, "m_OnTime", 0.5f);
+			Set(eyes, "m_FixedTarget", l.dalek);
+			Set(eyes, "m_OffTime", 0.5f);
+			Set(eyes, "m_OnTime", 0.5f);
 		});
 		Host.Run(0.25f);
 		Assert.Null(eyes.GetTarget());
@@ -97,10 +97,10 @@ public class EnemyTests : GameTest
 			PlatformerScene.Rig enemy = l.Enemy(20f, 0f);
 			GameObject area = PlatformerScene.Box("Awareness", 0, 20f, 8f, 60f, 8f, true);
 			eyes = (EnemyAwareness)area.AddComponent(kind);
-			PlatformerScene.Set(enemy.brain, "m_Awareness", eyes);
-			PlatformerScene.Set(eyes, "m_FixedTarget", l.dalek);
-			PlatformerScene.Set(eyes, "m_Condition", l.Volume<PlatformCondition>(6f, 0f, 6f));
-			if (inverted) PlatformerScene.Set(eyes, "m_InvertTrigger", true);
+			Set(enemy.brain, "m_Awareness", eyes);
+			Set(eyes, "m_FixedTarget", l.dalek);
+			Set(eyes, "m_Condition", l.Volume<PlatformCondition>(6f, 0f, 6f));
+			if (inverted) Set(eyes, "m_InvertTrigger", true);
 		});
 		Host.Run(0.2f);
 		Assert.Equal(inverted ? s.dalek : null, eyes.GetTarget());
@@ -117,9 +117,9 @@ public class EnemyTests : GameTest
 			l.Ground(0f, 0f, 400f);
 			PlatformerScene.Rig prefab = l.Enemy(0f, 0f, true);
 			spawner = l.Volume<EnemySpawner>(20f, 0f, 50f, 6f);
-			PlatformerScene.Set(spawner, "m_EnemyPrefab", prefab.root);
-			PlatformerScene.Set(spawner, "m_MaxSpawnEver", 2);
-			PlatformerScene.Set(spawner, "m_MaxSimultaneousSpawn", 3);
+			Set(spawner, "m_EnemyPrefab", prefab.root);
+			Set(spawner, "m_MaxSpawnEver", 2);
+			Set(spawner, "m_MaxSimultaneousSpawn", 3);
 		});
 		Host.Run(0.9f);
 		Assert.Empty(PlatformerScene.Live("EnemyRoot"));
@@ -169,7 +169,7 @@ public class EnemyTests : GameTest
 			l.Ground(0f, 0f, 200f);
 			enemy = l.Enemy(20f, 10f);
 			l.Patrol(enemy, 40f);
-			PlatformerScene.Set(enemy.brain, "m_FallAnimation", "fall");
+			Set(enemy.brain, "m_FallAnimation", "fall");
 			enemy.brain.fallingSounds = new AudioClip[] { PlatformerScene.Clip("scream") };
 		});
 		SmoothMoves.BoneAnimation bones = enemy.anim.GetFlipNode().GetComponent<SmoothMoves.BoneAnimation>();

@@ -17,7 +17,7 @@ public class GeneratorTests : GameTest
 			if (outline.Length > 0) go.AddComponent<PolygonCollider2D>().points = outline;
 			else go.AddComponent<EdgeCollider2D>().points = new[] { new Vector2(0f, 0f), new Vector2(5f, 1f), new Vector2(10f, 1f) };
 			generator = go.AddComponent<T>();
-			PlatformerScene.Set(generator, "m_Material", new Material(Shader.Find("Diffuse")));
+			Set(generator, "m_Material", new Material(Shader.Find("Diffuse")));
 		});
 		return generator;
 	}
@@ -58,7 +58,7 @@ public class GeneratorTests : GameTest
 		Assert.Equal(Color.black, mesh.colors[5]);
 		Assert.Equal(Color.Lerp(Color.white, Color.black, 1f / 3f), mesh.colors[3]);
 		Assert.Equal(LShape, mesh.uv);
-		Assert.Same(PlatformerScene.Get(gradient, "m_Material"), gradient.GetComponent<MeshRenderer>().sharedMaterial);
+		Assert.Same(Get(gradient, "m_Material"), gradient.GetComponent<MeshRenderer>().sharedMaterial);
 	}
 
 	// The texture repeats every span; a shape that is not only visual keeps colliding.
@@ -68,8 +68,8 @@ public class GeneratorTests : GameTest
 	public void TheTiledGeneratorRepeatsItsTextureEverySpan(bool visualOnly)
 	{
 		TiledMaterialGenerator tiled = Generator<TiledMaterialGenerator>(LShape);
-		PlatformerScene.Set(tiled, "m_TextureSpan", 2f);
-		PlatformerScene.Set(tiled, "m_VisualOnly", visualOnly);
+		Set(tiled, "m_TextureSpan", 2f);
+		Set(tiled, "m_VisualOnly", visualOnly);
 		Host.Step();
 		Assert.Equal(!visualOnly, tiled.GetComponent<PolygonCollider2D>().enabled);
 		Mesh mesh = Generated(tiled);
@@ -143,7 +143,7 @@ public class GeneratorTests : GameTest
 	{
 		Sprite flat = new Sprite("flat", 64f, 64f), up = new Sprite("up", 64f, 80f), upLeft = new Sprite("upLeft", 32f, 80f), upRight = new Sprite("upRight", 32f, 80f);
 		PlatformPlacerConfig placer = new GameObject("Placer").AddComponent<PlatformPlacerConfig>();
-		PlatformerScene.Set(placer, "m_ConfigList", new[] { Config(flat, null, null), Config(up, upLeft, upRight) });
+		Set(placer, "m_ConfigList", new[] { Config(flat, null, null), Config(up, upLeft, upRight) });
 		Sprite sprite;
 		Vector2 left, right;
 		Assert.True(placer.GetPlatformInfo(PlatformPlacerConfig.PlatformAngle.Up11, PlatformPlacerConfig.PlatformSection.Middle, out sprite, out left, out right));

@@ -69,9 +69,9 @@ public class MechanismTests : GameTest
 			Rigidbody2D body = moving.AddComponent<Rigidbody2D>();
 			body.gravityScale = 0f;
 			path = Acting<PlatformWithPath>(moving, plate);
-			PlatformerScene.Set(path, "m_Acceleration", 5f);
-			PlatformerScene.Set(path, "m_ArriveThresh", 0.2f);
-			PlatformerScene.Set(path, "m_NodeList", new[] { Node(56f, 3.5f), Node(50f, 3.5f) });
+			Set(path, "m_Acceleration", 5f);
+			Set(path, "m_ArriveThresh", 0.2f);
+			Set(path, "m_NodeList", new[] { Node(56f, 3.5f), Node(50f, 3.5f) });
 			GameObject loose = PlatformerScene.Box("Loose", PlatformerScene.GroundLayer, 70f, 4f, 4f, 1f);
 			loose.AddComponent<Rigidbody2D>().isKinematic = true;
 			collapsing = Acting<CollapsingPlatform>(loose, plate);
@@ -262,7 +262,7 @@ public class MechanismTests : GameTest
 	static SectionHider Section(float x, bool active)
 	{
 		SectionHider section = Marker(x, 0f).AddComponent<SectionHider>();
-		PlatformerScene.Set(section, "m_SectionRect", new Rect(-5f, -5f, 10f, 10f));
+		Set(section, "m_SectionRect", new Rect(-5f, -5f, 10f, 10f));
 		section.gameObject.SetActive(active);
 		return section;
 	}
@@ -284,7 +284,7 @@ public class MechanismTests : GameTest
 			far = Section(60f, true);
 			ahead = Section(120f, false);
 			SectionHiderManager manager = new GameObject("Sections").AddComponent<SectionHiderManager>();
-			PlatformerScene.Set(manager, "m_SectionList", new[] { near, band, bandOff, far, ahead });
+			Set(manager, "m_SectionList", new[] { near, band, bandOff, far, ahead });
 			zoned = new GameObject("Zoned");
 			zoned.SetActive(false);
 			l.Volume<SectionDisabler>(100f, 0f, 10f).sectionObject = zoned;
@@ -316,8 +316,8 @@ public class MechanismTests : GameTest
 			l.Ground(0f, 0f, 200f);
 			l.Ground(0f, 12f, 200f);
 			flipper = l.Volume<GravityFlipper>(6f, 0f, 4f);
-			PlatformerScene.Set(flipper, "m_Dalek", l.control);
-			PlatformerScene.Set(flipper, "m_GameCamera", l.camera.gameObject);
+			Set(flipper, "m_Dalek", l.control);
+			Set(flipper, "m_GameCamera", l.camera.gameObject);
 		}, 6f);
 		HingeJoint2D hinge = s.dalek.GetComponent<HingeJoint2D>();
 		Host.Run(0.1f);

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using PRIROZA;
 using SmoothMoves;
 using UnityEngine;
+using static GameTest;
 
 // The platformer scene in code, with only what the scripts look up by name, tag, layer and inspector field.
 // - Build(l => ...) runs inside Host.Build (Awake after the builder): main camera (tag MainCamera, FullScreenFade
@@ -14,9 +14,9 @@ using UnityEngine;
 //   Checkpoint, Collectible, TouchControls (buttons for UICamera.Press), Enemy(x, y[, prefab]) returning a Rig to
 //   give AwarenessBox / Awareness<T> and Patrol / ChaseAndShoot / PatrolAndShoot. Follow() makes the camera
 //   follow the Dalek.
-// - Set(obj, "m_Field", v) / Get set and read inspector fields (private too); Hold(key, s) feeds a key for s seconds;
-//   FireEnemyShot(from, to); Live("Name") lists live objects by name prefix; Clip(name) names a sound, so
-//   AudioSource.played shows it; Counter("m_...") reads an achievement counter.
+// - Hold(key, s) feeds a key for s seconds; FireEnemyShot(from, to); Live("Name") lists live objects by name
+//   prefix; Clip(name) names a sound, so AudioSource.played shows it; Counter("m_...") reads an achievement
+//   counter. Inspector fields are set with GameTest.Set and read with GameTest.Get.
 // - Sizes: the Dalek is 2 wide and 3.2 high, pivot at its feet, mass 100 at gravity scale 2; enemies are 2 x 3.
 public sealed class PlatformerScene
 {
@@ -434,28 +434,6 @@ public sealed class PlatformerScene
 	public static AudioClip Clip(string name)
 	{
 		return new AudioClip(name, 0.5f);
-	}
-
-	// Sets an inspector field by name, private ones included (declared on the type or a base).
-	public static T Set<T>(T target, string field, object value)
-	{
-		Field(target, field).SetValue(target, value);
-		return target;
-	}
-
-	public static object Get(object target, string field)
-	{
-		return Field(target, field).GetValue(target);
-	}
-
-	static FieldInfo Field(object target, string field)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) return f;
-		}
-		throw new ArgumentException(target.GetType().Name + " has no field " + field);
 	}
 
 	public static void Hold(KeyCode key, float seconds)

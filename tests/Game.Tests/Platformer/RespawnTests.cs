@@ -14,7 +14,7 @@ public class RespawnTests : GameTest
 		PlatformerScene s = PlatformerScene.Build(l =>
 		{
 			l.Ground(0f, 0f, 200f);
-			PlatformerScene.Set(l.Checkpoint(-6f, 0f, -1f, "Section_B"), "m_DeleteList", new[] { key });
+			Set(l.Checkpoint(-6f, 0f, -1f, "Section_B"), "m_DeleteList", new[] { key });
 			l.Enemy(4f, 0f);
 			stunned = l.Enemy(30f, 0f);
 		}, -6f);
@@ -112,11 +112,11 @@ public class RespawnTests : GameTest
 			spawner.transform.position = new Vector3(-10f, 0.1f, 0f);
 			pod = PlatformerScene.Child(spawner.gameObject, "Pod", Vector3.zero).AddComponent<SpriteRenderer>();
 			open = PlatformerScene.Child(spawner.gameObject, "Open", Vector3.zero);
-			PlatformerScene.Set(spawner, "m_Dalek", l.control);
-			PlatformerScene.Set(spawner, "m_Graphic", pod);
-			PlatformerScene.Set(spawner, "m_OpenGraphic", open);
-			PlatformerScene.Set(spawner, "m_GameCamera", l.camera.gameObject);
-			PlatformerScene.Set(spawner, "m_TotalTime", 1f);
+			Set(spawner, "m_Dalek", l.control);
+			Set(spawner, "m_Graphic", pod);
+			Set(spawner, "m_OpenGraphic", open);
+			Set(spawner, "m_GameCamera", l.camera.gameObject);
+			Set(spawner, "m_TotalTime", 1f);
 		}, 30f);
 		Host.Run(0.5f);
 		Assert.Equal(-10f, s.DalekPosition.x, 1);
@@ -192,7 +192,7 @@ public class RespawnTests : GameTest
 			l.Ground(0f, 0f, 200f);
 			counter = new GameObject("Counter").AddComponent<Dalek_CollectibleCounter>();
 			l.Collectible(3f, 0f);
-			PlatformerScene.Set(l.Volume<PuzzleJunction>(8f, 0f), "m_Dalek", l.control);
+			Set(l.Volume<PuzzleJunction>(8f, 0f), "m_Dalek", l.control);
 		});
 		PlatformerScene.Hold(KeyCode.RightArrow, 1.2f);
 		Assert.Equal(1, counter.collected);
@@ -216,9 +216,9 @@ public class RespawnTests : GameTest
 			before = l.Collectible(20f, 0f);
 			before.preJunction = true;
 			junction = l.Volume<PuzzleJunction>(40f, 0f);
-			PlatformerScene.Set(junction, "m_Dalek", l.control);
-			PlatformerScene.Set(junction, "m_DisableList", new GameObject[0]);
-			PlatformerScene.Set(junction, "m_EnableList", new GameObject[0]);
+			Set(junction, "m_Dalek", l.control);
+			Set(junction, "m_DisableList", new GameObject[0]);
+			Set(junction, "m_EnableList", new GameObject[0]);
 		});
 		Host.Run(0.1f);
 		Assert.Equal(4, counter.collected);
@@ -240,8 +240,8 @@ public class RespawnTests : GameTest
 			item = PlatformerScene.Child(relic.gameObject, "Relic", Vector3.zero);
 			item.SetActive(false);
 			stand = PlatformerScene.Child(relic.gameObject, "Stand", Vector3.zero);
-			PlatformerScene.Set(relic, "m_CollectObject", item.AddComponent<SpriteRenderer>());
-			PlatformerScene.Set(relic, "m_HideObject", stand);
+			Set(relic, "m_CollectObject", item.AddComponent<SpriteRenderer>());
+			Set(relic, "m_HideObject", stand);
 			relic.collectionSound = PlatformerScene.Clip("relic");
 		});
 		PlatformerScene.Hold(KeyCode.RightArrow, 0.6f);

@@ -108,9 +108,9 @@ public class SceneryTests : GameTest
 			back = Layer("Back", GameLayer.LayerType.Background, 100f, 60f, 0f);
 			top = Layer("Top", GameLayer.LayerType.ForegroundTop, 100f, 30f, 0f);
 			ParallaxLayerManager manager = new GameObject("Parallax").AddComponent<ParallaxLayerManager>();
-			PlatformerScene.Set(manager, "m_Camera", follow);
-			PlatformerScene.Set(manager, "m_ParallaxLayers", new[] { back, top });
-			PlatformerScene.Set(manager, "m_GameplayLayer", stage);
+			Set(manager, "m_Camera", follow);
+			Set(manager, "m_ParallaxLayers", new[] { back, top });
+			Set(manager, "m_GameplayLayer", stage);
 		});
 		Transform cam = s.camera.transform;
 		Host.Run(0.1f);
@@ -125,9 +125,9 @@ public class SceneryTests : GameTest
 	static GameLayer Layer(string name, GameLayer.LayerType type, float width, float height, float centerX)
 	{
 		GameLayer layer = new GameObject(name).AddComponent<GameLayer>();
-		PlatformerScene.Set(layer, "m_LayerType", type);
-		PlatformerScene.Set(layer, "m_Size", new Vector2(width, height));
-		PlatformerScene.Set(layer, "m_Center", new Vector2(centerX, 0f));
+		Set(layer, "m_LayerType", type);
+		Set(layer, "m_Size", new Vector2(width, height));
+		Set(layer, "m_Center", new Vector2(centerX, 0f));
 		return layer;
 	}
 
@@ -144,8 +144,8 @@ public class SceneryTests : GameTest
 			layer = PlatformerScene.Child(vignette.gameObject, "Layer", Vector3.zero).AddComponent<SpriteRenderer>();
 			layer.sprite = new Sprite("vignette", 100f, 100f);
 			layer.color = new Color(1f, 1f, 1f, 0.5f);
-			PlatformerScene.Set(vignette, "m_LayerList", new[] { layer });
-			PlatformerScene.Set(vignette, "m_GameLayer", stage);
+			Set(vignette, "m_LayerList", new[] { layer });
+			Set(vignette, "m_GameLayer", stage);
 		});
 		Host.Step();
 		Assert.Equal(new Vector3(26.67f, 20f, 1f).ToString(), layer.transform.localScale.ToString());
@@ -174,11 +174,11 @@ public class SceneryTests : GameTest
 		{
 			l.Ground(0f, 0f, 200f);
 			TintVolume volume = l.Volume<TintVolume>(20f, 0f, 10f);
-			PlatformerScene.Set(volume, "m_EffectType", effect);
-			PlatformerScene.Set(volume, "m_TintColor", new Color(0.2f, 0.2f, 0.2f, 0f) + (effect == TintVolume.EffectType.Multiply ? new Color(0.3f, 0.3f, 0.3f, 0f) : Color.clear));
+			Set(volume, "m_EffectType", effect);
+			Set(volume, "m_TintColor", new Color(0.2f, 0.2f, 0.2f, 0f) + (effect == TintVolume.EffectType.Multiply ? new Color(0.3f, 0.3f, 0.3f, 0f) : Color.clear));
 			sprite = PlatformerScene.Child(l.dalek, "Sprite", Vector3.zero).AddComponent<SpriteRenderer>();
 			sprite.color = new Color(0.5f, 0.5f, 0.5f, 0.8f);
-			responder = PlatformerScene.Set(l.dalek.AddComponent<TintVolumeResponder>(), "m_TintSprite", sprite);
+			responder = Set(l.dalek.AddComponent<TintVolumeResponder>(), "m_TintSprite", sprite);
 		});
 		Host.Run(0.2f);
 		s.dalek.transform.position = new Vector3(20f, 0f, 0f);
@@ -223,8 +223,8 @@ public class SceneryTests : GameTest
 			glow = new GameObject("Glow");
 			glow.transform.position = new Vector3(0f, 5f, 0f);
 			glow.AddComponent<SpriteRenderer>();
-			PlatformerScene.Set(glow.AddComponent<BobAnimation>(), "m_Offset", 0f);
-			PlatformerScene.Set(glow.GetComponent<BobAnimation>(), "m_Amplitude", 2f);
+			Set(glow.AddComponent<BobAnimation>(), "m_Offset", 0f);
+			Set(glow.GetComponent<BobAnimation>(), "m_Amplitude", 2f);
 			spinner = new GameObject("Spinner").AddComponent<Spinner>();
 			spinner.rotationSpeed = 90f;
 		});

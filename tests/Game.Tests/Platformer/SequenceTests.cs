@@ -57,13 +57,13 @@ public class SequenceTests : GameTest
 		c.core.m_relic = c.relic;
 		c.core.m_electricArcs = c.arcs;
 		c.core.explosionSound = PlatformerScene.Clip("explosion");
-		PlatformerScene.Set(c.core, "m_Dalek", l.control);
-		PlatformerScene.Set(c.core, "m_cameraShakeControl", shake);
-		PlatformerScene.Set(c.core, "m_explosionContainer", c.pieces);
-		PlatformerScene.Set(c.core, "m_whiteOverlay", c.overlay);
-		PlatformerScene.Set(c.core, "m_bottomRays", c.rays);
-		PlatformerScene.Set(c.core, "m_topRays", new GameObject("TopRays").AddComponent<SpriteRenderer>());
-		PlatformerScene.Set(c.core, "m_backHalo", c.halo);
+		Set(c.core, "m_Dalek", l.control);
+		Set(c.core, "m_cameraShakeControl", shake);
+		Set(c.core, "m_explosionContainer", c.pieces);
+		Set(c.core, "m_whiteOverlay", c.overlay);
+		Set(c.core, "m_bottomRays", c.rays);
+		Set(c.core, "m_topRays", new GameObject("TopRays").AddComponent<SpriteRenderer>());
+		Set(c.core, "m_backHalo", c.halo);
 		return c;
 	}
 
@@ -142,17 +142,17 @@ public class SequenceTests : GameTest
 			frozen = new GameObject("FrozenTardis").AddComponent<SpriteRenderer>();
 			finish = FinishLine("FinishTardis", 12f, 12f);
 			finishSprite = PlatformerScene.Child(finish, "Sprite", Vector3.zero).AddComponent<SpriteRenderer>();
-			PlatformerScene.Set(end, "m_Dalek", l.control);
-			PlatformerScene.Set(end, "m_Camera", l.Follow());
-			PlatformerScene.Set(end, "m_Condition", plate);
-			PlatformerScene.Set(end, "m_FrozenEffect", frozenEffect);
-			PlatformerScene.Set(end, "m_FrozenTardis", frozen);
-			PlatformerScene.Set(end, "m_FinishTardis", finish);
-			PlatformerScene.Set(end, "m_CameraStartPos", new GameObject("From").transform);
-			PlatformerScene.Set(end, "m_CameraEndPos", new GameObject("To").transform);
-			((Transform)PlatformerScene.Get(end, "m_CameraStartPos")).position = new Vector3(12f, 5f, 0f);
-			((Transform)PlatformerScene.Get(end, "m_CameraEndPos")).position = new Vector3(20f, 8f, 0f);
-			PlatformerScene.Set(end, "m_CameraEndZoom", 8f);
+			Set(end, "m_Dalek", l.control);
+			Set(end, "m_Camera", l.Follow());
+			Set(end, "m_Condition", plate);
+			Set(end, "m_FrozenEffect", frozenEffect);
+			Set(end, "m_FrozenTardis", frozen);
+			Set(end, "m_FinishTardis", finish);
+			Set(end, "m_CameraStartPos", new GameObject("From").transform);
+			Set(end, "m_CameraEndPos", new GameObject("To").transform);
+			((Transform)Get(end, "m_CameraStartPos")).position = new Vector3(12f, 5f, 0f);
+			((Transform)Get(end, "m_CameraEndPos")).position = new Vector3(20f, 8f, 0f);
+			Set(end, "m_CameraEndZoom", 8f);
 		});
 		Messenger.AddListener(UIMessages.UI_SHOW_LEVELCOMPLETESCREEN, () => shown++);
 		Host.Step();
@@ -207,7 +207,7 @@ public class SequenceTests : GameTest
 				new Platformer11Cutscene.CameraAngles { cameraObject = first, startTime = 0f, duration = 2f },
 				new Platformer11Cutscene.CameraAngles { cameraObject = second, startTime = 2f, duration = 2f }
 			};
-			PlatformerScene.Set(drive, "m_Dalek", l.control);
+			Set(drive, "m_Dalek", l.control);
 			FinishLine("Finish", 36f, 8f);
 		}, 11f);
 		Host.Run(0.3f);

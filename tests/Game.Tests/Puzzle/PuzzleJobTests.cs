@@ -16,7 +16,7 @@ public class PuzzleJobTests : GameTest
 		PuzzleScene s = PuzzleScene.Build(typeof(Junction4), l =>
 		{
 			GameObject.Find("HintButton").transform.localPosition = new Vector3(900, 0, 0);
-			PuzzleScene.Set(l.glow, "commandsToUnlock", new System.Collections.Generic.List<C> { C.MOVE, C.LOGIC_BUTTON });
+			Set(l.glow, "commandsToUnlock", new System.Collections.Generic.List<C> { C.MOVE, C.LOGIC_BUTTON });
 		}, C.MOVE, C.WAIT, C.IF, C.REPEAT_UNTIL, C.FACING, C.AND, C.OR, C.MY_COMMAND_1, C.MOVEMENT_BUTTON, C.LOGIC_BUTTON, C.SAVED_BUTTON);
 
 		Assert.True(s.Palette("Move").activeSelf);
@@ -269,13 +269,13 @@ public class PuzzleJobTests : GameTest
 		foreach (string name in new[] { "PageLeft", "PageRight" })
 		{
 			GameObject b = PuzzleScene.Child(null, name, typeof(BoxCollider), typeof(ScrollerButtons));
-			PuzzleScene.Set(b.GetComponent<ScrollerButtons>(), "scrollTargets", new[] { Vector3.zero, new Vector3(-500, 0, 0), new Vector3(-1000, 0, 0) });
-			PuzzleScene.Set(b.GetComponent<ScrollerButtons>(), "scroller", pages.GetComponent<SpringPanel>());
-			PuzzleScene.Set(b.GetComponent<ScrollerButtons>(), "left", name == "PageLeft");
+			Set(b.GetComponent<ScrollerButtons>(), "scrollTargets", new[] { Vector3.zero, new Vector3(-500, 0, 0), new Vector3(-1000, 0, 0) });
+			Set(b.GetComponent<ScrollerButtons>(), "scroller", pages.GetComponent<SpringPanel>());
+			Set(b.GetComponent<ScrollerButtons>(), "left", name == "PageLeft");
 			if (left == null) left = b; else right = b;
 		}
-		PuzzleScene.Set(left.GetComponent<ScrollerButtons>(), "otherButton", right);
-		PuzzleScene.Set(right.GetComponent<ScrollerButtons>(), "otherButton", left);
+		Set(left.GetComponent<ScrollerButtons>(), "otherButton", right);
+		Set(right.GetComponent<ScrollerButtons>(), "otherButton", left);
 		return pages;
 	}
 

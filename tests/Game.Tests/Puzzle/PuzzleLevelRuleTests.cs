@@ -22,14 +22,14 @@ public class PuzzleLevelRuleTests : GameTest
 		PuzzleScene s = Level("Junction10", l =>
 		{
 			EnemyDemo demo = GameObject.Find("PuzzleMainCamera").AddComponent<EnemyDemo>();
-			P.Set(demo, "enemy", new Enemy3D[] { GameObject.Find("EnemyDalek").GetComponent<Enemy3D>() });
-			P.Set(demo, "camEndPos", new Vector3(3, 0, 0));
-			P.Set(demo, "camEndSize", 2f);
+			Set(demo, "enemy", new Enemy3D[] { GameObject.Find("EnemyDalek").GetComponent<Enemy3D>() });
+			Set(demo, "camEndPos", new Vector3(3, 0, 0));
+			Set(demo, "camEndSize", 2f);
 			demo.GetComponent<Camera>().orthographicSize = 5;
 			skip = P.Child(l.ui, "SkipDemo", typeof(BoxCollider), typeof(UIButton), typeof(SkipDemo));
 			skip.GetComponent<UIButton>().onClick.Add(new EventDelegate(skip.GetComponent<SkipDemo>(), "StopDemo"));
 			skip.SetActive(false);
-			P.Set(l.openingPopUp.GetComponentInChildren<PopUpCloseButton>(), "skipButton", skip);
+			Set(l.openingPopUp.GetComponentInChildren<PopUpCloseButton>(), "skipButton", skip);
 		});
 		GameObject cam = GameObject.Find("PuzzleMainCamera"), enemy = GameObject.Find("EnemyDalek"), door = GameObject.Find("Door");
 		UICamera.Click(s.openingPopUp.transform.Find("ContinueButton").gameObject);
@@ -66,7 +66,7 @@ public class PuzzleLevelRuleTests : GameTest
 		UICamera.Click(GameObject.Find("HintButton"));
 		Host.Run(1.5f);
 		Assert.Equal(-420, s.timeline.transform.localPosition.y);
-		UICamera.Click((GameObject)P.Get(s.play, "skipNoCommandDemo"));
+		UICamera.Click((GameObject)Get(s.play, "skipNoCommandDemo"));
 		Host.Run(1.1f);
 		Assert.Equal(s.timeline.snapPositions[snap], s.timeline.transform.localPosition.y);
 		Assert.Equal(snap, s.timeline.snapPoint);
@@ -82,10 +82,10 @@ public class PuzzleLevelRuleTests : GameTest
 		{
 			P.Child(null, "HandPointing", pointing);
 			EnemyDemo demo = GameObject.Find("PuzzleMainCamera").AddComponent<EnemyDemo>();
-			P.Set(demo, "enemy", new Enemy3D[0]);
+			Set(demo, "enemy", new Enemy3D[0]);
 			demo.camLerpTime = demo.pauseTime = 0.1f;
 		}
-		P.Set(l.glow, "commandsToUnlock", commands);
+		Set(l.glow, "commandsToUnlock", commands);
 		l.glow.doctorChatMessages = new List<string>(lines);
 	}
 
@@ -266,8 +266,8 @@ public class PuzzleLevelRuleTests : GameTest
 		{
 			l.Floor(0, 0, 10);
 			P.Child(l.dalekObject, "Dalek_01");
-			P.Set(l.winning, "spawnPositions", points);
-			P.Set(l.winning, "rotations", new[] { 0f, 1f });
+			Set(l.winning, "spawnPositions", points);
+			Set(l.winning, "rotations", new[] { 0f, 1f });
 		}, C.MOVE);
 		Vector3 start = s.dalekObject.transform.position;
 		Assert.Contains(start, points);
@@ -293,7 +293,7 @@ public class PuzzleLevelRuleTests : GameTest
 			bridge = P.Child(null, "Bridge", typeof(BoxCollider), typeof(Animation));
 			bridge.tag = "bridge";
 			sw.AddComponent<SwitchControls>();
-			P.Set(sw.GetComponent<SwitchControls>(), "objectToChange", bridge);
+			Set(sw.GetComponent<SwitchControls>(), "objectToChange", bridge);
 		}, C.MOVE);
 		GameObject enemy = GameObject.Find("EnemyDalek");
 		s.Load(P.Act<ShootAction>("Shoot"), P.Turn(90), P.Act<ShootAction>("Shoot"));
@@ -318,7 +318,7 @@ public class PuzzleLevelRuleTests : GameTest
 	public void TheSontaranSpawnerBringsTheNextOneAndTheResetPutsThemBack()
 	{
 		PuzzleScene s = Level("Junction7");
-		GameObject[] sontarans = (GameObject[])P.Get(GameObject.Find("SpawnController").GetComponent<SontaranSpawnController>(), "sontaran");
+		GameObject[] sontarans = (GameObject[])Get(GameObject.Find("SpawnController").GetComponent<SontaranSpawnController>(), "sontaran");
 		SontaranSpawnController spawner = GameObject.Find("SpawnController").GetComponent<SontaranSpawnController>();
 		s.Load(P.Act<ShootAction>("Shoot"), P.Act<WaitAction>("Wait", "3"));
 		int spawned = 0;
@@ -342,8 +342,8 @@ public class PuzzleLevelRuleTests : GameTest
 		PuzzleScene s = Level("Junction4", l =>
 		{
 			close = P.Child(P.Child(l.ui, "HintPopUp"), "Close", typeof(BoxCollider), typeof(PopUpCloseButton));
-			P.Set(close.GetComponent<PopUpCloseButton>(), "hB", GameObject.Find("HintButton").GetComponent<HintButton>());
-			P.Set(close.GetComponent<PopUpCloseButton>(), "returnToPlat", l.returnButton);
+			Set(close.GetComponent<PopUpCloseButton>(), "hB", GameObject.Find("HintButton").GetComponent<HintButton>());
+			Set(close.GetComponent<PopUpCloseButton>(), "returnToPlat", l.returnButton);
 		});
 		Sprite normal = s.returnButton.GetComponent<UI2DSprite>().sprite2D;
 		GameObject no = s.returnButton.transform.Find("ReturnPopUp/NoButton").gameObject;

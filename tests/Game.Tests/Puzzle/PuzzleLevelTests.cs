@@ -136,7 +136,7 @@ public class PuzzleLevelTests : GameTest
 	public void P13_HintsComeOneByOneWithTheDemoAndSolvePlaysTheAnswer()
 	{
 		PuzzleScene s = Level("Junction3");
-		GameObject hint = GameObject.Find("HintButton"), skip = (GameObject)P.Get(s.play, "skipNoCommandDemo");
+		GameObject hint = GameObject.Find("HintButton"), skip = (GameObject)Get(s.play, "skipNoCommandDemo");
 		UICamera.Click(hint);
 		Assert.Equal("Move to the rocket", s.tardis.GetComponentInChildren<UILabel>().text);
 		Assert.True(skip.activeSelf && !hint.collider.enabled && !s.solvePopUp.activeSelf);
@@ -169,20 +169,20 @@ public class PuzzleLevelTests : GameTest
 		TutorialHand hand = GameObject.Find("TutorialHand").AddComponent<TutorialHand>();
 		List<Vector3> points = new List<Vector3>();
 		for (int i = 0; i < 5; i++) points.Add(new Vector3(100 * i, 0, 0));
-		P.Set(hand, "startPos", points);
-		P.Set(hand, "endPos", new List<Vector3>(points));
+		Set(hand, "startPos", points);
+		Set(hand, "endPos", new List<Vector3>(points));
 		hand.playButton = l.playButton;
 		GameObject.Find("TimeLineGlow").AddComponent<TweenAlpha>();
 		P.Child(l.playButton, "Glow").SetActive(false);
 		l.ui.GetComponentInChildren<CommandUnlocking>().allCommands.Add(l.playButton);
 		CommandDraggingTutorial drag = P.Child(l.ui, "DraggingTutorial", typeof(CommandDraggingTutorial)).GetComponent<CommandDraggingTutorial>();
-		P.Set(drag, "commandsToUnlock", new List<C> { C.COLOR, C.SPEAK });
+		Set(drag, "commandsToUnlock", new List<C> { C.COLOR, C.SPEAK });
 		drag.endPos = new Vector3(-300, -200, 0);
 		Tutorial t = P.Child(null, "Tutorial", typeof(Tutorial)).GetComponent<Tutorial>();
-		P.Set(t, "buttonsToGlow", new List<CommandList.Buttons> { CommandList.Buttons.PLAYBUTTON });
-		P.Set(t, "commandsToGlow", new List<C> { C.ACTION_BUTTON, C.COLOR, C.SPEAK });
-		P.Set(t, "instructions", new List<string> { "command line", "actions", "drag colour", "pick colour", "drag speak", "pick words", "press play" });
-		P.Set(t, "numOfExtraCommandsPastActions", 1);
+		Set(t, "buttonsToGlow", new List<CommandList.Buttons> { CommandList.Buttons.PLAYBUTTON });
+		Set(t, "commandsToGlow", new List<C> { C.ACTION_BUTTON, C.COLOR, C.SPEAK });
+		Set(t, "instructions", new List<string> { "command line", "actions", "drag colour", "pick colour", "drag speak", "pick words", "press play" });
+		Set(t, "numOfExtraCommandsPastActions", 1);
 		return t;
 	}
 
@@ -270,7 +270,7 @@ public class PuzzleLevelTests : GameTest
 		{
 			g = Glossary();
 			l.scene3D.AddComponent<SceneClicks3D>();
-			P.Set(l.scene3D.GetComponent<SceneClicks3D>(), "commandTray", l.commandTray);
+			Set(l.scene3D.GetComponent<SceneClicks3D>(), "commandTray", l.commandTray);
 			accessibility = P.Child(l.ui, "Accessibility");
 			P.Child(l.ui, "Controls", typeof(PuzzleMobileControls)).GetComponent<PuzzleMobileControls>().accessibility = accessibility;
 			foreach (string name in new[] { "Motion", "Logic" })
@@ -330,9 +330,9 @@ public class PuzzleLevelTests : GameTest
 				prefabs[i].GetComponent<Enemy3D>().sandBox = true;
 				prefabs[i] = prefabs[i].transform.parent.gameObject;
 			}
-			P.Set(l.winning, "enemies", prefabs);
-			P.Set(l.winning, "spawnPositions", points);
-			P.Set(l.winning, "rotations", new[] { 0f, 0.7f, 1f });
+			Set(l.winning, "enemies", prefabs);
+			Set(l.winning, "spawnPositions", points);
+			Set(l.winning, "rotations", new[] { 0f, 0.7f, 1f });
 		}, C.MOVE);
 		Assert.False(s.openingPopUp.activeSelf);
 		Assert.Equal(0.2f, GameObject.Find("HintButton").GetComponent<UIWidget>().alpha);
@@ -383,8 +383,8 @@ public class PuzzleLevelTests : GameTest
 			cyberMan.GetComponent<BoxCollider>().size = new Vector3(0.8f, 2, 0.8f);
 			CyberMan c = cyberMan.GetComponent<CyberMan>();
 			arm = P.Child(cyberMan, "Arm");
-			P.Set(c, "arm", arm.transform);
-			P.Set(c, "armRotation", new Vector3(-90, 0, 0));
+			Set(c, "arm", arm.transform);
+			Set(c, "armRotation", new Vector3(-90, 0, 0));
 			c.killSound = new[] { new AudioClip("deleted", 1) };
 			shot = P.Child(cyberMan, "Bullet", typeof(MeshRenderer), typeof(BoxCollider), typeof(BulletControl));
 			shot.transform.localPosition = c.bulletStart = new Vector3(0, 0.5f, 0.5f);
@@ -439,13 +439,13 @@ public class PuzzleLevelTests : GameTest
 			l.Ground(0f, 0f, 200f);
 			junction = l.Volume<PuzzleJunction>(20f, 0f);
 			junction.levelToLoad = "Junction4";
-			PlatformerScene.Set(junction, "m_Dalek", l.control);
+			Set(junction, "m_Dalek", l.control);
 			GameObject back = new GameObject("ReturnPoint");
 			back.transform.position = new Vector3(30f, 0f, 0f);
-			PlatformerScene.Set(junction, "m_ReturnPosition", back.transform);
-			PlatformerScene.Set(junction, "m_EnableShield", true);
-			PlatformerScene.Set(junction, "m_DisableList", new GameObject[0]);
-			PlatformerScene.Set(junction, "m_EnableList", new GameObject[0]);
+			Set(junction, "m_ReturnPosition", back.transform);
+			Set(junction, "m_EnableShield", true);
+			Set(junction, "m_DisableList", new GameObject[0]);
+			Set(junction, "m_EnableList", new GameObject[0]);
 			l.shield.gameObject.SetActive(false);
 		}));
 		TransitionController.platformerLevel = "Platformer2";
@@ -464,7 +464,7 @@ public class PuzzleLevelTests : GameTest
 		else
 		{
 			UICamera.Click(s.returnButton);
-			Assert.Same(((Sprite)P.Get(s.returnButton.GetComponent<ReturnToPlatform>(), "pressedSprite")), s.returnButton.GetComponent<UI2DSprite>().sprite2D);
+			Assert.Same(((Sprite)Get(s.returnButton.GetComponent<ReturnToPlatform>(), "pressedSprite")), s.returnButton.GetComponent<UI2DSprite>().sprite2D);
 			UICamera.Click(s.returnButton.transform.Find("ReturnPopUp/YesButton").gameObject);
 		}
 		Assert.True(UITardisHologramTrigger.PostPuzzleJunction);
@@ -475,7 +475,7 @@ public class PuzzleLevelTests : GameTest
 		Assert.True(junction.IsTriggering());
 		Assert.Equal(30f, level.DalekPosition.x, 1);
 		Assert.True(level.shield.gameObject.activeSelf);
-		Assert.Equal("Junction4", P.Get(level.dalek.GetComponent<DalekCheckpointController>(), "lastCheckpointName"));
+		Assert.Equal("Junction4", Get(level.dalek.GetComponent<DalekCheckpointController>(), "lastCheckpointName"));
 		P.NoErrors();
 	}
 }

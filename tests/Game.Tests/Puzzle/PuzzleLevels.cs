@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using static GameTest;
 using P = PuzzleScene;
 
 // The levels Junction1..11 as their win rules and solutions ask (the level scenes are not in src): the Dalek starts
@@ -53,7 +54,7 @@ public static class PuzzleLevels
 
 	static void LoadsAnswers(PuzzleScene l)
 	{
-		P.Set(l.winning, "lf", l.rootScope.GetComponent<LoadFunction>());
+		Set(l.winning, "lf", l.rootScope.GetComponent<LoadFunction>());
 	}
 
 	// Junction6: move 2, right, then burn every other tile of the row; the tiles share the floor texture.
@@ -70,10 +71,10 @@ public static class PuzzleLevels
 			Vector3 p = r.transform.position;
 			if (Mathf.RoundToInt(p.z) == 2 && p.x > 0) (p.x % 2 == 1 ? burnt : kept).Add(r.gameObject);
 		}
-		P.Set(l.winning, "originalMaterial", floor);
-		P.Set(l.winning, "listOfCubes", burnt.ToArray());
-		P.Set(l.winning, "unBurntCubes", kept.ToArray());
-		P.Set(l.winning, "burn", GameObject.Find("BurnObject"));
+		Set(l.winning, "originalMaterial", floor);
+		Set(l.winning, "listOfCubes", burnt.ToArray());
+		Set(l.winning, "unBurntCubes", kept.ToArray());
+		Set(l.winning, "burn", GameObject.Find("BurnObject"));
 		l.incorrectPopUp.SetActive(true);
 	}
 
@@ -104,9 +105,9 @@ public static class PuzzleLevels
 			sontarans[i] = s;
 		}
 		SontaranSpawnController c = controller.GetComponent<SontaranSpawnController>();
-		P.Set(c, "sontaran", sontarans);
-		P.Set(c, "spawnPoints", points);
-		P.Set(c, "numOfSpawns", 5);
+		Set(c, "sontaran", sontarans);
+		Set(c, "spawnPoints", points);
+		Set(c, "numOfSpawns", 5);
 		Junction7 j = (Junction7)l.winning;
 		j.bC = l.bullet;
 		j.spawnController = c;
@@ -123,7 +124,7 @@ public static class PuzzleLevels
 		Switch(l, -1, 4, 1, parent);
 		Switch(l, -1, 6, 0, parent);
 		Switch(l, -3, 10, 0, parent);
-		P.Set(l.winning, "switches", parent);
+		Set(l.winning, "switches", parent);
 		l.incorrectPopUp.SetActive(true);
 	}
 
@@ -134,7 +135,7 @@ public static class PuzzleLevels
 		l.Tile(0, 4, "Finish");
 		GameObject enemy = l.EnemyDalek(3, 0, "blue");
 		Dalek3DEnemy d = enemy.GetComponent<Dalek3DEnemy>();
-		P.Set(d, "dalekHead", P.Child(enemy, "Head"));
+		Set(d, "dalekHead", P.Child(enemy, "Head"));
 		GameObject door = P.Child(null, "Door", typeof(BoxCollider), typeof(Doors));
 		door.tag = "Door";
 		door.transform.position = new Vector3(2, 0.5f, 2);

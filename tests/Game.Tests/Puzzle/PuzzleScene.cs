@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
+using static GameTest;
 
 // The coding puzzle's scene for tests, with what its scripts look up by name, tag and inspector field: the UI at
 // y 5000 (palette blocks under PalettePanel, CommandUnlocking and CommandList, the timeline with RootScope and its
@@ -13,7 +14,7 @@ using UnityEngine;
 // Dalek (tag Player, BulletControl, Dalek_01Space, HoverEffect) on the cell (0, 0) facing +z, and "Winning".
 //   PuzzleScene s = PuzzleScene.Build(typeof(Junction4), level => level.Row(3), CommandList.commands.MOVE, ...);
 // builds it with the level's Winning type and the commands it unlocks (a category button is added if none is
-// given); the level callback runs inside the build (Tile, Row, Floor, Prop, EnemyDalek, Child, Set) and the first
+// given); the level callback runs inside the build (Tile, Row, Floor, Prop, EnemyDalek, Child, GameTest.Set) and the first
 // frames run PlayButton.Start. Then Drop/DropAt/Drag move blocks as a finger does onto a target (Box, After, a
 // block, trashCan, scene3D); Load puts a program made with Move/Turn/Act/If/Repeat/Function/Leaf/Named on the
 // timeline through the XML writer and LoadFunction; Play presses Play and returns the steps taken, stopping
@@ -341,7 +342,7 @@ public class PuzzleScene
 		pui.medals = new List<Sprite> { new Sprite("gold", 400, 440), new Sprite("silver", 400, 440), new Sprite("bronze", 400, 440) };
 		foreach (string f in new[] { "leftWinningNumberGreen", "rightWinningNumberGreen", "leftOpeningNumberGreen", "rightOpeningNumberGreen", "leftNumberRed", "rightNumberRed", "achievement" })
 		{
-			typeof(PuzzleUIInformation).GetField(f).SetValue(pui, Child(info, f, typeof(UI2DSprite)).GetComponent<UI2DSprite>());
+			Set(pui, f, Child(info, f, typeof(UI2DSprite)).GetComponent<UI2DSprite>());
 		}
 		pui.rewardText = Child(info, "RewardText", typeof(UILabel)).GetComponent<UILabel>();
 		pui.rewardUnlockedText = Child(info, "RewardUnlockedText", typeof(UILabel)).GetComponent<UILabel>();
@@ -892,25 +893,5 @@ public class PuzzleScene
 		b.center = center;
 		b.size = size;
 		return b;
-	}
-
-	public static void Set(object target, string field, object value)
-	{
-		Field(target.GetType(), field).SetValue(target, value);
-	}
-
-	public static object Get(object target, string field)
-	{
-		return Field(target.GetType(), field).GetValue(target);
-	}
-
-	static FieldInfo Field(Type t, string field)
-	{
-		for (; t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) return f;
-		}
-		throw new MissingFieldException(field);
 	}
 }
