@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PRIROZA;
 using UnityEngine;
 using static GameTest;
 
@@ -41,19 +40,12 @@ public static class Menu
 		return label;
 	}
 
-	// The saved game ("key:value,...") as PlayerPrefs hold it, then the GAPI object that restores it offline: the
-	// achievements look up its EvreNex, left unstarted (no web service), and its GAPI_Center starts offline. It
-	// outlives scene loads, as GAPI_Init keeps it.
+	// The saved game ("key:value,...") as PlayerPrefs hold it, then the offline GAPI object that restores it
+	// (PlatformerScene.Gapi). It outlives scene loads, as GAPI_Init keeps it.
 	public static void Gapi(string saved = null)
 	{
 		if (saved != null) PlayerPrefs.SetString("dataDictionary", saved);
-		Host.Build(() =>
-		{
-			GameObject go = Obj("EvreNex");
-			go.AddComponent<GAPI.EvreNex>().enabled = false;
-			go.AddComponent<GAPI_Center>();
-			UnityEngine.Object.DontDestroyOnLoad(go);
-		});
+		Host.Build(() => UnityEngine.Object.DontDestroyOnLoad(PlatformerScene.Gapi().gameObject));
 	}
 
 	public static Dictionary<string, int> Saved()

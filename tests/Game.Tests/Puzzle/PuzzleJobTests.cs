@@ -146,7 +146,7 @@ public class PuzzleJobTests : GameTest
 		{
 			l.Row(3);
 			l.Tile(1, 2, "Finish");
-			PuzzleScene.Child(null, "GAPI", typeof(GAPI.EvreNex), typeof(PRIROZA.GAPI_Center)).GetComponent<GAPI.EvreNex>().enabled = false;
+			PlatformerScene.Gapi();
 			UnityEngine.Object.FindObjectOfType<JunctionInformation>().numberOfMoves = 4;
 		}, actions);
 		GameObject move = s.Drop("Move", s.After(s.startPoint));
