@@ -108,11 +108,7 @@ public class DebugTests : MenuTest
 		UITardisHologramController hologram = null;
 		Host.Build(() =>
 		{
-			hologram = Menu.Add<UITardisHologramController>("Hologram");
-			hologram.gameObject.AddComponent<UIWidget>();
-			hologram.gameObject.AddComponent<TweenAlpha>().enabled = false;
-			hologram.headSprite = Menu.Add<UISprite>("Head", hologram.transform);
-			hologram.messageLabel = Menu.Label("Message", hologram.transform);
+			hologram = Menu.Hologram();
 			Menu.Add<Debug_MessageTester>("Tester");
 		});
 		Host.Step();

@@ -6,7 +6,8 @@ using static GameTest;
 namespace Menus;
 
 // Builds what the menu, audio and end-of-level scripts look up: objects with their components, the offline
-// GAPI_Center with a saved game, the loading screen, star rows, the player body and the scenes they load.
+// GAPI_Center with a saved game, the loading screen, star rows, the hologram panel, the player body and the
+// scenes they load.
 public static class Menu
 {
 	static int sceneCount;
@@ -143,6 +144,21 @@ public static class Menu
 		arrow.direction = direction;
 		arrow.centerOnChild = view.GetComponent<UICenterOnChild>();
 		return arrow;
+	}
+
+	// The hologram panel: a widget faded in and out by its TweenAlpha (0.3 s), with the head and message.
+	public static UITardisHologramController Hologram()
+	{
+		UITardisHologramController hologram = Add<UITardisHologramController>("Hologram");
+		hologram.gameObject.AddComponent<UIWidget>().alpha = 0;
+		TweenAlpha fade = hologram.gameObject.AddComponent<TweenAlpha>();
+		fade.from = 0;
+		fade.duration = 0.3f;
+		fade.enabled = false;
+		hologram.headSprite = Add<UISprite>("Head", hologram.transform);
+		hologram.messageLabel = Label("Message", hologram.transform);
+		hologram.tardisAppearsForDoctorChat = Clip("tardis", 0.5f);
+		return hologram;
 	}
 
 	// The player's body as triggers see it: a weightless box tagged PlayerBody, moving at the given velocity.

@@ -134,20 +134,6 @@ public class HologramTests : MenuTest
 {
 	UITardisHologramController hologram;
 
-	// The hologram panel: a widget faded in and out by its TweenAlpha (0.3 s), with the head and message.
-	void Hologram()
-	{
-		hologram = Menu.Add<UITardisHologramController>("Hologram");
-		hologram.gameObject.AddComponent<UIWidget>().alpha = 0;
-		TweenAlpha fade = hologram.gameObject.AddComponent<TweenAlpha>();
-		fade.from = 0;
-		fade.duration = 0.3f;
-		fade.enabled = false;
-		hologram.headSprite = Menu.Add<UISprite>("Head", hologram.transform);
-		hologram.messageLabel = Menu.Label("Message", hologram.transform);
-		hologram.tardisAppearsForDoctorChat = Menu.Clip("tardis", 0.5f);
-	}
-
 	static T Chat<T>(float hangAround = 0.5f) where T : UITardisHologramTrigger
 	{
 		T chat = Menu.Trigger<T>("Chat", Vector2.zero, new Vector2(4, 4));
@@ -174,7 +160,7 @@ public class HologramTests : MenuTest
 	{
 		Host.Build(() =>
 		{
-			Hologram();
+			hologram = Menu.Hologram();
 			Chat<UITardisHologramTrigger>();
 			Menu.PlayerBody(Vector2.zero, Vector2.zero);
 		});
@@ -208,7 +194,7 @@ public class HologramTests : MenuTest
 		UITardisHologramTrigger.PostPuzzleJunction = afterJunction;
 		Host.Build(() =>
 		{
-			Hologram();
+			hologram = Menu.Hologram();
 			UITardisHologramTrigger chat = Chat<UITardisHologramTrigger>();
 			chat.PlayOnStart = true;
 			chat.PrePuzzle = prePuzzle;
@@ -228,7 +214,7 @@ public class HologramTests : MenuTest
 	{
 		Host.Build(() =>
 		{
-			Hologram();
+			hologram = Menu.Hologram();
 			Chat<UITardisHologramTrigger>(0).QueueOnCurrentChat = queue;
 			Menu.PlayerBody(Vector2.zero, Vector2.zero);
 		});
@@ -247,7 +233,7 @@ public class HologramTests : MenuTest
 		DalekShield shield = null;
 		Host.Build(() =>
 		{
-			Hologram();
+			hologram = Menu.Hologram();
 			Chat<UITardisHologramTriggerShieldsDown>();
 			shield = Menu.Shield(Menu.PlayerBody(Vector2.zero, Vector2.zero).transform);
 		});
