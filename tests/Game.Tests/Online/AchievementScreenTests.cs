@@ -132,6 +132,37 @@ public class AchievementScreenTests : OnlineTest
 		Assert.False(dots.GetComponentsInChildren<UIToggle>()[0].value);
 	}
 
+	// The page dots and the page arrow do nothing while the screen shows a newly won achievement (the first visit
+	// centres on the page of the always-won Key finder for 4 s), then page it.
+	[Fact]
+	public void PageDotsAndArrowsWaitForTheAnimation()
+	{
+		StartService();
+		BuildScreen();
+		GameObject arrow = null;
+		Host.Build(() =>
+		{
+			UIScrollViewButton next = Menus.Menu.Arrow("Next", UIScrollViewButton.UIScrollViewButtonDirection.right, screen.GetComponent<UIPanel>());
+			next.achievementScrollView = screen;
+			arrow = next.gameObject;
+		});
+		Host.Run(0.3f);
+		GameObject dot = dots.GetComponentsInChildren<UI_PageMarkerButton>()[3].gameObject;
+		Assert.True(screen.IsAnimating());
+		Assert.False(arrow.GetComponent<UIButton>().enabled);
+		int animated = screen.currentlyDisplayed;
+		UICamera.Click(dot);
+		Assert.Equal(animated, screen.currentlyDisplayed);
+		Host.Run(4);
+		Assert.True(arrow.GetComponent<UIButton>().enabled);
+		UICamera.Click(dot);
+		Assert.Equal(3, screen.currentlyDisplayed);
+		UICamera.Click(arrow);
+		Host.Run(1.5f);
+		Assert.Equal(4, screen.currentlyDisplayed);
+		Assert.Equal(-2400f, screen.transform.localPosition.x, 0);
+	}
+
 	[Theory]
 	[InlineData(true, "ACHIEVEMENTS")]
 	[InlineData(false, "Loading ...")]
