@@ -40,7 +40,7 @@ public class PuzzleJobTests : GameTest
 		Assert.Equal(400 + 25, s.Palette("Movement_Button").transform.localPosition.y);
 
 		// Closing the opening pop-up lights up the new commands; using them puts the light out.
-		UICamera.Click(s.openingPopUp.transform.Find("ContinueButton").gameObject);
+		s.CloseOpeningPopUp();
 		Host.Run(0.5f);
 		GameObject moveGlow = s.Palette("Move").GetComponent<SyntaxVisuals>().glow;
 		Assert.True(moveGlow.activeSelf && moveGlow.GetComponent<UIWidget>().alpha < 1);
@@ -342,7 +342,7 @@ public class PuzzleJobTests : GameTest
 	public void P10_StoredProgramsLoadWithTheirBlocksAndSaveBackTheSame()
 	{
 		PuzzleScene s = PuzzleScene.Build(typeof(Junction6), null, C.MOVE);
-		UICamera.Click(s.openingPopUp.transform.Find("ContinueButton").gameObject);
+		s.CloseOpeningPopUp();
 		Assert.Equal("Start Move(1) Repeat(1){} Burn End", s.Program());
 		Assert.NotNull(GameObject.Find("Repeat(Clone)"));
 

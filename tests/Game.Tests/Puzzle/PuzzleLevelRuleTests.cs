@@ -9,17 +9,12 @@ using P = PuzzleScene;
 // level-specific hands and hints, the enemies' resets, the bullet's hits and the way back to the platformer.
 public class PuzzleLevelRuleTests : GameTest
 {
-	static PuzzleScene Level(string name, Action<PuzzleScene> more = null, params C[] unlock)
-	{
-		return PuzzleScene.Build(typeof(Winning).Assembly.GetType(name), l => { PuzzleLevels.Level(name)(l); if (more != null) more(l); }, unlock.Length > 0 ? unlock : new[] { C.MOVE });
-	}
-
 	// The camera zooms to the enemies, they act (without firing) and it comes back; skip stops all that at once.
 	[Fact]
 	public void TheEnemyDemoShowsTheEnemiesAndSkipStopsIt()
 	{
 		GameObject skip = null;
-		PuzzleScene s = Level("Junction10", l =>
+		PuzzleScene s = PuzzleLevels.Build("Junction10", l =>
 		{
 			EnemyDemo demo = GameObject.Find("PuzzleMainCamera").AddComponent<EnemyDemo>();
 			Set(demo, "enemy", new Enemy3D[] { GameObject.Find("EnemyDalek").GetComponent<Enemy3D>() });
@@ -32,7 +27,7 @@ public class PuzzleLevelRuleTests : GameTest
 			Set(l.openingPopUp.GetComponentInChildren<PopUpCloseButton>(), "skipButton", skip);
 		});
 		GameObject cam = GameObject.Find("PuzzleMainCamera"), enemy = GameObject.Find("EnemyDalek"), door = GameObject.Find("Door");
-		UICamera.Click(s.openingPopUp.transform.Find("ContinueButton").gameObject);
+		s.CloseOpeningPopUp();
 		Assert.True(skip.activeSelf);
 		Host.Run(1.1f);
 		Assert.Equal(new Vector3(3, 0, 0), cam.transform.localPosition);
@@ -60,7 +55,7 @@ public class PuzzleLevelRuleTests : GameTest
 	[InlineData(3)]
 	public void AfterTheDemoTheTimelineGoesBackToItsSnap(int snap)
 	{
-		PuzzleScene s = Level("Junction4");
+		PuzzleScene s = PuzzleLevels.Build("Junction4");
 		s.timeline.snapPoint = snap;
 		s.timeline.transform.localPosition = new Vector3(0, s.timeline.snapPositions[snap], 0);
 		UICamera.Click(GameObject.Find("HintButton"));
@@ -94,19 +89,14 @@ public class PuzzleLevelRuleTests : GameTest
 		return s.tardis.activeSelf ? s.tardis.GetComponentInChildren<UILabel>().text : "";
 	}
 
-	static void Close(PuzzleScene s)
-	{
-		UICamera.Click(s.openingPopUp.transform.Find("ContinueButton").gameObject);
-	}
-
 	[Fact]
 	public void OnLevel2TheHandsPointAtTheTraysThenAtTheNewCommands()
 	{
-		PuzzleScene s = Level("Junction2", l => Hands(l, typeof(HandPointingJunction2), new List<C> { C.MOVEMENT_BUTTON, C.ACTION_BUTTON, C.MOVE, C.TURN_LEFT, C.SHOOT },
+		PuzzleScene s = PuzzleLevels.Build("Junction2", l => Hands(l, typeof(HandPointingJunction2), new List<C> { C.MOVEMENT_BUTTON, C.ACTION_BUTTON, C.MOVE, C.TURN_LEFT, C.SHOOT },
 			"trays", "trays too", "move", "turn", "shoot"), C.MOVE, C.TURN_LEFT, C.SHOOT);
 		List<GameObject> hands = s.glow.hands;
 		GameObject.Find("ActionPalette").SetActive(false);
-		Close(s);
+		s.CloseOpeningPopUp();
 		Host.Run(0.5f);
 		Assert.Equal("trays", Chat(s));
 		Assert.True(hands[0].activeSelf && !hands[1].activeSelf);
@@ -128,7 +118,7 @@ public class PuzzleLevelRuleTests : GameTest
 	public void OnLevel3TheHintsGoFromTheTrayToTheWaitCommandToItsNumbers()
 	{
 		GameObject wait = null;
-		PuzzleScene s = Level("Junction3", l =>
+		PuzzleScene s = PuzzleLevels.Build("Junction3", l =>
 		{
 			Hands(l, typeof(HandPointingJunction3), new List<C> { C.WAIT, C.MOVEMENT_BUTTON }, "open the tray", "point at wait", "set the wait");
 			wait = P.Child(l.ui, "Wait(Clone)");
@@ -136,7 +126,7 @@ public class PuzzleLevelRuleTests : GameTest
 			P.Child(wait, "TutorialHand(Clone)");
 		}, C.MOVE, C.WAIT);
 		GameObject hand = wait.transform.Find("TutorialHand(Clone)").gameObject;
-		Close(s);
+		s.CloseOpeningPopUp();
 		Host.Run(0.5f);
 		Assert.Equal("open the tray", Chat(s));
 		Assert.True(s.glow.hands[1].activeSelf);
@@ -158,9 +148,9 @@ public class PuzzleLevelRuleTests : GameTest
 	[Fact]
 	public void OnLevel8AHandShowsTheDraggerUntilTheTimelineMoves()
 	{
-		PuzzleScene s = Level("Junction8", l => { ((Junction8)l.winning).startPos = Vector3.zero; ((Junction8)l.winning).endPos = new Vector3(0, 200, 0); });
+		PuzzleScene s = PuzzleLevels.Build("Junction8", l => { ((Junction8)l.winning).startPos = Vector3.zero; ((Junction8)l.winning).endPos = new Vector3(0, 200, 0); });
 		GameObject hand = GameObject.Find("TutorialHand");
-		Close(s);
+		s.CloseOpeningPopUp();
 		Assert.Same(GameObject.Find("Dragger").transform, hand.transform.parent);
 		Host.Run(0.5f);
 		float y = hand.transform.localPosition.y;
@@ -179,13 +169,13 @@ public class PuzzleLevelRuleTests : GameTest
 	[InlineData(true)]
 	public void OnLevel9TheHandPointsAtTheIfUntilAFacingBlockIsInIt(bool early)
 	{
-		PuzzleScene s = Level("Junction9", l =>
+		PuzzleScene s = PuzzleLevels.Build("Junction9", l =>
 		{
 			Hands(l, null, new List<C>(), "an if asks");
 			l.glow.ShowDoctorChatOnStart = true;
 			((Junction9)l.winning).secondMessage = "facing what?";
 		}, C.MOVE, C.IF, C.FACING);
-		Close(s);
+		s.CloseOpeningPopUp();
 		GameObject iff = GameObject.Find("If(Clone)"), hand = iff.transform.Find("TutorialHand(Clone)").gameObject;
 		Assert.True(GameObject.Find("DalekTable").activeSelf);
 		Host.Run(1.5f);
@@ -207,7 +197,7 @@ public class PuzzleLevelRuleTests : GameTest
 	[Fact]
 	public void OnLevel11TheSubtitlesFollowTheOpeningLine()
 	{
-		PuzzleScene s = Level("Junction11", l =>
+		PuzzleScene s = PuzzleLevels.Build("Junction11", l =>
 		{
 			Junction11 j = (Junction11)l.winning;
 			j.subtitles = new[] { "one", "two", "three", "four", "five" };
@@ -218,7 +208,7 @@ public class PuzzleLevelRuleTests : GameTest
 		});
 		GameObject hint = GameObject.Find("HintButton");
 		UISprite head = s.tardis.transform.Find("HologramHead").GetComponent<UISprite>();
-		Close(s);
+		s.CloseOpeningPopUp();
 		Host.Run(0.5f);
 		Assert.Equal("", Chat(s));
 		Host.Run(2);
@@ -317,7 +307,7 @@ public class PuzzleLevelRuleTests : GameTest
 	[Fact]
 	public void TheSontaranSpawnerBringsTheNextOneAndTheResetPutsThemBack()
 	{
-		PuzzleScene s = Level("Junction7");
+		PuzzleScene s = PuzzleLevels.Build("Junction7");
 		GameObject[] sontarans = (GameObject[])Get(GameObject.Find("SpawnController").GetComponent<SontaranSpawnController>(), "sontaran");
 		SontaranSpawnController spawner = GameObject.Find("SpawnController").GetComponent<SontaranSpawnController>();
 		s.Load(P.Act<ShootAction>("Shoot"), P.Act<WaitAction>("Wait", "3"));
@@ -339,7 +329,7 @@ public class PuzzleLevelRuleTests : GameTest
 	public void AfterAHintTheReturnButtonComesAndNoKeepsThePuzzle()
 	{
 		GameObject close = null;
-		PuzzleScene s = Level("Junction4", l =>
+		PuzzleScene s = PuzzleLevels.Build("Junction4", l =>
 		{
 			close = P.Child(P.Child(l.ui, "HintPopUp"), "Close", typeof(BoxCollider), typeof(PopUpCloseButton));
 			Set(close.GetComponent<PopUpCloseButton>(), "hB", GameObject.Find("HintButton").GetComponent<HintButton>());
@@ -370,8 +360,8 @@ public class PuzzleLevelRuleTests : GameTest
 	[Fact]
 	public void ALoadedIfWithoutAConditionShowsThePopUp()
 	{
-		PuzzleScene s = Level("Junction9", null, C.MOVE, C.IF);
-		Close(s);
+		PuzzleScene s = PuzzleLevels.Build("Junction9", null, C.MOVE, C.IF);
+		s.CloseOpeningPopUp();
 		Assert.Equal("Start If[](|) End", s.Program());
 		Assert.Equal("Start If", s.Play());
 		Assert.True(s.incorrectPopUp.activeSelf);
@@ -383,7 +373,7 @@ public class PuzzleLevelRuleTests : GameTest
 	[Fact]
 	public void OnLevel10TheRunStopsOnTheFinishAndTheWinCountsOnce()
 	{
-		PuzzleScene s = Level("Junction10", l => l.winning.WinSound = new AudioClip("won", 0.5f));
+		PuzzleScene s = PuzzleLevels.Build("Junction10", l => l.winning.WinSound = new AudioClip("won", 0.5f));
 		s.rootScope.GetComponent<LoadFunction>().LoadInFunction("PuzzleJunctionAnswers/Junction10_FullAnswer");
 		Assert.Equal("Start Wait Move Wait", s.Play());
 		s.Finish();

@@ -9,33 +9,22 @@ using P = PuzzleScene;
 // hand-over back to the platformer, each driven from the button, hook or frame that starts it.
 public class PuzzleLevelTests : GameTest
 {
-	static SyntaxElement[] Do(params SyntaxElement[] blocks)
-	{
-		return blocks;
-	}
-
 	static readonly Dictionary<string, Func<SyntaxElement[]>> wrong = new Dictionary<string, Func<SyntaxElement[]>>
 	{
-		{ "Junction1", () => Do(P.Act<SetColorAction>("Color", "Red"), P.Act<WaitAction>("Wait", "1")) },
-		{ "Junction2", () => Do(P.Move(1), P.Turn(-90), P.Act<WaitAction>("Wait", "3")) },
-		{ "Junction3", () => Do(P.Move(5), P.Turn(-90), P.Move(2)) },
-		{ "Junction4", () => Do(P.Move(6), P.Turn(-90), P.Move(6)) },
-		{ "Junction5", () => Do(P.Repeat("4", P.Move(2)), P.Turn(-90), P.Move(1)) },
-		{ "Junction6", () => Do(P.Move(2), P.Turn(90), P.Repeat("5", P.Act<BurnAction>("Burn"), P.Move(2))) },
-		{ "Junction7", () => Do(P.Repeat("100", P.Act<ShootAction>("Shoot"))) },
-		{ "Junction8", () => Do(P.Repeat("10", P.Move(1), P.Turn(-90), P.If(P.Leaf("Facing", "Switch"), new[] { P.Act<ShootAction>("Shoot") }), P.Turn(90))) },
-		{ "Junction9", () => Do(P.Move(2), P.Turn(90), P.Move(3)) },
-		{ "Junction10", () => Do(P.Move(3)) },
-		{ "Junction11", () => Do(P.Move(3), P.Turn(-90), P.Move(2)) },
-		{ "SandBox", () => Do(P.Move(1)) },
-		{ "BurnSandBox", () => Do(P.Move(1)) },
+		{ "Junction1", () => P.Do(P.Act<SetColorAction>("Color", "Red"), P.Act<WaitAction>("Wait", "1")) },
+		{ "Junction2", () => P.Do(P.Move(1), P.Turn(-90), P.Act<WaitAction>("Wait", "3")) },
+		{ "Junction3", () => P.Do(P.Move(5), P.Turn(-90), P.Move(2)) },
+		{ "Junction4", () => P.Do(P.Move(6), P.Turn(-90), P.Move(6)) },
+		{ "Junction5", () => P.Do(P.Repeat("4", P.Move(2)), P.Turn(-90), P.Move(1)) },
+		{ "Junction6", () => P.Do(P.Move(2), P.Turn(90), P.Repeat("5", P.Act<BurnAction>("Burn"), P.Move(2))) },
+		{ "Junction7", () => P.Do(P.Repeat("100", P.Act<ShootAction>("Shoot"))) },
+		{ "Junction8", () => P.Do(P.Repeat("10", P.Move(1), P.Turn(-90), P.If(P.Leaf("Facing", "Switch"), new[] { P.Act<ShootAction>("Shoot") }), P.Turn(90))) },
+		{ "Junction9", () => P.Do(P.Move(2), P.Turn(90), P.Move(3)) },
+		{ "Junction10", () => P.Do(P.Move(3)) },
+		{ "Junction11", () => P.Do(P.Move(3), P.Turn(-90), P.Move(2)) },
+		{ "SandBox", () => P.Do(P.Move(1)) },
+		{ "BurnSandBox", () => P.Do(P.Move(1)) },
 	};
-
-	static PuzzleScene Level(string name)
-	{
-		Action<PuzzleScene> level = PuzzleLevels.Level(name) ?? (l => l.Tile(0, 1, "Finish"));
-		return PuzzleScene.Build(typeof(Winning).Assembly.GetType(name), level, C.MOVE);
-	}
 
 	static bool Won(PuzzleScene s)
 	{
@@ -64,7 +53,7 @@ public class PuzzleLevelTests : GameTest
 	[InlineData("BurnSandBox")]
 	public void P11_EachLevelWinsWithItsSolutionAndNotWithAWrongProgram(string name)
 	{
-		PuzzleScene s = Level(name);
+		PuzzleScene s = PuzzleLevels.Build(name);
 		s.Load(wrong[name]());
 		s.Play();
 		Assert.False(Won(s), name + " accepted " + s.Program());
@@ -119,7 +108,7 @@ public class PuzzleLevelTests : GameTest
 		Assert.True(hover.enabled && hover.speed == 2);
 		Assert.Contains("upgrade", AudioSource.played);
 
-		UICamera.Click(popUp.Find("ContinueButton").gameObject);
+		s.CloseOpeningPopUp();
 		Assert.False(s.openingPopUp.activeSelf);
 		Assert.False(ji.reward.activeSelf);
 		Assert.Equal("Start Repeat(1){} End", s.Program());
@@ -135,7 +124,7 @@ public class PuzzleLevelTests : GameTest
 	[Fact]
 	public void P13_HintsComeOneByOneWithTheDemoAndSolvePlaysTheAnswer()
 	{
-		PuzzleScene s = Level("Junction3");
+		PuzzleScene s = PuzzleLevels.Build("Junction3");
 		GameObject hint = GameObject.Find("HintButton"), skip = (GameObject)Get(s.play, "skipNoCommandDemo");
 		UICamera.Click(hint);
 		Assert.Equal("Move to the rocket", s.tardis.GetComponentInChildren<UILabel>().text);
@@ -193,7 +182,7 @@ public class PuzzleLevelTests : GameTest
 		PuzzleScene s = PuzzleScene.Build(typeof(Junction1), l => t = Tutorial(l), C.COLOR, C.SPEAK, C.ACTION_BUTTON);
 		UILabel chat = s.tardis.GetComponentInChildren<UILabel>();
 		GameObject hand = GameObject.Find("TutorialHand"), actions = s.Palette("Action_Button"), color = s.Palette("Color");
-		UICamera.Click(s.openingPopUp.transform.Find("ContinueButton").gameObject);
+		s.CloseOpeningPopUp();
 		Assert.False(color.collider.enabled);
 		Host.Run(3.5f);
 		Assert.Equal("command line", chat.text);
@@ -449,7 +438,7 @@ public class PuzzleLevelTests : GameTest
 			l.shield.gameObject.SetActive(false);
 		}));
 		TransitionController.platformerLevel = "Platformer2";
-		PuzzleScene s = Level("Junction4");
+		PuzzleScene s = PuzzleLevels.Build("Junction4");
 		if (button == "ContinueButton")
 		{
 			s.rootScope.GetComponent<LoadFunction>().LoadInFunction("PuzzleJunctionAnswers/Junction4_FullAnswer");

@@ -6,8 +6,9 @@ using P = PuzzleScene;
 
 // The levels Junction1..11 as their win rules and solutions ask (the level scenes are not in src): the Dalek starts
 // on (0, 0) facing +z, the solution leads it over these tiles to the Finish, the switches and enemies its checks
-// sense. Level(name) gives the builder for PuzzleScene.Build. On levels 5-8 and 11 IncorrectConditionPopUp is
-// active: their WinningSolution finds it by name (GameObject.Find), which the hint's demo needs.
+// sense. Level(name) gives the builder for PuzzleScene.Build, Build(name) the level's scene. On levels 5-8 and 11
+// IncorrectConditionPopUp is active: their WinningSolution finds it by name (GameObject.Find), which the hint's
+// demo needs.
 public static class PuzzleLevels
 {
 	public static Action<PuzzleScene> Level(string name)
@@ -31,6 +32,14 @@ public static class PuzzleLevels
 			case "Junction11": return l => { l.Row(4); Line(l, -2, -1, 3); l.Tile(-3, 3, "Finish"); l.EnemyDalek(0, 2, "red"); l.incorrectPopUp.SetActive(true); };
 			default: return null;
 		}
+	}
+
+	// The level's scene: its Winning type, its builder (a Finish one tile ahead for a level without one) and then
+	// `more`, unlocking the commands given (Move when none are).
+	public static PuzzleScene Build(string name, Action<PuzzleScene> more = null, params CommandList.commands[] unlock)
+	{
+		Action<PuzzleScene> level = Level(name) ?? (l => l.Tile(0, 1, "Finish"));
+		return PuzzleScene.Build(typeof(Winning).Assembly.GetType(name), l => { level(l); if (more != null) more(l); }, unlock.Length > 0 ? unlock : new[] { CommandList.commands.MOVE });
 	}
 
 	// Tiles on x = minX..maxX at z.

@@ -11,11 +11,6 @@ public class PuzzleRuleTests : GameTest
 {
 	static readonly SyntaxElement[] none = new SyntaxElement[0];
 
-	static SyntaxElement[] Do(params SyntaxElement[] blocks)
-	{
-		return blocks;
-	}
-
 	[Fact]
 	public void EveryActionBlockActsOnTheDalekAndTheResetUndoesIt()
 	{
@@ -51,13 +46,13 @@ public class PuzzleRuleTests : GameTest
 
 	public static IEnumerable<object[]> Orders()
 	{
-		yield return new object[] { "counted repeat", new[] { -1, 0, 1 }, Do(P.Repeat("2", P.Move(1), P.Turn(-90))), "Start Repeat Move Left Repeat Move Left End", "-1,0,1 180" };
-		yield return new object[] { "if in a repeat, sensing as it goes", new[] { 0, 0, 1 }, Do(P.Repeat("3", P.If(P.Leaf("Facing", "Edge"), Do(P.Turn(-90)), P.Move(1)))),
+		yield return new object[] { "counted repeat", new[] { -1, 0, 1 }, P.Do(P.Repeat("2", P.Move(1), P.Turn(-90))), "Start Repeat Move Left Repeat Move Left End", "-1,0,1 180" };
+		yield return new object[] { "if in a repeat, sensing as it goes", new[] { 0, 0, 1 }, P.Do(P.Repeat("3", P.If(P.Leaf("Facing", "Edge"), P.Do(P.Turn(-90)), P.Move(1)))),
 			"Start Repeat If Move Repeat If Left Repeat If Left End", "0,0,1 180" };
-		yield return new object[] { "repeat until", new[] { 0, 0, 2 }, Do(P.Repeat("until", P.Move(1)), P.Turn(90)), "Start Until Move Until Move Until Right End", "0,0,2 90" };
-		yield return new object[] { "nested ifs", new[] { 0, 0, 2 }, Do(P.If(P.Leaf("Facing", "Edge"), none, P.If(P.Leaf("Facing", "Wall"), Do(P.Turn(90)), P.Move(2))), P.Turn(-90)),
+		yield return new object[] { "repeat until", new[] { 0, 0, 2 }, P.Do(P.Repeat("until", P.Move(1)), P.Turn(90)), "Start Until Move Until Move Until Right End", "0,0,2 90" };
+		yield return new object[] { "nested ifs", new[] { 0, 0, 2 }, P.Do(P.If(P.Leaf("Facing", "Edge"), none, P.If(P.Leaf("Facing", "Wall"), P.Do(P.Turn(90)), P.Move(2))), P.Turn(-90)),
 			"Start If If Move Left End", "0,0,2 270" };
-		yield return new object[] { "a function with a repeat, in a repeat", new[] { 0, 0, 1 }, Do(P.Repeat("2", P.Function("My_Command_1", P.Repeat("2", P.Turn(90)))), P.Move(1)),
+		yield return new object[] { "a function with a repeat, in a repeat", new[] { 0, 0, 1 }, P.Do(P.Repeat("2", P.Function("My_Command_1", P.Repeat("2", P.Turn(90)))), P.Move(1)),
 			"Start Repeat My_Command_1 Repeat Right Repeat Right Repeat My_Command_1 Repeat Right Repeat Right Move End", "0,0,1 0" };
 	}
 
@@ -120,7 +115,7 @@ public class PuzzleRuleTests : GameTest
 	public void ConditionsAreSensedFromTheDalekWhereItStands(string condition, string world, bool yes)
 	{
 		PuzzleScene s = PuzzleScene.Build(typeof(SandBox), l => World(l, world), C.MOVE);
-		IfCommand test = P.If(null, Do(P.Act<WaitAction>("Wait", "1")), P.Act<ShootAction>("Shoot"));
+		IfCommand test = P.If(null, P.Do(P.Act<WaitAction>("Wait", "1")), P.Act<ShootAction>("Shoot"));
 		foreach (string part in condition.Split(new[] { " AND ", " OR " }, StringSplitOptions.None))
 		{
 			string[] w = part.Split(' ');
@@ -130,7 +125,7 @@ public class PuzzleRuleTests : GameTest
 		if (condition.Contains(" OR ")) test.condition.conditionType = Condition.ConditionType.OR;
 		if (condition.StartsWith("NOT")) test.condition.conditionType = Condition.ConditionType.NOT;
 		// Asked twice in a run, the question gets the same answer.
-		IfCommand again = P.If(null, Do(P.Act<WaitAction>("Wait", "1")), P.Act<ShootAction>("Shoot"));
+		IfCommand again = P.If(null, P.Do(P.Act<WaitAction>("Wait", "1")), P.Act<ShootAction>("Shoot"));
 		again.condition = (Condition)SyntaxElement.createFromXml(test.condition.toXmlString());
 		s.Load(test, again);
 		Assert.Equal(yes ? "Start If Wait If Wait End" : "Start If Shoot If Shoot End", s.Play());

@@ -668,6 +668,12 @@ public class PuzzleScene
 		return palette[name];
 	}
 
+	// Presses the opening pop-up's Continue, as the player closes it.
+	public void CloseOpeningPopUp()
+	{
+		UICamera.Click(openingPopUp.transform.Find("ContinueButton").gameObject);
+	}
+
 	// Drags the palette block (or a placed block) onto a drop target, as a finger does, and returns the block
 	// that was dropped (for a palette block, its clone), or null when the drop left nothing.
 	public GameObject Drop(string block, GameObject onto)
@@ -762,6 +768,11 @@ public class PuzzleScene
 		Host.RegisterResource("TestProgram", new TextAsset(program.toXmlString()));
 		rootScope.GetComponent<LoadFunction>().LoadInFunction("TestProgram");
 		Host.Step();
+	}
+
+	public static SyntaxElement[] Do(params SyntaxElement[] blocks)
+	{
+		return blocks;
 	}
 
 	public static T Named<T>(T e, string name, string parameter = null) where T : SyntaxElement
