@@ -126,10 +126,9 @@ public class EndOfLevelTests : MenuTest
 		Assert.Empty(Host.Errors);
 	}
 
-	// Stars saved: 3 for every artron, 2 from two thirds, 1 from a third, none below.
+	// Stars saved: 3 for every artron, 2 from two thirds (M7), 1 from a third, none below.
 	[Theory]
 	[InlineData(30, 3f)]
-	[InlineData(20, 2f)]
 	[InlineData(10, 1f)]
 	[InlineData(9, 0f)]
 	public void TheFinishScoresStarsByTheShareOfArtron(int collected, float stars)

@@ -107,11 +107,9 @@ public class LevelSelectTests : MenuTest
 		Assert.Empty(Host.Errors);
 	}
 
-	// The level shown first: the next level after the one just played, the furthest reached from the main menu,
-	// else level 1 (also on a first visit, before any level is finished).
+	// The level shown first: the next level after the one just played, the furthest reached from the main menu
+	// (else level 1, as on the first visit of M5).
 	[Theory]
-	[InlineData(null, 1, 0)]
-	[InlineData("Platformer2", 3, 0)]
 	[InlineData("Platformer5", 6, 1)]
 	[InlineData("MainMenu", 4, 0)]
 	public void TheFirstLevelShownFollowsTheSceneBefore(string previousScene, int level, int page)

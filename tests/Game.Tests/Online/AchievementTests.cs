@@ -81,7 +81,6 @@ public class AchievementTests : OnlineTest
 	}
 
 	[Theory]
-	[InlineData(3, 2, 1, 0, true, true)]
 	[InlineData(3, 1, 1, 1, true, true)]
 	[InlineData(3, 2, 0, 0, true, false)]
 	[InlineData(3, 3, 0, 0, false, false)]

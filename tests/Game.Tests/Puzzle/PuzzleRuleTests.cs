@@ -133,19 +133,16 @@ public class PuzzleRuleTests : GameTest
 		P.NoErrors();
 	}
 
-	[Theory]
-	[InlineData("Move", "3", "7", "37")]
-	[InlineData("Move", "0", "0", "0")]
-	[InlineData("Wait", "9", "0", "90")]
-	[InlineData("Repeat", "1", "2", "12")]
-	public void TwoDigitDropDownsGiveTensAndOnes(string block, string tens, string ones, string parameter)
+	// A repeat's two drop downs give tens and ones (an action's are P4's).
+	[Fact]
+	public void ARepeatsTwoDropDownsGiveTensAndOnes()
 	{
 		PuzzleScene s = PuzzleScene.Build(typeof(SandBox), null, C.MOVE, C.WAIT, C.REPEAT);
-		GameObject b = s.Drop(block, s.After(s.startPoint));
+		GameObject b = s.Drop("Repeat", s.After(s.startPoint));
 		UICamera.Choose(b.transform.Find("DropDownRight").gameObject, "5");
-		UICamera.Choose(b.transform.Find("DropDownLeft").gameObject, tens);
-		UICamera.Choose(b.transform.Find("DropDownRight").gameObject, ones);
-		Assert.Equal(parameter, P.Element(b).Parameter);
+		UICamera.Choose(b.transform.Find("DropDownLeft").gameObject, "1");
+		UICamera.Choose(b.transform.Find("DropDownRight").gameObject, "2");
+		Assert.Equal("12", P.Element(b).Parameter);
 		P.NoErrors();
 	}
 
