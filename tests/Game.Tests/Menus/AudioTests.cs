@@ -3,16 +3,12 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using static AudioManager.Channel;
+using static Menus.Menu;
 
 namespace Menus;
 
 public class AudioTests : MenuTest
 {
-	static AudioClip Clip(string name, float length = 1f)
-	{
-		return Menu.Clip(name, length);
-	}
-
 	// M1: a player body entering a PlayOneShotTrigger plays its clip (other bodies do not), and a source
 	// registered by RegisterSFXAudioSource gets the sfx volume and 3D range and follows volume changes.
 	[Fact]

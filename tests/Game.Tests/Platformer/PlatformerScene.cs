@@ -22,7 +22,7 @@ public sealed class PlatformerScene
 {
 	public Camera camera;
 	public FullScreenFade fade;
-	public GameObject dalekRoot, dalek, dalekBody, gunBone, flipNode;
+	public GameObject dalekRoot, dalek, dalekBody, flipNode;
 	public DalekControl control;
 	public DalekShooting shooting;
 	public DalekShield shield;
@@ -284,7 +284,7 @@ public sealed class PlatformerScene
 		bones.AddClip("Accelerate", 0.3f, false);
 		bones.AddClip("Braking", 0.3f, false);
 		bones.AddClip("Fire_Mix", 0.2f, false, 1);
-		gunBone = Child(flipNode, "Gun", new Vector3(1f, 2f, 0f));
+		Child(flipNode, "Gun", new Vector3(1f, 2f, 0f));
 		dalek.AddComponent<HingeJoint2D>();
 		dalek.AddComponent<DalekCheckpointController>();
 		DalekCollisionsWithEnemies hurt = dalek.AddComponent<DalekCollisionsWithEnemies>();
