@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SmoothMoves;
 using UnityEngine;
 using Xunit;
 
@@ -15,41 +14,15 @@ public class EndOfLevelTests : MenuTest
 	GameObject panel, puzzles, pauseButton;
 	UILabel orbs;
 
-	// A platformer Dalek that can drive into the finish: a weightless body and box with DalekControl (one
-	// engine), the animation, gun and shield parts its Start looks up, and the collectible counter.
-	static DalekControl Dalek(Vector2 position)
-	{
-		GameObject go = Menu.Obj("Dalek");
-		go.transform.position = position;
-		go.AddComponent<Rigidbody2D>().gravityScale = 0;
-		go.AddComponent<BoxCollider2D>();
-		SMAnimController anim = go.AddComponent<SMAnimController>();
-		BoneAnimation bones = Menu.Add<BoneAnimation>("Bones", go.transform);
-		Set(anim, "m_BoneAnimation", bones);
-		Set(anim, "m_FlipNode", bones.gameObject);
-		DalekControl control = go.AddComponent<DalekControl>();
-		control.engineList = new[] { new DalekControl.DalekEngine { moveForce = 20, maxSpeed = 8 } };
-		control.m_jetpackCollider = Menu.Add<PolygonCollider2D>("Jetpack", go.transform);
-		control.cushionParticles = new List<ParticleSystem>();
-		control.idleSounds = new[] { Menu.Clip("idle") };
-		DalekShield shield = Menu.Shield(go.transform);
-		control.m_ShieldObject = shield.gameObject;
-		DalekShooting gun = Menu.Add<DalekShooting>("Gun", go.transform);
-		Set(gun, "m_ShootConfigList", new[] { new DalekShooting.ShootConfig() });
-		Set(gun, "m_Body", go.GetComponent<Rigidbody2D>());
-		go.AddComponent<Dalek_CollectibleCounter>();
-		return control;
-	}
-
-	// The level: the Dalek, the finish line 6 units ahead, and the end-of-level panel (artron count, stars,
-	// medals, puzzle container, and the orbs label the panel's slide-in updates) with a pause button that goes at
-	// the end.
+	// The level: the platformer Dalek on the ground, the finish line 6 units ahead, and the end-of-level panel
+	// (artron count, stars, medals, puzzle container, and the orbs label the panel's slide-in updates) with a pause
+	// button that goes at the end.
 	void Level(string name)
 	{
 		Menu.Scene(name, () =>
 		{
-			dalek = Dalek(Vector2.zero);
-			counter = dalek.GetComponent<Dalek_CollectibleCounter>();
+			dalek = PlatformerScene.Build(l => l.Ground(0, 0, 20)).control;
+			counter = Menu.Add<Dalek_CollectibleCounter>("Counter");
 			Menu.Trigger<FinishLineController>("FinishLine", new Vector2(6, 0), new Vector2(1, 4));
 			panel = Menu.Obj("EndOfLevelPanel");
 			panel.AddComponent<TweenPosition>().enabled = false;
