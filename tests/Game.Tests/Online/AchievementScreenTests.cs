@@ -1,6 +1,7 @@
 using System.Linq;
 using PRIROZA;
 using UnityEngine;
+using static Menus.Menu;
 using Xunit;
 
 public class AchievementScreenTests : OnlineTest
@@ -8,13 +9,6 @@ public class AchievementScreenTests : OnlineTest
 	UI_AchievementScrollView screen;
 	UI_AchievementPageControl dots;
 	UISprite badge;
-
-	static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
-	}
 
 	// The AchievementsAndProgress scene: the scroll view with its grid and first page, the row and dot prefabs,
 	// the page dots.
@@ -25,24 +19,24 @@ public class AchievementScreenTests : OnlineTest
 			GameObject row = GameObject.CreatePrefab("AchievementRow");
 			row.AddComponent<UIWidget>().width = 250;
 			UI_AchievementObject item = row.AddComponent<UI_AchievementObject>();
-			item.titleLabel = Child<UILabel>(row, "Title");
-			item.descriptionLabel = Child<UILabel>(row, "Description");
-			item.debugProgressLabel = Child<UILabel>(row, "Progress");
-			item.progressSlider = Child<UIPanel>(row, "Bar");
+			item.titleLabel = Add<UILabel>("Title", row.transform);
+			item.descriptionLabel = Add<UILabel>("Description", row.transform);
+			item.debugProgressLabel = Add<UILabel>("Progress", row.transform);
+			item.progressSlider = Add<UIPanel>("Bar", row.transform);
 			item.progressSlider.baseClipRegion = new Vector4(0, 0, 20, 200);
 			item.lockPanel = new GameObject("Lock");
 			item.lockPanel.transform.parent = row.transform;
-			Child<TweenRotation>(item.lockPanel, "Padlock").enabled = false;
+			Add<TweenRotation>("Padlock", item.lockPanel.transform).enabled = false;
 
 			GameObject root = new GameObject("Achievements");
 			root.AddComponent<UIPanel>().clipping = UIDrawCall.Clipping.SoftClip;
 			root.GetComponent<UIPanel>().baseClipRegion = new Vector4(0, 0, 600, 400);
 			root.AddComponent<UIScrollView>();
 			root.AddComponent<UICenterOnChild>();
-			Child<UIGrid>(root, "Grid");
-			UIWidget page = Child<UIWidget>(root, "Page");
+			Add<UIGrid>("Grid", root.transform);
+			UIWidget page = Add<UIWidget>("Page", root.transform);
 			page.height = 400;
-			Child<UITable>(page.gameObject, "Table").columns = 2;
+			Add<UITable>("Table", page.transform).columns = 2;
 			screen = root.AddComponent<UI_AchievementScrollView>();
 			screen.achievementPrefab = row;
 			screen.firstPage = page.gameObject;
@@ -63,7 +57,7 @@ public class AchievementScreenTests : OnlineTest
 		{
 			badge = new GameObject("Badge").AddComponent<UISprite>();
 			badge.gameObject.AddComponent<UI_AchievementNotification>();
-			Child<UILabel>(badge.gameObject, "Count");
+			Add<UILabel>("Count", badge.transform);
 		});
 	}
 
@@ -142,7 +136,7 @@ public class AchievementScreenTests : OnlineTest
 		GameObject arrow = null;
 		Host.Build(() =>
 		{
-			UIScrollViewButton next = Menus.Menu.Arrow("Next", UIScrollViewButton.UIScrollViewButtonDirection.right, screen.GetComponent<UIPanel>());
+			UIScrollViewButton next = Arrow("Next", UIScrollViewButton.UIScrollViewButtonDirection.right, screen.GetComponent<UIPanel>());
 			next.achievementScrollView = screen;
 			arrow = next.gameObject;
 		});
@@ -174,7 +168,7 @@ public class AchievementScreenTests : OnlineTest
 		{
 			additive = new GameObject("AchievementsButton");
 			additive.AddComponent<UI_AchievementsAdditiveButton>();
-			Child<UILabel>(additive, "Label");
+			Add<UILabel>("Label", additive.transform);
 			menu = new GameObject("MenuAchievements");
 			menu.AddComponent<UI_MainMenuAchievementButton>();
 		});

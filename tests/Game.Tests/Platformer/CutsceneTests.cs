@@ -105,17 +105,7 @@ public class CutsceneTests : GameTest
 	public void Cutscene3bSkippedWithEscapeGoesOnThroughTheExitSceneToLevel9()
 	{
 		Play("3b", 30f, "ExitCutscene");
-		Host.RegisterScene(1, "ExitCutscene", () =>
-		{
-			GameObject go = new GameObject("Preloader");
-			UIPreloaderScreen preloader = go.AddComponent<UIPreloaderScreen>();
-			preloader.progressLabel = PlatformerScene.Child(go, "Progress", Vector3.zero).AddComponent<UILabel>();
-			GameObject bar = PlatformerScene.Child(go, "Bar", Vector3.zero);
-			bar.AddComponent<UIWidget>();
-			PlatformerScene.Child(bar, "Clip", Vector3.zero).AddComponent<UIPanel>();
-			preloader.clipView = bar.transform.GetChild(0).gameObject.AddComponent<UI_PreloaderClipView>();
-			go.AddComponent<ExitCutscene>();
-		});
+		Host.RegisterScene(1, "ExitCutscene", () => Menus.Menu.LoadingScreen(null, true).gameObject.AddComponent<ExitCutscene>());
 		Host.RegisterScene(2, "Platformer9", () => { });
 		Host.Run(1f);
 		Input.SetKey(KeyCode.Escape, true);
