@@ -204,11 +204,13 @@ public class PuzzleRuleTests : GameTest
 		P.NoErrors();
 	}
 
+	// Each stored program once: files with the same text (the empty partials) load the same way.
 	public static IEnumerable<object[]> StoredPrograms()
 	{
+		HashSet<string> texts = new HashSet<string>();
 		foreach (string folder in new[] { "PuzzleJunctionPartials", "PuzzleJunctionAnswers" })
 			foreach (string file in System.IO.Directory.GetFiles(System.IO.Path.Combine(Resources.folder, folder)))
-				yield return new object[] { folder + "/" + System.IO.Path.GetFileNameWithoutExtension(file) };
+				if (texts.Add(System.IO.File.ReadAllText(file))) yield return new object[] { folder + "/" + System.IO.Path.GetFileNameWithoutExtension(file) };
 	}
 
 	[Theory]
