@@ -59,7 +59,7 @@ public class HarnessTests : OnlineTest
 	}
 
 	[Fact]
-	public void S10_KeyGTogglesTheDebugPanelWithTheStoredData()
+	public void KeyGTogglesTheDebugPanelWithTheStoredData()
 	{
 		StartService();
 		GC_Data.SetCurrentLevelProgress(5);
