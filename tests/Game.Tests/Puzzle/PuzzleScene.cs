@@ -22,8 +22,8 @@ using static GameTest;
 public class PuzzleScene
 {
 	public GameObject ui, rootScope, startPoint, endPoint, playButton, stopButton, fastForward, pauseButton, continueButton,
-		trashCan, clearAllPopUp, scene3D, incorrectPopUp, winningPopUp, openingPopUp, saveButton, savePopUp, saveInfoPopUp,
-		commandTray, dalekObject, leftArrow, rightArrow, prefabs, tardis, solvePopUp, backButton, returnButton;
+		trashCan, clearAllPopUp, scene3D, incorrectPopUp, winningPopUp, openingPopUp, saveButton, savePopUp,
+		commandTray, dalekObject, leftArrow, rightArrow, prefabs, tardis, solvePopUp, returnButton;
 	public RootSyntaxContainer root;
 	public PlayButton play;
 	public TimelinePanel timeline;
@@ -267,7 +267,7 @@ public class PuzzleScene
 		Set(hb, "defaultSprite", new Sprite("hint", 80, 80));
 		Set(hb, "tardis", tardis);
 		Set(hb, "skipDalekdemoButton", skip);
-		backButton = Child(ui, "BackToMenu", typeof(UIWidget));
+		GameObject backButton = Child(ui, "BackToMenu", typeof(UIWidget));
 		Child(backButton, "ReturnToMainMenuPopUp");
 		backButton.SetActive(false);
 		Set(hb, "backButton", backButton);
@@ -549,7 +549,7 @@ public class PuzzleScene
 		Child(savePopUp, "Pointer", typeof(UI2DSprite));
 		FunctionButton(savePopUp, "Yes", FunctionBehaviourButtons.FunctionType.SAVE);
 		FunctionButton(savePopUp, "No", FunctionBehaviourButtons.FunctionType.CANCEL_SAVE);
-		saveInfoPopUp = Child(saveButton, "SaveInfoPopUp", typeof(UI2DSprite));
+		GameObject saveInfoPopUp = Child(saveButton, "SaveInfoPopUp", typeof(UI2DSprite));
 		Child(saveInfoPopUp, "Pointer", typeof(UI2DSprite));
 		FunctionButton(saveInfoPopUp, "Close", FunctionBehaviourButtons.FunctionType.INFORMATION_POPUP_CLOSE);
 		savePopUp.SetActive(false);
