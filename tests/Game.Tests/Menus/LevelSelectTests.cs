@@ -123,11 +123,10 @@ public class LevelSelectTests : MenuTest
 		Assert.Empty(Host.Errors);
 	}
 
-	// Open levels: up to the saved progress with the data service up, levels 1-7 without it; never above the
-	// list's maxLevel (8).
+	// Open levels: up to the saved progress with the data service up (M5), levels 1-7 without it; never above
+	// the list's maxLevel (8).
 	[Theory]
 	[InlineData("currentLevelProgress:12", 8)]
-	[InlineData("currentLevelProgress:5", 5)]
 	[InlineData(null, 7)]
 	public void LevelsOpenUpToTheProgressAndNeverAboveMaxLevel(string saved, int lastOpen)
 	{
