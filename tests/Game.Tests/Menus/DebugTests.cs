@@ -108,11 +108,7 @@ public class DebugTests : MenuTest
 		UITardisHologramController hologram = null;
 		Host.Build(() =>
 		{
-			hologram = Menu.Add<UITardisHologramController>("Hologram");
-			hologram.gameObject.AddComponent<UIWidget>();
-			hologram.gameObject.AddComponent<TweenAlpha>().enabled = false;
-			hologram.headSprite = Menu.Add<UISprite>("Head", hologram.transform);
-			hologram.messageLabel = Menu.Label("Message", hologram.transform);
+			hologram = Menu.Hologram();
 			Menu.Add<Debug_MessageTester>("Tester");
 		});
 		Host.Step();
@@ -130,7 +126,7 @@ public class DebugTests : MenuTest
 		ChaosMonkey monkey = null;
 		Host.Build(() => monkey = Menu.Add<ChaosMonkey>("ChaosMonkey"));
 		Host.Step();
-		int[] memory = (int[])typeof(ChaosMonkey).GetField("MemoryWaste", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(monkey);
+		int[] memory = (int[])Get(monkey, "MemoryWaste");
 		Assert.Equal(512 * 1024, memory.Length);
 		Assert.Equal(9, memory[0]);
 	}

@@ -1,12 +1,13 @@
 using System;
 using System.Collections.Generic;
-using PRIROZA;
 using UnityEngine;
+using static GameTest;
 
 namespace Menus;
 
 // Builds what the menu, audio and end-of-level scripts look up: objects with their components, the offline
-// GAPI_Center with a saved game, the loading screen, star rows, the player body and the scenes they load.
+// GAPI_Center with a saved game, the loading screen, star rows, the hologram panel, the player body and the
+// scenes they load.
 public static class Menu
 {
 	static int sceneCount;
@@ -33,12 +34,6 @@ public static class Menu
 		return Obj(name, parent).AddComponent<T>();
 	}
 
-	// An inspector field the script keeps private ([SerializeField]).
-	public static void Set(Component target, string field, object value)
-	{
-		target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
-	}
-
 	public static UILabel Label(string name, Transform parent, string text = "")
 	{
 		UILabel label = Add<UILabel>(name, parent);
@@ -46,19 +41,12 @@ public static class Menu
 		return label;
 	}
 
-	// The saved game ("key:value,...") as PlayerPrefs hold it, then the GAPI object that restores it offline: the
-	// achievements look up its EvreNex, left unstarted (no web service), and its GAPI_Center starts offline. It
-	// outlives scene loads, as GAPI_Init keeps it.
+	// The saved game ("key:value,...") as PlayerPrefs hold it, then the offline GAPI object that restores it
+	// (PlatformerScene.Gapi). It outlives scene loads, as GAPI_Init keeps it.
 	public static void Gapi(string saved = null)
 	{
 		if (saved != null) PlayerPrefs.SetString("dataDictionary", saved);
-		Host.Build(() =>
-		{
-			GameObject go = Obj("EvreNex");
-			go.AddComponent<GAPI.EvreNex>().enabled = false;
-			go.AddComponent<GAPI_Center>();
-			UnityEngine.Object.DontDestroyOnLoad(go);
-		});
+		Host.Build(() => UnityEngine.Object.DontDestroyOnLoad(PlatformerScene.Gapi().gameObject));
 	}
 
 	public static Dictionary<string, int> Saved()
@@ -156,6 +144,21 @@ public static class Menu
 		arrow.direction = direction;
 		arrow.centerOnChild = view.GetComponent<UICenterOnChild>();
 		return arrow;
+	}
+
+	// The hologram panel: a widget faded in and out by its TweenAlpha (0.3 s), with the head and message.
+	public static UITardisHologramController Hologram()
+	{
+		UITardisHologramController hologram = Add<UITardisHologramController>("Hologram");
+		hologram.gameObject.AddComponent<UIWidget>().alpha = 0;
+		TweenAlpha fade = hologram.gameObject.AddComponent<TweenAlpha>();
+		fade.from = 0;
+		fade.duration = 0.3f;
+		fade.enabled = false;
+		hologram.headSprite = Add<UISprite>("Head", hologram.transform);
+		hologram.messageLabel = Label("Message", hologram.transform);
+		hologram.tardisAppearsForDoctorChat = Clip("tardis", 0.5f);
+		return hologram;
 	}
 
 	// The player's body as triggers see it: a weightless box tagged PlayerBody, moving at the given velocity.

@@ -1,12 +1,14 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using static GameTest;
 using P = PuzzleScene;
 
 // The levels Junction1..11 as their win rules and solutions ask (the level scenes are not in src): the Dalek starts
 // on (0, 0) facing +z, the solution leads it over these tiles to the Finish, the switches and enemies its checks
-// sense. Level(name) gives the builder for PuzzleScene.Build. On levels 5-8 and 11 IncorrectConditionPopUp is
-// active: their WinningSolution finds it by name (GameObject.Find), which the hint's demo needs.
+// sense. Level(name) gives the builder for PuzzleScene.Build, Build(name) the level's scene. On levels 5-8 and 11
+// IncorrectConditionPopUp is active: their WinningSolution finds it by name (GameObject.Find), which the hint's
+// demo needs.
 public static class PuzzleLevels
 {
 	public static Action<PuzzleScene> Level(string name)
@@ -32,6 +34,14 @@ public static class PuzzleLevels
 		}
 	}
 
+	// The level's scene: its Winning type, its builder (a Finish one tile ahead for a level without one) and then
+	// `more`, unlocking the commands given (Move when none are).
+	public static PuzzleScene Build(string name, Action<PuzzleScene> more = null, params CommandList.commands[] unlock)
+	{
+		Action<PuzzleScene> level = Level(name) ?? (l => l.Tile(0, 1, "Finish"));
+		return PuzzleScene.Build(typeof(Winning).Assembly.GetType(name), l => { level(l); if (more != null) more(l); }, unlock.Length > 0 ? unlock : new[] { CommandList.commands.MOVE });
+	}
+
 	// Tiles on x = minX..maxX at z.
 	public static void Line(PuzzleScene l, int minX, int maxX, int z)
 	{
@@ -53,7 +63,7 @@ public static class PuzzleLevels
 
 	static void LoadsAnswers(PuzzleScene l)
 	{
-		P.Set(l.winning, "lf", l.rootScope.GetComponent<LoadFunction>());
+		Set(l.winning, "lf", l.rootScope.GetComponent<LoadFunction>());
 	}
 
 	// Junction6: move 2, right, then burn every other tile of the row; the tiles share the floor texture.
@@ -70,10 +80,10 @@ public static class PuzzleLevels
 			Vector3 p = r.transform.position;
 			if (Mathf.RoundToInt(p.z) == 2 && p.x > 0) (p.x % 2 == 1 ? burnt : kept).Add(r.gameObject);
 		}
-		P.Set(l.winning, "originalMaterial", floor);
-		P.Set(l.winning, "listOfCubes", burnt.ToArray());
-		P.Set(l.winning, "unBurntCubes", kept.ToArray());
-		P.Set(l.winning, "burn", GameObject.Find("BurnObject"));
+		Set(l.winning, "originalMaterial", floor);
+		Set(l.winning, "listOfCubes", burnt.ToArray());
+		Set(l.winning, "unBurntCubes", kept.ToArray());
+		Set(l.winning, "burn", GameObject.Find("BurnObject"));
 		l.incorrectPopUp.SetActive(true);
 	}
 
@@ -104,9 +114,9 @@ public static class PuzzleLevels
 			sontarans[i] = s;
 		}
 		SontaranSpawnController c = controller.GetComponent<SontaranSpawnController>();
-		P.Set(c, "sontaran", sontarans);
-		P.Set(c, "spawnPoints", points);
-		P.Set(c, "numOfSpawns", 5);
+		Set(c, "sontaran", sontarans);
+		Set(c, "spawnPoints", points);
+		Set(c, "numOfSpawns", 5);
 		Junction7 j = (Junction7)l.winning;
 		j.bC = l.bullet;
 		j.spawnController = c;
@@ -123,7 +133,7 @@ public static class PuzzleLevels
 		Switch(l, -1, 4, 1, parent);
 		Switch(l, -1, 6, 0, parent);
 		Switch(l, -3, 10, 0, parent);
-		P.Set(l.winning, "switches", parent);
+		Set(l.winning, "switches", parent);
 		l.incorrectPopUp.SetActive(true);
 	}
 
@@ -134,7 +144,7 @@ public static class PuzzleLevels
 		l.Tile(0, 4, "Finish");
 		GameObject enemy = l.EnemyDalek(3, 0, "blue");
 		Dalek3DEnemy d = enemy.GetComponent<Dalek3DEnemy>();
-		P.Set(d, "dalekHead", P.Child(enemy, "Head"));
+		Set(d, "dalekHead", P.Child(enemy, "Head"));
 		GameObject door = P.Child(null, "Door", typeof(BoxCollider), typeof(Doors));
 		door.tag = "Door";
 		door.transform.position = new Vector3(2, 0.5f, 2);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
+using static GameTest;
 
 // The coding puzzle's scene for tests, with what its scripts look up by name, tag and inspector field: the UI at
 // y 5000 (palette blocks under PalettePanel, CommandUnlocking and CommandList, the timeline with RootScope and its
@@ -13,7 +14,7 @@ using UnityEngine;
 // Dalek (tag Player, BulletControl, Dalek_01Space, HoverEffect) on the cell (0, 0) facing +z, and "Winning".
 //   PuzzleScene s = PuzzleScene.Build(typeof(Junction4), level => level.Row(3), CommandList.commands.MOVE, ...);
 // builds it with the level's Winning type and the commands it unlocks (a category button is added if none is
-// given); the level callback runs inside the build (Tile, Row, Floor, Prop, EnemyDalek, Child, Set) and the first
+// given); the level callback runs inside the build (Tile, Row, Floor, Prop, EnemyDalek, Child, GameTest.Set) and the first
 // frames run PlayButton.Start. Then Drop/DropAt/Drag move blocks as a finger does onto a target (Box, After, a
 // block, trashCan, scene3D); Load puts a program made with Move/Turn/Act/If/Repeat/Function/Leaf/Named on the
 // timeline through the XML writer and LoadFunction; Play presses Play and returns the steps taken, stopping
@@ -21,8 +22,8 @@ using UnityEngine;
 public class PuzzleScene
 {
 	public GameObject ui, rootScope, startPoint, endPoint, playButton, stopButton, fastForward, pauseButton, continueButton,
-		trashCan, clearAllPopUp, scene3D, incorrectPopUp, winningPopUp, openingPopUp, saveButton, savePopUp, saveInfoPopUp,
-		commandTray, dalekObject, leftArrow, rightArrow, prefabs, tardis, solvePopUp, backButton, returnButton;
+		trashCan, clearAllPopUp, scene3D, incorrectPopUp, winningPopUp, openingPopUp, saveButton, savePopUp,
+		commandTray, dalekObject, leftArrow, rightArrow, prefabs, tardis, solvePopUp, returnButton;
 	public RootSyntaxContainer root;
 	public PlayButton play;
 	public TimelinePanel timeline;
@@ -266,7 +267,7 @@ public class PuzzleScene
 		Set(hb, "defaultSprite", new Sprite("hint", 80, 80));
 		Set(hb, "tardis", tardis);
 		Set(hb, "skipDalekdemoButton", skip);
-		backButton = Child(ui, "BackToMenu", typeof(UIWidget));
+		GameObject backButton = Child(ui, "BackToMenu", typeof(UIWidget));
 		Child(backButton, "ReturnToMainMenuPopUp");
 		backButton.SetActive(false);
 		Set(hb, "backButton", backButton);
@@ -341,7 +342,7 @@ public class PuzzleScene
 		pui.medals = new List<Sprite> { new Sprite("gold", 400, 440), new Sprite("silver", 400, 440), new Sprite("bronze", 400, 440) };
 		foreach (string f in new[] { "leftWinningNumberGreen", "rightWinningNumberGreen", "leftOpeningNumberGreen", "rightOpeningNumberGreen", "leftNumberRed", "rightNumberRed", "achievement" })
 		{
-			typeof(PuzzleUIInformation).GetField(f).SetValue(pui, Child(info, f, typeof(UI2DSprite)).GetComponent<UI2DSprite>());
+			Set(pui, f, Child(info, f, typeof(UI2DSprite)).GetComponent<UI2DSprite>());
 		}
 		pui.rewardText = Child(info, "RewardText", typeof(UILabel)).GetComponent<UILabel>();
 		pui.rewardUnlockedText = Child(info, "RewardUnlockedText", typeof(UILabel)).GetComponent<UILabel>();
@@ -548,7 +549,7 @@ public class PuzzleScene
 		Child(savePopUp, "Pointer", typeof(UI2DSprite));
 		FunctionButton(savePopUp, "Yes", FunctionBehaviourButtons.FunctionType.SAVE);
 		FunctionButton(savePopUp, "No", FunctionBehaviourButtons.FunctionType.CANCEL_SAVE);
-		saveInfoPopUp = Child(saveButton, "SaveInfoPopUp", typeof(UI2DSprite));
+		GameObject saveInfoPopUp = Child(saveButton, "SaveInfoPopUp", typeof(UI2DSprite));
 		Child(saveInfoPopUp, "Pointer", typeof(UI2DSprite));
 		FunctionButton(saveInfoPopUp, "Close", FunctionBehaviourButtons.FunctionType.INFORMATION_POPUP_CLOSE);
 		savePopUp.SetActive(false);
@@ -667,6 +668,12 @@ public class PuzzleScene
 		return palette[name];
 	}
 
+	// Presses the opening pop-up's Continue, as the player closes it.
+	public void CloseOpeningPopUp()
+	{
+		UICamera.Click(openingPopUp.transform.Find("ContinueButton").gameObject);
+	}
+
 	// Drags the palette block (or a placed block) onto a drop target, as a finger does, and returns the block
 	// that was dropped (for a palette block, its clone), or null when the drop left nothing.
 	public GameObject Drop(string block, GameObject onto)
@@ -761,6 +768,11 @@ public class PuzzleScene
 		Host.RegisterResource("TestProgram", new TextAsset(program.toXmlString()));
 		rootScope.GetComponent<LoadFunction>().LoadInFunction("TestProgram");
 		Host.Step();
+	}
+
+	public static SyntaxElement[] Do(params SyntaxElement[] blocks)
+	{
+		return blocks;
 	}
 
 	public static T Named<T>(T e, string name, string parameter = null) where T : SyntaxElement
@@ -892,25 +904,5 @@ public class PuzzleScene
 		b.center = center;
 		b.size = size;
 		return b;
-	}
-
-	public static void Set(object target, string field, object value)
-	{
-		Field(target.GetType(), field).SetValue(target, value);
-	}
-
-	public static object Get(object target, string field)
-	{
-		return Field(target.GetType(), field).GetValue(target);
-	}
-
-	static FieldInfo Field(Type t, string field)
-	{
-		for (; t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) return f;
-		}
-		throw new MissingFieldException(field);
 	}
 }
