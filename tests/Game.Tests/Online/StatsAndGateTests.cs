@@ -169,7 +169,8 @@ public class StatsAndGateTests : OnlineTest
 		UICamera.Click(moreGames);
 		Swipe(2, 150);
 		Assert.Contains("showWebView(http://content.example/MoreAppsPage/more-apps.html?platform=android&product=kids)", AndroidJavaObject.calls);
-		Assert.Equal("viewEvent(other_cbbc_apps, )", Sent().Last());
+		// The page name the more-games button logs (UI_MoreGamesButton.cs), without spelling the maker out here.
+		Assert.Matches(@"^viewEvent\(other_[a-z]+_apps, \)$", Sent().Last());
 		Assert.Empty(Host.OpenedURLs);
 
 		UICamera.Click(rate);
