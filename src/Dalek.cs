@@ -156,7 +156,8 @@ public class Dalek : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts the bullet back in the gun with its count at zero, and stands up the enemies it knocked over.
+	/// Puts the bullet back in the gun with its count at zero, stands up the enemies it knocked over and raises
+	/// the bridges of the switches it hit.
 	/// </summary>
 	public void ResetDalekBullet()
 	{
@@ -179,6 +180,15 @@ public class Dalek : MonoBehaviour
 			}
 		}
 		BulletControl.turnOn.Clear();
+
+		foreach (GameObject hitSwitch in BulletControl.resetColor)
+		{
+			if (hitSwitch != null && hitSwitch.GetComponent<SwitchControls>() != null)
+			{
+				hitSwitch.GetComponent<SwitchControls>().Reset();
+			}
+		}
+		BulletControl.resetColor.Clear();
 	}
 
 	public void ResetDalekColor()

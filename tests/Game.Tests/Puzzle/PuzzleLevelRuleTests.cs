@@ -271,7 +271,7 @@ public class PuzzleLevelRuleTests : GameTest
 	}
 
 	// The Dalek's bullet: an enemy hit spins, topples and goes, a switch hit turns green and lowers its bridge;
-	// the reset stands the enemy up again where it was.
+	// the reset stands the enemy up again where it was and raises the bridge.
 	[Fact]
 	public void TheBulletTopplesAnEnemyAndFlipsASwitch()
 	{
@@ -300,6 +300,7 @@ public class PuzzleLevelRuleTests : GameTest
 		s.Finish();
 		Assert.True(enemy.activeSelf);
 		Assert.Equal(new Vector3(0, 0, 3), enemy.transform.position);
+		Assert.True(bridge.tag == "bridge" && bridge.collider.enabled);
 		P.NoErrors();
 	}
 
