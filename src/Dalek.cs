@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 //Purpose of class: the Dalek of the coding puzzle (tag Player); it carries out the blocks of a run one at a time
 //and tells the run, through completeingAction, when it is busy
@@ -75,6 +76,17 @@ public class Dalek : MonoBehaviour
 
 	private bool hovering;
 	private bool dying;
+
+	//the colour each switch shows before a shot turns it green, put back by a reset
+	private Dictionary<GameObject, Color> switchColors = new Dictionary<GameObject, Color>();
+
+	void Start()
+	{
+		foreach (GameObject hitSwitch in GameObject.FindGameObjectsWithTag("Switch"))
+		{
+			switchColors[hitSwitch] = hitSwitch.renderer.materials[4].color;
+		}
+	}
 
 	public void Move()
 	{
@@ -157,7 +169,7 @@ public class Dalek : MonoBehaviour
 
 	/// <summary>
 	/// Puts the bullet back in the gun with its count at zero, stands up the enemies it knocked over and raises
-	/// the bridges of the switches it hit.
+	/// the bridges of the switches it hit, which show their colour again.
 	/// </summary>
 	public void ResetDalekBullet()
 	{
@@ -186,6 +198,10 @@ public class Dalek : MonoBehaviour
 			if (hitSwitch != null && hitSwitch.GetComponent<SwitchControls>() != null)
 			{
 				hitSwitch.GetComponent<SwitchControls>().Reset();
+			}
+			if (hitSwitch != null && switchColors.ContainsKey(hitSwitch))
+			{
+				hitSwitch.renderer.materials[4].color = switchColors[hitSwitch];
 			}
 		}
 		BulletControl.resetColor.Clear();

@@ -36,7 +36,7 @@ public class PuzzleLevelTests : GameTest
 	}
 
 	// Each level wins with the answer "solve" plays, which is the program its WinningSolution builds, and not
-	// with a program that misses what its rule checks; the sandboxes win with nothing.
+	// with a program that misses what its rule checks, before or after a win; the sandboxes win with nothing.
 	[Theory]
 	[InlineData("Junction1")]
 	[InlineData("Junction2")]
@@ -68,6 +68,9 @@ public class PuzzleLevelTests : GameTest
 			}
 			s.Play();
 			Assert.True(Won(s), name + " refused " + s.Program());
+			s.Load(wrong[name]());
+			s.Play();
+			Assert.False(Won(s), name + " accepted " + s.Program() + " after a win");
 		}
 		P.NoErrors();
 	}
