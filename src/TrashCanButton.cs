@@ -37,8 +37,6 @@ public class TrashCanButton : MonoBehaviour {
 
     public Sprite originalSprite;
 
-    private int count = 0;
-
     public AudioClip click;
 
     void Start()
@@ -176,16 +174,15 @@ public class TrashCanButton : MonoBehaviour {
     }
 
     /// <summary>
-    /// The first press opens the pop-up and raises the panel depth so it draws on top. The second
-    /// press closes it and restores the depth, sprite and button.
+    /// A press opens the closed pop-up and raises the panel depth so it draws on top; a press on
+    /// the open pop-up closes it and restores the depth, sprite and button.
     /// </summary>
     void OnPress(bool isDown)
     {
         if (isDown)
         {
             AudioManager.PlayOneShot(click);
-            count++;
-            if (count == 1)
+            if (!clearAllPopUp.activeSelf)
             {
                 clearAllPopUp.SetActive(true);
                 gameObject.transform.parent.GetComponent<UIPanel>().depth = popUpPanelActiveDepth;
@@ -193,13 +190,12 @@ public class TrashCanButton : MonoBehaviour {
                 originalSprite = gameObject.GetComponent<UI2DSprite>().sprite2D;
                 gameObject.GetComponent<UI2DSprite>().sprite2D = pressedSprite;
             }
-            else if (count == 2)
+            else
             {
                 clearAllPopUp.SetActive(false);
                 gameObject.transform.parent.GetComponent<UIPanel>().depth = popUpPanelInActiveDepth;
                 gameObject.GetComponent<UIButton>().enabled = true;
                 gameObject.GetComponent<UI2DSprite>().sprite2D = originalSprite;
-                count = 0;
             } 
         }
     }

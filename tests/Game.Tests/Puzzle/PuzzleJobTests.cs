@@ -303,6 +303,15 @@ public class PuzzleJobTests : GameTest
 		Assert.False(s.clearAllPopUp.activeSelf);
 		s.Drop("Move", s.After(s.startPoint));
 		Assert.Equal("Start Move(1) End", s.Program());
+
+		// After either answer the next press on the bin opens the pop-up again.
+		foreach (string answer in new[] { "NoButton", "YesButton" })
+		{
+			UICamera.Press(s.trashCan, true);
+			Assert.True(s.clearAllPopUp.activeSelf);
+			UICamera.Click(s.clearAllPopUp.transform.Find(answer).gameObject);
+			Assert.False(s.clearAllPopUp.activeSelf);
+		}
 		PuzzleScene.NoErrors();
 	}
 
