@@ -913,6 +913,9 @@ namespace PRIROZA
 		}
 		public void FinishedLevel(bool succeeded)
 		{
+			if (m_currentLevel != null && m_currentLevel.Length > 0) {
+				GC_Data.IncreasePlayCountForLevel (m_currentLevel);
+			}
 			CheckAchievementsProgress ();
 
 			if(m_currentLevel == "Platformer4" && succeeded){
@@ -1027,13 +1030,7 @@ namespace PRIROZA
 		// can be called on menu start etc...
 		public void CheckAchievementsProgress()
 		{
-			// The play count is bumped here, not in FinishedLevel, so every call to this method
-			// counts another play of the current level. That includes the calls at start-up and
-			// from offlineInitialisation after online errors.
-			if (m_currentLevel != null && m_currentLevel.Length > 0) {
-				GC_Data.IncreasePlayCountForLevel (m_currentLevel);
-			}
-
+			// The play counts are bumped by FinishedLevel, once a finished level.
 			int playCount = 0;
 			for (int i = 1; i<=12; i++) {
 				if(GC_Data.GetPlayCountForLevel("Platformer"+i) > playCount){

@@ -40,6 +40,11 @@ public class AchievementTests : OnlineTest
 		Assert.Equal(15, Saved("52115"));
 		Assert.Equal(1, Logged("52137"));
 		Assert.Contains("sendCustomEvent(game_achievement, 52137, {\"game_level_name\":\"\"})", AndroidJavaObject.calls);
+		// The achievements screen runs the checks on each visit; a play is counted once a finished level.
+		Rules.CheckAchievementsProgress();
+		Rules.CheckAchievementsProgress();
+		Assert.Equal(2, GC_Data.GetPlayCountForLevel("Platformer4"));
+		Assert.Equal(20, Saved("52145"));
 
 		SignIn();
 		Rules.FellToDeath();
