@@ -2,12 +2,12 @@ using UnityEngine;
 
 public class DebugGUI : MonoBehaviour {
 
+	[SerializeField]
 	bool showUI = false;
 
 	void OnGUI ()
 	{
-		// The flag is never set in this class, so the panel draws only if it is changed from
-		// outside.
+		// The scene switches the panel on in the inspector.
 		if( !showUI ) {
 			return;
 		}

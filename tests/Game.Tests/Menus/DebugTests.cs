@@ -13,11 +13,12 @@ public class DebugTests : MenuTest
 	}
 
 	// M12: tapping the menu's cheat buttons in the manager's order (after a wrong start) opens the debug panel,
-	// whose slider then sets the level progress it names.
+	// whose slider then sets the level progress it names; the debug GUI the scene switches on loads a level.
 	[Fact]
 	public void M12_TheCheatSequenceOpensTheDebugPanelWhoseSliderSetsTheProgress()
 	{
 		Menu.Gapi();
+		Menu.Scenes("Platformer3");
 		GameObject[] buttons = new GameObject[3];
 		GameObject debugPanel = null;
 		UISlider slider = null;
@@ -39,6 +40,10 @@ public class DebugTests : MenuTest
 				b.sequenceManagers = new[] { manager };
 				buttons[i] = b.gameObject;
 			}
+			// The debug GUI as a scene loads it: the fields its inspector keeps, set.
+			GameObject debugGui = GameObject.CreatePrefab("DebugGUI");
+			Set(debugGui.AddComponent<DebugGUI>(), "showUI", true);
+			UnityEngine.Object.Instantiate(debugGui);
 		});
 		foreach (int b in new[] { 1, 3, 1, 3, 3 }) UICamera.Click(buttons[b - 1]);
 		Assert.False(debugPanel.activeSelf);
@@ -48,6 +53,9 @@ public class DebugTests : MenuTest
 		Host.Step();
 		Assert.Equal("Current Level :4", level.text);
 		Assert.Equal(4, PRIROZA.GC_Data.GetCurrentLevelProgress());
+		GUI.Click("Level3");
+		Host.Step();
+		Assert.Equal(new[] { "Platformer3" }, Host.LevelRequests);
 	}
 
 	// The keyboard cheats: X opens every level (8), R resets to 1, A switches accessibility (telling the game
