@@ -67,16 +67,6 @@ namespace UnityEngine
 			gameObjectRef.SendMessage(methodName, value, options);
 		}
 
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			gameObjectRef.SendMessageUpwards(methodName, value, options);
-		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			gameObjectRef.BroadcastMessage(methodName, value, options);
-		}
-
 		// Unity 4 shortcut properties.
 		public Rigidbody2D rigidbody2D { get { return gameObjectRef.rigidbody2D; } }
 		public Collider collider { get { return gameObjectRef.collider; } }

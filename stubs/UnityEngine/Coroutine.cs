@@ -35,7 +35,6 @@ namespace UnityEngine
 		internal enum Wait { None, Frame, Seconds, EndOfFrame, Other }
 
 		internal MonoBehaviour owner;
-		internal IEnumerator routine;
 		internal string methodName;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal bool done;
@@ -75,7 +74,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+			Coroutine c = new Coroutine { owner = owner, methodName = methodName };
 			c.stack.Push(routine);
 			owner.coroutines.Add(c);
 			all.Add(c);
@@ -180,7 +179,6 @@ namespace UnityEngine
 			public MonoBehaviour owner;
 			public string methodName;
 			public float time;
-			public float repeatRate;
 			public int frame;
 		}
 
@@ -191,19 +189,14 @@ namespace UnityEngine
 			pending.Clear();
 		}
 
-		internal static void Add(MonoBehaviour owner, string methodName, float delay, float repeatRate)
+		internal static void Add(MonoBehaviour owner, string methodName, float delay)
 		{
-			pending.Add(new Pending { owner = owner, methodName = methodName, time = Time.time + delay, repeatRate = repeatRate, frame = Time.frameCount });
+			pending.Add(new Pending { owner = owner, methodName = methodName, time = Time.time + delay, frame = Time.frameCount });
 		}
 
 		internal static void Cancel(MonoBehaviour owner, string methodName)
 		{
 			pending.RemoveAll(p => p.owner == (object)owner && (methodName == null || p.methodName == methodName));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-		{
-			return pending.Exists(p => p.owner == (object)owner && (methodName == null || p.methodName == methodName));
 		}
 
 		// Calls every Invoke that is due, earliest first.
@@ -217,18 +210,8 @@ namespace UnityEngine
 					if (p.frame < Time.frameCount && p.time <= Time.time && (next == null || p.time < next.time)) next = p;
 				}
 				if (next == null) return;
-				if (next.owner.destroyed)
-				{
-					pending.Remove(next);
-					continue;
-				}
-				if (next.repeatRate > 0f)
-				{
-					next.time += next.repeatRate;
-					next.frame = Time.frameCount;
-				}
-				else pending.Remove(next);
-				Messages.CallByName(next.owner, next.methodName, null, false);
+				pending.Remove(next);
+				if (!next.owner.destroyed) Messages.CallByName(next.owner, next.methodName, null, false);
 			}
 		}
 	}

@@ -202,28 +202,6 @@ namespace UnityEngine
 			Messages.Send(this, methodName, value, options);
 		}
 
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			for (Transform t = transformComponent; t != null; t = t.parentTransform)
-			{
-				received |= Messages.Send(t.gameObject, methodName, value, SendMessageOptions.DontRequireReceiver);
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver) Messages.NoReceiver(this, methodName);
-		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			List<Component> all = new List<Component>();
-			CollectInChildren(typeof(Transform), false, all, false);
-			bool received = false;
-			foreach (Component t in all)
-			{
-				received |= Messages.Send(t.gameObject, methodName, value, SendMessageOptions.DontRequireReceiver);
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver) Messages.NoReceiver(this, methodName);
-		}
-
 		public static GameObject Find(string name)
 		{
 			if (name == null) return null;
@@ -246,11 +224,6 @@ namespace UnityEngine
 				if (go.name == name && go.activeInHierarchy) return go;
 			}
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
 		}
 
 		public static GameObject FindGameObjectWithTag(string tag)

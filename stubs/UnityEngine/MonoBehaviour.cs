@@ -34,11 +34,6 @@ namespace UnityEngine
 			Coroutines.Stop(this, c => c.methodName == methodName);
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			Coroutines.Stop(this, c => c.routine == routine);
-		}
-
 		public void StopAllCoroutines()
 		{
 			Coroutines.Stop(this, c => true);
@@ -46,32 +41,12 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time)
 		{
-			Invokes.Add(this, methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Invokes.Add(this, methodName, time, repeatRate);
-		}
-
-		public void CancelInvoke()
-		{
-			Invokes.Cancel(this, null);
+			Invokes.Add(this, methodName, time);
 		}
 
 		public void CancelInvoke(string methodName)
 		{
 			Invokes.Cancel(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return Invokes.IsInvoking(this, null);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Invokes.IsInvoking(this, methodName);
 		}
 	}
 }
