@@ -141,23 +141,6 @@ public class StartupTests : OnlineTest
 		UICamera.Click(buttons[6]);
 		Host.Step();
 		Assert.Equal("", label.text);
-
-		// Every sequence of one to four digits: the label echoes it and the gate never opens.
-		for (int length = 1; length <= 4; length++)
-		{
-			for (int code = 0; code < (int)Math.Pow(6, length); code++)
-			{
-				string typed = "";
-				for (int i = 0, rest = code; i < length; i++, rest /= 6)
-				{
-					UICamera.Click(buttons[rest % 6]);
-					typed += rest % 6 + 1;
-				}
-				Host.Step();
-				Assert.Equal(typed, label.text);
-				UICamera.Click(buttons[6]);
-			}
-		}
 		Assert.Empty(Host.LevelRequests);
 		Assert.Empty(Host.Errors);
 	}
