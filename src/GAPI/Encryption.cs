@@ -8,7 +8,7 @@ namespace GAPI
 		//Lower-case hex of the SHA-1 of the UTF-8 text
 		public static string SHA1Sum( string text )
 		{
-			byte[] hash = SHA1.HashData(Encoding.UTF8.GetBytes(text));
+			byte[] hash = SHA1.Create().ComputeHash(Encoding.UTF8.GetBytes(text));
 			StringBuilder hex = new StringBuilder(hash.Length * 2);
 			foreach( byte b in hash )
 			{
