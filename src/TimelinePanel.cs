@@ -170,11 +170,8 @@ public class TimelinePanel : MonoBehaviour {
 				
 			{
 				// One step a frame, over a second; then the else below lands it on the snap.
-				if (elapsedTime < 1)
-				{
-					transform.localPosition = Vector3.Lerp(startPosTimeLine, new Vector3(transform.localPosition.x, snapPositions[previousSnapPoint] , transform.localPosition.z), (elapsedTime / 1));
-					elapsedTime += Time.deltaTime ;
-				}
+				transform.localPosition = Vector3.Lerp(startPosTimeLine, new Vector3(transform.localPosition.x, snapPositions[previousSnapPoint] , transform.localPosition.z), (elapsedTime / 1));
+				elapsedTime += Time.deltaTime ;
 			}
 			else
 			{
