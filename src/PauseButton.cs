@@ -40,8 +40,12 @@ public class PauseButton : MonoBehaviour
 
     public void SetTimeScale0()
     {
-        // Pausing twice would store 0 and leave the game frozen after resume.
-        previousTimeScale = Time.timeScale;
+        // A second pause (the settings button while paused) keeps the scale stored by the first, so
+        // that resuming does not leave the game frozen.
+        if (Time.timeScale != 0.0f)
+        {
+            previousTimeScale = Time.timeScale;
+        }
         Time.timeScale = 0.0f;
         StatLogger.LogEvent("game_level", "paused", "game_level_name", GameObject.Find("Winning").GetComponent<Winning>().GetType().Name);
 

@@ -95,11 +95,11 @@ public class NavigationTests : MenuTest
 	}
 
 	// The pause button stops time and opens the settings and quit panels, hiding the back button; Continue
-	// restores the time scale it had and shuts them.
+	// restores the time scale it had and shuts them, also after the settings button was pressed while paused.
 	[Fact]
 	public void PauseStopsTimeAndContinueRestoresIt()
 	{
-		GameObject pause = null, cont = null, settings = null, quit = null, backToMenu = null;
+		GameObject pause = null, cont = null, settings = null, quit = null, backToMenu = null, settingsButton = null;
 		Host.Build(() =>
 		{
 			Menu.Add<Winning>("Winning");
@@ -110,12 +110,14 @@ public class NavigationTests : MenuTest
 			quit.SetActive(false);
 			pause = Button<PauseButton>("PauseButton");
 			cont = Button<PauseButton>("ContinueButtonPauseContainer");
-			foreach (GameObject b in new[] { pause, cont })
+			settingsButton = Button<PauseButton>("Settings");
+			foreach (GameObject b in new[] { pause, cont, settingsButton })
 			{
 				foreach (string field in new[] { "settingPanel", "quitPanel" })
 					Set(b.GetComponent<PauseButton>(), field, field == "quitPanel" ? quit : settings);
 			}
 			pause.GetComponent<UIButton>().onClick.Add(new EventDelegate(pause.GetComponent<PauseButton>(), "SetTimeScale0"));
+			settingsButton.GetComponent<UIButton>().onClick.Add(new EventDelegate(settingsButton.GetComponent<PauseButton>(), "SetTimeScale0"));
 			cont.GetComponent<UIButton>().onClick.Add(new EventDelegate(cont.GetComponent<PauseButton>(), "SetTimeScale1"));
 		});
 		Host.Step();
@@ -127,6 +129,10 @@ public class NavigationTests : MenuTest
 		Assert.Equal(0.5f, Time.timeScale);
 		Assert.False(settings.activeSelf || quit.activeSelf);
 		Assert.True(backToMenu.activeSelf);
+		UICamera.Click(pause);
+		UICamera.Click(settingsButton);
+		UICamera.Click(cont);
+		Assert.Equal(0.5f, Time.timeScale);
 	}
 
 	[Fact]
