@@ -97,8 +97,8 @@ public class AudioManager : MonoBehaviour
         for (int i = 0; i < (int)Channel.ChannelsCount; i++)
         {
             // Starts a queued clip as soon as its channel goes quiet, at most one per channel per
-            // frame.
-            if (blockedClips[i] != null && !blockedChannels[i].isPlaying)
+            // frame; a channel held by Pause is not quiet.
+            if (blockedClips[i] != null && !blockedChannels[i].isPlaying && !pausedSources.Contains(blockedChannels[i]))
             {
                 blockedChannels[i].pitch = 1;
                 blockedChannels[i].clip = blockedClips[i];

@@ -50,6 +50,15 @@ public class AudioTests : MenuTest
 		Host.Run(0.6f);
 		Assert.False(AudioManager.IsChannelPlaying(PlayerVO));
 		Assert.Equal(new[] { "a", "e", "c", "f" }, Played);
+		AudioManager.PlayQueuedOneShot(Clip("g"), PlayerVO);
+		AudioManager.PlayQueuedOneShot(Clip("h"), PlayerVO);
+		AudioManager.Pause();
+		Host.Run(0.5f);
+		Assert.False(AudioManager.IsChannelPlaying(PlayerVO));
+		Assert.Equal(new[] { "a", "e", "c", "f", "g" }, Played);
+		AudioManager.Resume();
+		Host.Run(1.1f);
+		Assert.Equal(new[] { "a", "e", "c", "f", "g", "h" }, Played);
 	}
 
 	[Fact]
