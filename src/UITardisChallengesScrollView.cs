@@ -7,8 +7,11 @@ public class UITardisChallengesScrollView : MonoBehaviour
 	
 	void OnEnable()
 	{
-		// Runs on every enable, building a new set of pages each time.
-		Invoke("GenerateContent",0.1f);
+		// The first enable builds the pages; later ones keep them.
+		if(!GetComponent<UILevelSelectionScrollView>().generatedDynamically)
+		{
+			Invoke("GenerateContent",0.1f);
+		}
 	}
 	
 	void GenerateContent()

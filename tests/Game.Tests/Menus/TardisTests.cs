@@ -71,15 +71,19 @@ public class TardisTests : MenuTest
 		return Button(i).transform.FindChild("Selected").gameObject.activeSelf;
 	}
 
-	// M8: the screen builds three pages holding the 11 challenges four to a page with even gaps; a pressed
-	// challenge is highlighted alone and described with its best medal (2: amber); Play starts it behind the
-	// loading screen, remembering that it came from the TARDIS menu.
+	// M8: the screen builds three pages holding the 11 challenges four to a page with even gaps (once, though it
+	// is shut and opened again); a pressed challenge is highlighted alone and described with its best medal (2:
+	// amber); Play starts it behind the loading screen, remembering that it came from the TARDIS menu.
 	[Fact]
 	public void M8_TheChallengesScreenBuildsItsButtonsShowsTheChosenOneAndPlaysIt()
 	{
 		Menu.Gapi("bestMedalFor_Junction3:2");
 		Menu.Scenes("Junction3");
 		Scene();
+		GameObject view = GameObject.Find("ScrollView");
+		view.SetActive(false);
+		view.SetActive(true);
+		Host.Run(0.2f);
 		Assert.Equal(3, GameObject.FindObjectsOfType<UIWidget>().Count(w => w.name == "PageWidget"));
 		Assert.Null(Button(12));
 		Assert.Equal(new[] { -285f, -95f, 95f, 285f }, Enumerable.Range(5, 4).Select(i => Button(i).transform.localPosition.x));
