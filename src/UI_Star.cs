@@ -14,9 +14,11 @@ public class UI_Star : MonoBehaviour {
 
 	void OnEnable()
 	{
-		// The serialized clip width is taken as the full star width, then the clip collapses to 1
-		// unit with its centre at the left edge.
-		m_maxWidth = m_panel.baseClipRegion.z;
+		// The serialized clip width is taken as the full star width on the first enable (later ones
+		// find the clip collapsed or filled), then the clip collapses to 1 unit with its centre at
+		// the left edge.
+		if (m_maxWidth == 0f)
+			m_maxWidth = m_panel.baseClipRegion.z;
 		m_panel.baseClipRegion = new Vector4(m_maxWidth * -0.5f,
 		                                     m_panel.baseClipRegion.y,
 		                                     1f,

@@ -73,7 +73,8 @@ public class EndOfLevelTests : MenuTest
 
 	// M7: driving into the finish of Platformer1 with 20 of 30 artron saves 2 stars, the artron and the next
 	// level, tells the achievements (first level done) and starts the panel: the count runs up to 20 filling a
-	// half star at each third reached, then each medal won in the level's junction (2) adds the other half.
+	// half star at each third reached, then each medal won in the level's junction (2) adds the other half; stars
+	// shown again fill to their full width.
 	[Fact]
 	public void M7_TheFinishSavesTheResultAndThePanelCountsArtronAndShowsStarsAndMedals()
 	{
@@ -96,6 +97,10 @@ public class EndOfLevelTests : MenuTest
 		Assert.Equal(new[] { 1f, 1f, 0f }, Menu.Fill(stars));
 		Assert.Equal(1f, puzzles.GetComponent<UIWidget>().alpha);
 		Assert.Equal(new[] { 60, 100, 60 }, new[] { medals[0].width, medals[1].width, medals[2].width });
+		stars.gameObject.SetActive(false);
+		stars.gameObject.SetActive(true);
+		stars.SetValue(3, false);
+		Assert.Equal(new[] { 1f, 1f, 1f }, Menu.Fill(stars));
 		Assert.Empty(Host.Errors);
 	}
 
