@@ -25,7 +25,7 @@ public class LoadUi : MonoBehaviour
                     this.enabled = false;
                 }
 			}
-			else if (GameObject.FindGameObjectWithTag("Player") == null)
+			else if (Application.loadedLevelName == "PuzzleUI" && GameObject.FindGameObjectWithTag("Player") == null)
 			{
 				// When PuzzleUI is opened directly with no player, a default level is loaded in
 				// beside it.

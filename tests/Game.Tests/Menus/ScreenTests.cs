@@ -63,8 +63,9 @@ public class LoadingTests : MenuTest
 		Assert.NotNull(GameObject.Find("UI Root"));
 	}
 
-	// The puzzle UI opened alone (a UI Root, no player) loads the default level Junction11 beside it; in the
-	// Transition scene the UI scene's LoadUi removes the transition monitor.
+	// The puzzle UI opened alone (a UI Root, no player) loads the default level Junction11 beside it, another
+	// scene with a UI Root and no player does not; in the Transition scene the UI scene's LoadUi removes the
+	// transition monitor.
 	[Fact]
 	public void ThePuzzleUiAloneLoadsJunction11AndTheTransitionDropsItsMonitor()
 	{
@@ -83,6 +84,14 @@ public class LoadingTests : MenuTest
 		Host.Run(0.2f);
 		Assert.Equal(new[] { "Junction11" }, Host.LevelRequests);
 		Assert.NotNull(GameObject.Find("Player"));
+		Menu.Scene("LevelSelect", () =>
+		{
+			Menu.Obj("UI Root");
+			Menu.Add<LoadUi>("LoadUi");
+		});
+		Host.LoadScene("LevelSelect");
+		Host.Step();
+		Assert.Equal(new[] { "Junction11" }, Host.LevelRequests);
 		Host.LoadScene("Transition");
 		Host.Step();
 		Assert.Null(GameObject.Find("Transition Monitor UI"));
