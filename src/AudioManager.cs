@@ -189,11 +189,13 @@ public class AudioManager : MonoBehaviour
 			
 			if (singleton != null)
 			{
-                // Unlike the sfx loop, entries are not null-checked, so a destroyed registered
-                // music source would fault here.
+                // As in the sfx loop, a destroyed registered music source is skipped.
                 foreach (AudioSource source in singleton.worldMusic)
 				{
-					source.volume = musicVolume;
+					if (source != null)
+					{
+						source.volume = musicVolume;
+					}
 				}
 			}
 			
