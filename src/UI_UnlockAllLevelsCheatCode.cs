@@ -12,7 +12,8 @@ public class UI_UnlockAllLevelsCheatCode : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		// GetKey is true on every frame the key is held, so each action repeats while it is down.
+		// GetKey is true on every frame the key is held, so each of X, R and C repeats while it is
+		// down; A toggles, so it acts on the frame the key goes down only.
 		if (Input.GetKey(KeyCode.X))
 		{
 			GetComponent<UILabel>().text = "ALL LEVELS UNLOCKED";
@@ -36,10 +37,8 @@ public class UI_UnlockAllLevelsCheatCode : MonoBehaviour
             PlayerPrefs.DeleteAll();
         }
 
-        if (Input.GetKey(KeyCode.A))
+        if (Input.GetKeyDown(KeyCode.A))
         {
-            // Holding A flips the setting every frame, so the end state depends on how many frames
-            // the key was held.
             GC_Data.SetAccessibilitySetting(!GC_Data.GetAccessibilitySetting());
             GetComponent<UILabel>().text = "ACCESSIBILITY : " + (GC_Data.GetAccessibilitySetting() ? "ON" : "OFF");
             GetComponent<UILabel>().alpha = 1;
