@@ -47,12 +47,13 @@ public class AudioSourceAttenuator : MonoBehaviour
     }
     public void AttenuateIn()
     {
-        if (attenuating)
+        // A fade-in already running just goes on.
+        if (attenuating && !direction)
         {
             direction = false;
             inPending = true;
         }
-        else
+        else if (!attenuating)
         {
             audio.Play();
             direction = true;
