@@ -126,8 +126,8 @@ public class UI_AgeGateScreen : MonoBehaviour
 		{
 			if (Input.GetTouch(0).phase == TouchPhase.Moved && touchStarted)
 			{	
-				// Only the first finger's travel counts; more than 100 pixels completes the gate.
-				if ((startPosition - Input.GetTouch(0).position).magnitude > 100)
+				// Only the first finger's travel counts; more than 100 pixels up completes the gate.
+				if (Input.GetTouch(0).position.y - startPosition.y > 100)
 				{
 					EchoInterface.Instance.LogCustomEvent("parental_gate", "complete", "app_parental_gate");
 					CloseAgeGate();

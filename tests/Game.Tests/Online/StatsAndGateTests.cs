@@ -142,7 +142,8 @@ public class StatsAndGateTests : OnlineTest
 	[InlineData(2, 90, false)]
 	[InlineData(2, 101, true)]
 	[InlineData(3, 120, true)]
-	public void TheGateOpensOnlyForTwoOrMoreFingersMovedOverAHundredPixels(int fingers, float distance, bool opens)
+	[InlineData(2, -150, false)]
+	public void TheGateOpensOnlyForTwoOrMoreFingersMovedUpOverAHundredPixels(int fingers, float distance, bool opens)
 	{
 		BuildGate();
 		UICamera.Click(contact);
