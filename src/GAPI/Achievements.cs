@@ -145,7 +145,7 @@ namespace GAPI
 
 		public void SetParentAchievement(GAPICompleteHandler successHandler, GAPICompleteHandler errorHandler, string id, float progress, bool unlocked, EvreNexService service)
 		{
-			AchievementParentProgress achievementProgress = new AchievementParentProgress( id, progress, service.name, service.secret );
+			AchievementParentProgress achievementProgress = new AchievementParentProgress( id, progress, service.name, service.secret, unlocked );
 			
 			Dictionary<string, object> requestPayload = achievementProgress.GetPayload();
 			
@@ -215,7 +215,7 @@ namespace GAPI
 			{
 				Dictionary<string, List<Achievement>> dictAchievements = new Dictionary<string, List<Achievement>>();
 				
-				Dictionary<string, object> origDictAchievements = (Dictionary<string, object>) serviceCache[ CACHE_PARENT_NAME ];
+				Dictionary<string, List<Achievement>> origDictAchievements = (Dictionary<string, List<Achievement>>) serviceCache[ CACHE_PARENT_NAME ];
 				foreach(string key in origDictAchievements.Keys)
 				{
 					List<Achievement> achievementList = (List<Achievement>)origDictAchievements[key];
@@ -306,7 +306,7 @@ namespace GAPI
 		{
 			if( !cache.ContainsKey(serviceName) || cache[ serviceName ] == null )
 			{
-				cache[serviceName] = new Dictionary<string,object>{ { CACHE_NAME, new Dictionary<string, List<Achievement>>() }, { CACHE_PARENT_NAME, new Dictionary<string, object>() } };
+				cache[serviceName] = new Dictionary<string,object>{ { CACHE_NAME, new Dictionary<string, List<Achievement>>() }, { CACHE_PARENT_NAME, new Dictionary<string, List<Achievement>>() } };
 			}
 			
 			return (Dictionary<string,object>)cache[serviceName];
@@ -316,7 +316,7 @@ namespace GAPI
 		{
 			if( !cache.ContainsKey(serviceName) || cache[ serviceName ] == null  )
 			{
-				cache[serviceName] = new Dictionary<string,object>{ { CACHE_NAME, new Dictionary<string, List<Achievement>>() }, { CACHE_PARENT_NAME, new Dictionary<string, object>() } };
+				cache[serviceName] = new Dictionary<string,object>{ { CACHE_NAME, new Dictionary<string, List<Achievement>>() }, { CACHE_PARENT_NAME, new Dictionary<string, List<Achievement>>() } };
 			}
 			
 			((Dictionary<string,object>)cache[serviceName])[key] = value;

@@ -124,6 +124,23 @@ public class AchievementTests : OnlineTest
 		foreach (KeyValuePair<string, float> e in expected) Assert.Equal(e.Value, Rules.achievementWithID(e.Key).progress, 3);
 	}
 
+	// The web API module: a parent achievement sent as unlocked is unlocked; the parents can be fetched again.
+	[Fact]
+	public void AParentUnlockIsSentAsAnUnlock_AndParentsCanBeFetchedTwice()
+	{
+		server.SignIn();
+		StartService();
+		int fetched = 0;
+		EvreNex.achievements.SetParentAchievement(() => { }, () => { }, "52103", 50, true, EvreNex.service);
+		EvreNex.achievements.GetAchievements(list => fetched++, () => { }, "parent");
+		Host.Step(2);
+		EvreNex.achievements.GetAchievements(list => fetched++, () => { }, "parent");
+		Host.Step(2);
+		Assert.Equal(100f, server.Progress("52103"));
+		Assert.Equal(2, fetched);
+		Assert.Empty(Host.Errors);
+	}
+
 	[Fact]
 	public void AHookFromAGameScript_ClampsAt100_AndARejectedPostKeepsTheLocalProgress()
 	{
