@@ -147,6 +147,8 @@ namespace PRIROZA{
 				else{
 					//set a boolean flag that we haven't used the new user data
 					//and upload on Update
+					data.status = GAPI_status.kUntested;
+					achievements.status = GAPI_status.kUntested;
 					canDoFirstUploadAsync = true;				
 				}
 				}
@@ -164,6 +166,8 @@ namespace PRIROZA{
 			}
 			else
 			{
+				achievements.status = GAPI_status.kUntested;
+				data.status = GAPI_status.kUntested;
 				canConnectAsync = true;
 			}
 		}//END onlineInitialisation()

@@ -156,6 +156,8 @@ namespace PRIROZA
             this.setGameDataSuccessHandler = delegate() 
             {
                 GAPI_Center.DebugLog("GC_Data.setGameDataSuccessHandler");
+                if (status == GAPI_status.firstUpload)
+                    status = GAPI_status.connected;
             };
 
             this.errorHandler = delegate() {

@@ -157,6 +157,27 @@ public class OnlineServiceTests : OnlineTest
 		Assert.Empty(Host.Errors);
 	}
 
+	// With the asynchronous connect, Update runs the steps: the first upload when the server has no data, else the download.
+	[Theory]
+	[InlineData(false, 1)]
+	[InlineData(true, 9)]
+	public void AsyncConnect_UpdateUploadsOrDownloads_AndFinishes(bool dataOnServer, int level)
+	{
+		GAPI_Center.GC_USE_ASYNC_CONNECT = true;
+		int online = 0;
+		Messenger.AddListener(UIMessages.GAPI_CENTER_INITIALISED_ONLINE, () => online++);
+		server.SignIn();
+		if (dataOnServer) StoreOnServer("gameData", "{\"hasGAPIData\":\"1\",\"currentLevelProgress\":\"9\"}");
+		StartService();
+		Host.Run(5);
+		Assert.Equal(level, GC_Data.GetCurrentLevelProgress());
+		Assert.Equal("1", server.Data("private", "gameData")["hasGAPIData"]);
+		Assert.Equal(dataOnServer ? null : 1f, server.Progress("52136"));
+		Assert.Equal(GAPI_status.connected, GAPI_Center.achievements.status);
+		Assert.Equal(GAPI_status.connected, GAPI_Center.data.status);
+		Assert.Equal(dataOnServer ? 1 : 0, online);
+	}
+
 	[Fact]
 	public void SignedOut_TheGameStaysLocal_AndTheRegisterButtonIsLoggedAsRegister()
 	{
