@@ -1086,12 +1086,9 @@ namespace PRIROZA
 			foreach(e_Achievement rank in DalekRanks()){
 				Achievement ach = achievementWithName(rank);
 				if(ach.unlocked == false){
-					// This sets progress on the local object directly, with no call to
-					// updateAchievementProgress. Nothing is sent online, nothing is written to
-					// PlayerPrefs, no analytics are logged and unlocked is never set. Example: 120
-					// artron against Collect_orb_2 (100 required) gives 120, which is above 100
-					// and not clamped.
-					ach.progress = ((float)artorn / (float)ArtronRequiredForAchievement(rank)) * 100.0f;
+					// Example: 120 artron against Collect_orb_2 (100 required) gives 120, which
+					// is clamped to 100 (done).
+					updateAchievementProgress(IdForAchievement(rank),((float)artorn / (float)ArtronRequiredForAchievement(rank)) * 100.0f);
 				}
 			}
 

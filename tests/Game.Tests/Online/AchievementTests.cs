@@ -62,7 +62,8 @@ public class AchievementTests : OnlineTest
 		StartService();
 		Assert.Equal(40, Saved("52145"));
 		Assert.Equal(new double[] { 100, 60, 30 }, new[] { "52115", "52116", "52117" }.Select(Saved));
-		Assert.Equal(new double[] { 240, 120, 60 }, new[] { "52123", "52124", "52125" }.Select(id => System.Math.Round(Rules.achievementWithID(id).progress, 2)));
+		Assert.Equal(new double[] { 100, 100, 60 }, new[] { "52123", "52124", "52125" }.Select(Saved));
+		Assert.True(Rules.achievementWithID("52124").unlocked);
 		Assert.Equal(1, Logged("52115"));
 
 		Relaunch();
