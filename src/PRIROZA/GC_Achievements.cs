@@ -276,13 +276,14 @@ namespace PRIROZA
 				wasCompleted = true;
 			}
 			// When signed in, the local list is not updated here. It changes only when the success
-			// handler refreshes the whole list from the service, so achievementWithID still
-			// returns the old progress until then.
+			// handler runs, so achievementWithID still returns the old progress until then.
 			if (GAPI_Center.GAPI_isUserSignedIn ()) {
 				
 
 				GAPICompleteHandler completeHandler = delegate {
 
+					achievementWithID (achievementId).progress = progress;
+					achievementWithID (achievementId).unlocked = wasCompleted;
 					refreshAchievementsList ();
 				};
 				

@@ -51,6 +51,7 @@ public class AchievementTests : OnlineTest
 		Host.Step(2);
 		Assert.Equal(5f, server.Progress("52146"));
 		Assert.Equal(5f, PlayerPrefs.GetFloat("52146_progress"));
+		Assert.Equal(5f, Rules.achievementWithID("52146").progress);
 		Assert.Empty(Host.Errors);
 	}
 
