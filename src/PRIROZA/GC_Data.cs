@@ -405,7 +405,7 @@ namespace PRIROZA
             foreach (string key in dataDictionaryCopy) {
                 // Keys are set to 0, not removed, so a getter's non-zero default no longer applies
                 // to them afterwards.
-                if (!key.Contains("option_")){ // Do not reset the user's system settings
+                if (!key.Contains("option_") && !key.EndsWith("_setting") && key != "accessibilityMode" && key != "shareStatistics"){ // Do not reset the user's system settings
                     GC_Data.setValueForKey(key, 0);
                 }
             }

@@ -114,6 +114,12 @@ public class OnlineServiceTests : OnlineTest
 		Assert.Equal("bestMedalFor_Junction1:3", PlayerPrefs.GetString("dataDictionary"));
 		GAPI_Center.data.saveGameData();
 		Assert.Equal("bestMedalFor_Junction1:3,music_setting:0,FallToDeath:1", PlayerPrefs.GetString("dataDictionary"));
+		// A reset of the game data keeps the player's settings.
+		GC_Data.SetSoundSetting(GC_Data.soundSetting.sfx, true, true);
+		GC_Data.SetAccessibilitySetting(true);
+		GC_Data.SetShareStatistics(true);
+		GC_Data.ResetAllGameData();
+		Assert.Equal("bestMedalFor_Junction1:0,music_setting:0,FallToDeath:0,sfx_setting:1,accessibilityMode:1,shareStatistics:1", PlayerPrefs.GetString("dataDictionary"));
 	}
 
 	[Fact]
