@@ -57,7 +57,7 @@ namespace GAPI
 		{
 			string requestURI = "data/store/" + EvreNex.service.name;
 			
-			if(type == "public")
+			if(type.ToLower( ) == "public")
 			{
 				requestURI += "/public/";
 			} else {
