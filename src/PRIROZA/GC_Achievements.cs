@@ -216,7 +216,7 @@ namespace PRIROZA
 
 		public override void firstUpload ()
 		{
-			// Every achievement is sent with progress 1.0 and no increment. The arrays are
+			// Every achievement is sent with its local progress and no increment. The arrays are
 			// parallel and are indexed by list position.
 			string[] unlockableIds = new string[achievementList.Count];
 			float[] progress = new float[achievementList.Count];
@@ -225,7 +225,7 @@ namespace PRIROZA
 			foreach (Achievement a in achievementList) {
 				
 				unlockableIds [i] = a.unlockableId;
-				progress [i] = 1.0f;
+				progress [i] = a.progress;
 				
 				
 				increments [i] = false;
@@ -325,8 +325,8 @@ namespace PRIROZA
 			GAPI_Center.DebugLog ("[GC_Achivements] : Reset achievements list");
 			if (GAPI_Center.GAPI_isUserSignedIn ()) {
 			
-				// The reset sends 1.0 for every achievement, the same payload as firstUpload. The
-				// local list is reset below whether or not the user is signed in.
+				// The reset sends 1.0 for every achievement. The local list is reset below whether
+				// or not the user is signed in.
 				string[] unlockableIds = new string[achievementList.Count];
 				float[] progress = new float[achievementList.Count];
 				bool[] increments = new bool[achievementList.Count];

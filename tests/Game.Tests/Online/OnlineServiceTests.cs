@@ -139,7 +139,7 @@ public class OnlineServiceTests : OnlineTest
 		Host.RunUntil(() => GAPI_Center.achievements.status == GAPI_status.connected, 10);
 
 		Assert.Equal(new Dictionary<string, string> { { "shareStatistics", "1" }, { "hasGAPIData", "1" } }, server.Data("private", "gameData"));
-		Assert.Equal(1f, server.Progress("52136"));
+		Assert.Equal(100f, server.Progress("52136"));
 		Assert.Equal("Test User", userName.text);
 		Assert.Equal(80 + 60 + userName.width, userName.GetComponent<UI_GAPIUserNameLabel>().underline.width);
 		Assert.True(onlineContent.activeSelf);
@@ -178,7 +178,7 @@ public class OnlineServiceTests : OnlineTest
 		Host.Run(5);
 		Assert.Equal(level, GC_Data.GetCurrentLevelProgress());
 		Assert.Equal("1", server.Data("private", "gameData")["hasGAPIData"]);
-		Assert.Equal(dataOnServer ? null : 1f, server.Progress("52136"));
+		Assert.Equal(dataOnServer ? null : 100f, server.Progress("52136"));
 		Assert.Equal(GAPI_status.connected, GAPI_Center.achievements.status);
 		Assert.Equal(GAPI_status.connected, GAPI_Center.data.status);
 		Assert.Equal(dataOnServer ? 1 : 0, online);
