@@ -216,7 +216,7 @@ namespace PRIROZA
 
 		public override void firstUpload ()
 		{
-			// Every achievement is sent with progress 1.0 and no increment. The arrays are
+			// Every achievement is sent with its local progress and no increment. The arrays are
 			// parallel and are indexed by list position.
 			string[] unlockableIds = new string[achievementList.Count];
 			float[] progress = new float[achievementList.Count];
@@ -225,7 +225,7 @@ namespace PRIROZA
 			foreach (Achievement a in achievementList) {
 				
 				unlockableIds [i] = a.unlockableId;
-				progress [i] = 1.0f;
+				progress [i] = a.progress;
 				
 				
 				increments [i] = false;
@@ -276,13 +276,14 @@ namespace PRIROZA
 				wasCompleted = true;
 			}
 			// When signed in, the local list is not updated here. It changes only when the success
-			// handler refreshes the whole list from the service, so achievementWithID still
-			// returns the old progress until then.
+			// handler runs, so achievementWithID still returns the old progress until then.
 			if (GAPI_Center.GAPI_isUserSignedIn ()) {
 				
 
 				GAPICompleteHandler completeHandler = delegate {
 
+					achievementWithID (achievementId).progress = progress;
+					achievementWithID (achievementId).unlocked = wasCompleted;
 					refreshAchievementsList ();
 				};
 				
@@ -324,8 +325,8 @@ namespace PRIROZA
 			GAPI_Center.DebugLog ("[GC_Achivements] : Reset achievements list");
 			if (GAPI_Center.GAPI_isUserSignedIn ()) {
 			
-				// The reset sends 1.0 for every achievement, the same payload as firstUpload. The
-				// local list is reset below whether or not the user is signed in.
+				// The reset sends 1.0 for every achievement. The local list is reset below whether
+				// or not the user is signed in.
 				string[] unlockableIds = new string[achievementList.Count];
 				float[] progress = new float[achievementList.Count];
 				bool[] increments = new bool[achievementList.Count];
@@ -1086,12 +1087,9 @@ namespace PRIROZA
 			foreach(e_Achievement rank in DalekRanks()){
 				Achievement ach = achievementWithName(rank);
 				if(ach.unlocked == false){
-					// This sets progress on the local object directly, with no call to
-					// updateAchievementProgress. Nothing is sent online, nothing is written to
-					// PlayerPrefs, no analytics are logged and unlocked is never set. Example: 120
-					// artron against Collect_orb_2 (100 required) gives 120, which is above 100
-					// and not clamped.
-					ach.progress = ((float)artorn / (float)ArtronRequiredForAchievement(rank)) * 100.0f;
+					// Example: 120 artron against Collect_orb_2 (100 required) gives 120, which
+					// is clamped to 100 (done).
+					updateAchievementProgress(IdForAchievement(rank),((float)artorn / (float)ArtronRequiredForAchievement(rank)) * 100.0f);
 				}
 			}
 

@@ -51,6 +51,7 @@ public class AchievementTests : OnlineTest
 		Host.Step(2);
 		Assert.Equal(5f, server.Progress("52146"));
 		Assert.Equal(5f, PlayerPrefs.GetFloat("52146_progress"));
+		Assert.Equal(5f, Rules.achievementWithID("52146").progress);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -62,7 +63,8 @@ public class AchievementTests : OnlineTest
 		StartService();
 		Assert.Equal(40, Saved("52145"));
 		Assert.Equal(new double[] { 100, 60, 30 }, new[] { "52115", "52116", "52117" }.Select(Saved));
-		Assert.Equal(new double[] { 240, 120, 60 }, new[] { "52123", "52124", "52125" }.Select(id => System.Math.Round(Rules.achievementWithID(id).progress, 2)));
+		Assert.Equal(new double[] { 100, 100, 60 }, new[] { "52123", "52124", "52125" }.Select(Saved));
+		Assert.True(Rules.achievementWithID("52124").unlocked);
 		Assert.Equal(1, Logged("52115"));
 
 		Relaunch();
@@ -122,6 +124,23 @@ public class AchievementTests : OnlineTest
 			{ "52143", 50 }, { "52144", 25 }, { "52121", 0 }, { "52107", 100 }, { "52108", 0 },
 		};
 		foreach (KeyValuePair<string, float> e in expected) Assert.Equal(e.Value, Rules.achievementWithID(e.Key).progress, 3);
+	}
+
+	// The web API module: a parent achievement sent as unlocked is unlocked; the parents can be fetched again.
+	[Fact]
+	public void AParentUnlockIsSentAsAnUnlock_AndParentsCanBeFetchedTwice()
+	{
+		server.SignIn();
+		StartService();
+		int fetched = 0;
+		EvreNex.achievements.SetParentAchievement(() => { }, () => { }, "52103", 50, true, EvreNex.service);
+		EvreNex.achievements.GetAchievements(list => fetched++, () => { }, "parent");
+		Host.Step(2);
+		EvreNex.achievements.GetAchievements(list => fetched++, () => { }, "parent");
+		Host.Step(2);
+		Assert.Equal(100f, server.Progress("52103"));
+		Assert.Equal(2, fetched);
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]

@@ -114,6 +114,12 @@ public class OnlineServiceTests : OnlineTest
 		Assert.Equal("bestMedalFor_Junction1:3", PlayerPrefs.GetString("dataDictionary"));
 		GAPI_Center.data.saveGameData();
 		Assert.Equal("bestMedalFor_Junction1:3,music_setting:0,FallToDeath:1", PlayerPrefs.GetString("dataDictionary"));
+		// A reset of the game data keeps the player's settings.
+		GC_Data.SetSoundSetting(GC_Data.soundSetting.sfx, true, true);
+		GC_Data.SetAccessibilitySetting(true);
+		GC_Data.SetShareStatistics(true);
+		GC_Data.ResetAllGameData();
+		Assert.Equal("bestMedalFor_Junction1:0,music_setting:0,FallToDeath:0,sfx_setting:1,accessibilityMode:1,shareStatistics:1", PlayerPrefs.GetString("dataDictionary"));
 	}
 
 	[Fact]
@@ -133,7 +139,7 @@ public class OnlineServiceTests : OnlineTest
 		Host.RunUntil(() => GAPI_Center.achievements.status == GAPI_status.connected, 10);
 
 		Assert.Equal(new Dictionary<string, string> { { "shareStatistics", "1" }, { "hasGAPIData", "1" } }, server.Data("private", "gameData"));
-		Assert.Equal(1f, server.Progress("52136"));
+		Assert.Equal(100f, server.Progress("52136"));
 		Assert.Equal("Test User", userName.text);
 		Assert.Equal(80 + 60 + userName.width, userName.GetComponent<UI_GAPIUserNameLabel>().underline.width);
 		Assert.True(onlineContent.activeSelf);
@@ -155,6 +161,27 @@ public class OnlineServiceTests : OnlineTest
 		Assert.Equal("Description of achievement 52122", GAPI_Center.achievements.achievementWithID("52122").description.Trim());
 		Assert.Equal(GAPI_status.connected, GAPI_Center.achievements.status);
 		Assert.Empty(Host.Errors);
+	}
+
+	// With the asynchronous connect, Update runs the steps: the first upload when the server has no data, else the download.
+	[Theory]
+	[InlineData(false, 1)]
+	[InlineData(true, 9)]
+	public void AsyncConnect_UpdateUploadsOrDownloads_AndFinishes(bool dataOnServer, int level)
+	{
+		GAPI_Center.GC_USE_ASYNC_CONNECT = true;
+		int online = 0;
+		Messenger.AddListener(UIMessages.GAPI_CENTER_INITIALISED_ONLINE, () => online++);
+		server.SignIn();
+		if (dataOnServer) StoreOnServer("gameData", "{\"hasGAPIData\":\"1\",\"currentLevelProgress\":\"9\"}");
+		StartService();
+		Host.Run(5);
+		Assert.Equal(level, GC_Data.GetCurrentLevelProgress());
+		Assert.Equal("1", server.Data("private", "gameData")["hasGAPIData"]);
+		Assert.Equal(dataOnServer ? null : 100f, server.Progress("52136"));
+		Assert.Equal(GAPI_status.connected, GAPI_Center.achievements.status);
+		Assert.Equal(GAPI_status.connected, GAPI_Center.data.status);
+		Assert.Equal(dataOnServer ? 1 : 0, online);
 	}
 
 	[Fact]
