@@ -56,6 +56,7 @@ public class CommandButtonAnimations : MonoBehaviour {
         conditionClicked = false;
         motionCount = 0;
         actionCount = 0;
+        startPosY = gameObject.transform.localPosition.y;
     }
 
     private void OnDestroy()
@@ -179,7 +180,7 @@ public class CommandButtonAnimations : MonoBehaviour {
 	void Update() {
 		if(!commandTray.activeSelf){
 			// 24.9 rather than 25 tolerates float error from the 25-unit raise.
-			if(Mathf.Abs(gameObject.transform.position.y - startPosY) >= 24.9f){
+			if(Mathf.Abs(gameObject.transform.localPosition.y - startPosY) >= 24.9f){
 				Reset ();
 			}
 		}

@@ -52,6 +52,12 @@ public class PuzzleJobTests : GameTest
 		Assert.False(logicGlow.activeSelf);
 		Assert.False(moveGlow.activeSelf);
 		Assert.Null(s.Palette("Move").transform.Find("TutorialHand(Clone)"));
+
+		// Play closes the tray: the raised button comes down and the others stay at their height.
+		UICamera.Click(s.playButton);
+		Host.Step();
+		Assert.Equal(400, s.Palette("Logic_Button").transform.localPosition.y);
+		Assert.Equal(400, s.Palette("Saved_Button").transform.localPosition.y);
 		PuzzleScene.NoErrors();
 	}
 
