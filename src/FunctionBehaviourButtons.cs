@@ -195,9 +195,8 @@ public class FunctionBehaviourButtons : MonoBehaviour
         currentFunction = s;
         string numberOfSavedFunction = transform.parent.parent.parent.FindChild("Label").GetComponent<UILabel>().text;
 
-        // When functionCommand points at a different function, it is switched and Edit returns at
-        // once; the editing UI below only opens when the name already matched, so a second click
-        // is needed.
+        // When functionCommand points at a different function, it is switched to this one before
+        // the editing UI below opens.
         if (!functionCommand.name.Contains(numberOfSavedFunction))
         {
             foreach (GameObject g in functions)
@@ -205,7 +204,7 @@ public class FunctionBehaviourButtons : MonoBehaviour
                 if (g.name.Contains(numberOfSavedFunction))
                 {
                     functionCommand = g;
-                    return;
+                    break;
                 }
             }
         }

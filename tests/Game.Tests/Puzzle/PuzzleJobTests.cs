@@ -324,7 +324,7 @@ public class PuzzleJobTests : GameTest
 	[Fact]
 	public void P9_AMyCommandIsSavedUnderItsNameAndRunsItsBodyWhereItIsPlaced()
 	{
-		PuzzleScene s = PuzzleScene.Build(typeof(Junction4), l => { l.Row(3); l.Tile(1, 2); }, C.MOVE, C.TURN_RIGHT, C.MY_COMMAND_1, C.SAVED_BUTTON);
+		PuzzleScene s = PuzzleScene.Build(typeof(Junction4), l => { l.Row(3); l.Tile(1, 2); }, C.MOVE, C.TURN_RIGHT, C.MY_COMMAND_1, C.MY_COMMAND_2, C.SAVED_BUTTON);
 		GameObject fn = s.Drop("My_Command_1", s.After(s.startPoint));
 		GameObject empty = fn.transform.Find("PopUps/EmptyFunctionPopUp").gameObject;
 		Assert.True(empty.activeSelf);
@@ -350,6 +350,15 @@ public class PuzzleJobTests : GameTest
 		Assert.Equal("Start My_Command_1 Move Right Move End", s.Play());
 		Assert.Equal("1,0,2 90", s.Pose());
 		s.Finish();
+
+		// With another My Command dropped last and the saved tray closed, Edit opens this one at the first click.
+		s.Drop("My_Command_2", s.After(placed));
+		s.Palette("My_Command_1").transform.parent.gameObject.SetActive(false);
+		UICamera.Click(placed);
+		UICamera.Click(placed.transform.Find("PopUps/HasContentPopUp/Edit").gameObject);
+		Host.Step();
+		Assert.True(s.saveButton.activeSelf);
+		Assert.Equal("Start Move(2) Right End", s.Program());
 		PuzzleScene.NoErrors();
 	}
 
