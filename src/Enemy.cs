@@ -16,6 +16,7 @@ public class Enemy : Condition
 		Vector3 fwd = g.transform.TransformDirection(Vector3.forward);
 		RaycastHit hit;
 		GameObject hitObject = null;
+		int layer = g.layer;
 		g.layer = 2;
 		
 		if (Physics.Raycast(new Vector3(g.transform.position.x, g.transform.position.y + g.collider.bounds.size.y/2, g.transform.position.z),fwd,out hit,5000))
@@ -23,7 +24,7 @@ public class Enemy : Condition
 			hitObject = hit.collider.gameObject;
 		}
 		
-		g.layer = 0;
+		g.layer = layer;
 		
 		Enemy3D enemy3D = hitObject != null ? hitObject.GetComponent<Enemy3D>() : null;
 		// The hit object's component type name, lower-cased, must equal the parameter, so the

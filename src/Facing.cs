@@ -20,6 +20,7 @@ public class Facing : Condition
 		face = Parameter;
 		Vector3 fwd = g.transform.TransformDirection(Vector3.forward);
 		Vector3 newposition = new Vector3(g.transform.position.x, g.transform.position.y + g.collider.bounds.size.y/2, g.transform.position.z);
+		int layer = g.layer;
 		g.layer = 2;
 		colorName = string.Empty;
 		
@@ -38,7 +39,7 @@ public class Facing : Condition
 			hitObject = hit.collider.gameObject;
 		}
 		
-		g.layer = 0;
+		g.layer = layer;
 		
 		if (hitObject != null && hitObject.tag.ToLower()==face.ToLower())
 		{

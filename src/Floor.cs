@@ -17,6 +17,7 @@ public class Floor : Condition
 		Vector3 fwd = g.transform.TransformDirection(Vector3.forward);
 		// The ray starts at the transform position, not raised like the other sensors.
 		Vector3 newposition = g.transform.position;
+		int layer = g.layer;
 		g.layer = 2;
 		
 		// Each direction shifts the origin one unit that way, then casts down; with no direction
@@ -47,7 +48,7 @@ public class Floor : Condition
 			hitObject = hit.collider.gameObject;
 		}
 		
-		g.layer = 0;
+		g.layer = layer;
 		
 		if (hitObject != null)
 		{

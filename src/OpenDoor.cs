@@ -19,6 +19,7 @@ public class OpenDoor : Condition {
 		GameObject hitObject = null;
 		string colorName = string.Empty;
 		
+		int layer = g.layer;
 		g.layer = 2;
 		
 		// With no recognised direction the ray goes straight ahead.
@@ -47,7 +48,7 @@ public class OpenDoor : Condition {
 		else{
 			openDoor = true;
 		}
-		g.layer = 0;
+		g.layer = layer;
 		
 		if(conditionType == Condition.ConditionType.NOT)
 			openDoor = !openDoor;

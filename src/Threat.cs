@@ -17,7 +17,8 @@ public class Threat : Condition
 		RaycastHit hit;
 		GameObject hitObject = null;
 		// The robot is moved to layer 2 during the cast so the ray does not hit its own collider,
-		// then returned to layer 0.
+		// then returned to its own layer.
+		int layer = g.layer;
 		g.layer = 2;
 		
 		// The ray starts half the collider height up and reaches 500 units ahead.
@@ -26,7 +27,7 @@ public class Threat : Condition
 			hitObject = hit.collider.gameObject;
 		}
 		
-		g.layer = 0;
+		g.layer = layer;
 		
 		bool ret_val = false;
 		if (hitObject != null && hitObject.tag == "Enemy")

@@ -109,12 +109,14 @@ public class PuzzleRuleTests : GameTest
 	[InlineData("Touching Wall", "wall right", true)]
 	[InlineData("Touching Wall", "wall ahead", false)]
 	[InlineData("Threat True", "red ahead", true)]
+	[InlineData("Floor behind", "nothing here", false)]
 	[InlineData("Facing Wall AND NextTo blue", "wall ahead, blue right", true)]
 	[InlineData("Facing Wall AND NextTo blue", "wall ahead, red right", false)]
 	[InlineData("Facing Edge OR Touching Wall", "wall left", true)]
 	public void ConditionsAreSensedFromTheDalekWhereItStands(string condition, string world, bool yes)
 	{
 		PuzzleScene s = PuzzleScene.Build(typeof(SandBox), l => World(l, world), C.MOVE);
+		s.dalekObject.layer = 11;
 		IfCommand test = P.If(null, P.Do(P.Act<WaitAction>("Wait", "1")), P.Act<ShootAction>("Shoot"));
 		foreach (string part in condition.Split(new[] { " AND ", " OR " }, StringSplitOptions.None))
 		{
@@ -129,6 +131,8 @@ public class PuzzleRuleTests : GameTest
 		again.condition = (Condition)SyntaxElement.createFromXml(test.condition.toXmlString());
 		s.Load(test, again);
 		Assert.Equal(yes ? "Start If Wait If Wait End" : "Start If Shoot If Shoot End", s.Play());
+		// The Dalek is back on its own layer after each question.
+		Assert.Equal(11, s.dalekObject.layer);
 		s.Finish();
 		P.NoErrors();
 	}
