@@ -164,6 +164,7 @@ public class CommandUnlocking : MonoBehaviour {
                             // gets the template width and half of this width and adds it to the newly calculated position of the center of the incoming command, plus the margin
                             positionCondition = new Vector3(positionCondition.x + previousConditionWidth / 2 + width / 2 + margin, positionCondition.y, positionCondition.z);
                             myCommand.transform.localPosition = positionCondition;
+                            previousConditionWidth = width;
                             commandTrayWidthCondition += (width + margin);
                         }
                         else

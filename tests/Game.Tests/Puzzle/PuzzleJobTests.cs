@@ -17,7 +17,8 @@ public class PuzzleJobTests : GameTest
 		{
 			GameObject.Find("HintButton").transform.localPosition = new Vector3(900, 0, 0);
 			Set(l.glow, "commandsToUnlock", new System.Collections.Generic.List<C> { C.MOVE, C.LOGIC_BUTTON });
-		}, C.MOVE, C.WAIT, C.IF, C.REPEAT_UNTIL, C.FACING, C.AND, C.OR, C.MY_COMMAND_1, C.MOVEMENT_BUTTON, C.LOGIC_BUTTON, C.SAVED_BUTTON);
+			l.Palette("And").GetComponent<UIWidget>().width = 120;
+		}, C.MOVE, C.WAIT, C.IF, C.REPEAT_UNTIL, C.FACING, C.AND, C.OR, C.NEXTTO, C.MY_COMMAND_1, C.MOVEMENT_BUTTON, C.LOGIC_BUTTON, C.SAVED_BUTTON);
 
 		Assert.True(s.Palette("Move").activeSelf);
 		Assert.False(s.Palette("Turn_Left").activeSelf);
@@ -25,8 +26,10 @@ public class PuzzleJobTests : GameTest
 		Assert.Equal(new Vector3(630, 255, 0), s.Palette("Wait").transform.localPosition);
 		Assert.Equal(new Vector3(585, 255, 0), s.Palette("If").transform.localPosition);
 		Assert.Equal(new Vector3(670, 241, 0), s.Palette("Repeat_Until").transform.localPosition);
-		Assert.Equal(new Vector3(645, 175, 0), s.Palette("And").transform.localPosition);
-		Assert.Equal(new Vector3(645, 318, 0), s.Palette("Or").transform.localPosition);
+		// And (120 wide) and Or share a column; the next condition is spaced from And's width.
+		Assert.Equal(new Vector3(665, 175, 0), s.Palette("And").transform.localPosition);
+		Assert.Equal(new Vector3(665, 318, 0), s.Palette("Or").transform.localPosition);
+		Assert.Equal(new Vector3(770, 255, 0), s.Palette("NextTo").transform.localPosition);
 		Assert.Null(s.Palette("And").transform.Find("ToolTip"));
 		Assert.Same(s.Palette("My_Command_1").GetComponent<FunctionVisuals>().hasContentSprite, s.Palette("My_Command_1").GetComponent<UI2DSprite>().sprite2D);
 		float dragger = GameObject.Find("Dragger").transform.position.x;
