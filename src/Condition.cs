@@ -74,7 +74,7 @@ else if(conditionType==ConditionType.OR)
 		temp2 = ifConditions[1].GetAnswer(target);
 			return (temp1||temp2);
 }
-	else if(ifConditions!=null)
+	else if(ifConditions.Count>0)
 		if(ifConditions[0]!=null)
 		{
 			bool ans=false;
