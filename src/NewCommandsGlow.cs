@@ -200,7 +200,7 @@ public class NewCommandsGlow : MonoBehaviour {
         {
             if (s[0].ToLower() == o.name.ToLower())
             {
-                GameObject glow = g.transform.FindChild("Glow").gameObject;
+                GameObject glow = o.transform.FindChild("Glow").gameObject;
                 if (glow != null)
                 {
                     glow.GetComponent<UIWidget>().alpha = 1;
