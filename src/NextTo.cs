@@ -23,10 +23,10 @@ public class NextTo : Condition
 		face = Parameter;
 		foundDalek = false;
 		
-		// Rotation is zeroed so the four probes use fixed world axes; the real rotation is
+		// Rotation is reset to identity so the four probes use fixed axes; the real rotation is
 		// restored afterwards.
 		Quaternion realRot = g.transform.localRotation;
-		g.transform.localRotation = new Quaternion(0,0,0,0);
+		g.transform.localRotation = Quaternion.identity;
 		
 		forward = g.transform.TransformDirection(Vector3.forward);
 		pos = new Vector3(g.transform.position.x, g.transform.position.y + g.collider.bounds.size.y/2, g.transform.position.z);
