@@ -23,8 +23,8 @@ public class SetColorAction : Action
 			d.upperBodyMaterial.color = d.redCol;
 			d.bodyMaterial.color = d.redCol;
 			//Default Ball
-			d.ballsMaterial.color = d.bodyOriginalColor;
-			d.ballsMaterial.SetColor("_SpecColor", d.ballsOriginalColor);
+			d.ballsMaterial.color = d.ballsOriginalColor;
+			d.ballsMaterial.SetColor("_SpecColor", d.ballsSpecOriginalColor);
 		}
 		if(temp.ToLower() == "yellow") {
 			d.upperBodyMaterial.color = d.yellowCol;
