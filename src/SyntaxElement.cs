@@ -282,8 +282,7 @@ public abstract partial class SyntaxElement
     }
 
     /// <summary>
-    /// Returns true as soon as one IfCommand ancestor is counted, so it gives the same result as
-    /// IsInsideIfScope.
+    /// Returns true as soon as a second IfCommand ancestor is counted.
     /// </summary>
     public bool IsInsideMultipleIfs()
     {
@@ -292,7 +291,7 @@ public abstract partial class SyntaxElement
       {
         if (search is IfCommand)
           ifCounter += 1;
-        if (ifCounter == 1)
+        if (ifCounter > 1)
           return true;
       }
       return false;
