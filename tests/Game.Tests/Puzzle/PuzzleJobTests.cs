@@ -17,7 +17,8 @@ public class PuzzleJobTests : GameTest
 		{
 			GameObject.Find("HintButton").transform.localPosition = new Vector3(900, 0, 0);
 			Set(l.glow, "commandsToUnlock", new System.Collections.Generic.List<C> { C.MOVE, C.LOGIC_BUTTON });
-		}, C.MOVE, C.WAIT, C.IF, C.REPEAT_UNTIL, C.FACING, C.AND, C.OR, C.MY_COMMAND_1, C.MOVEMENT_BUTTON, C.LOGIC_BUTTON, C.SAVED_BUTTON);
+			l.Palette("And").GetComponent<UIWidget>().width = 120;
+		}, C.MOVE, C.WAIT, C.IF, C.REPEAT_UNTIL, C.FACING, C.AND, C.OR, C.NEXTTO, C.MY_COMMAND_1, C.MOVEMENT_BUTTON, C.LOGIC_BUTTON, C.SAVED_BUTTON);
 
 		Assert.True(s.Palette("Move").activeSelf);
 		Assert.False(s.Palette("Turn_Left").activeSelf);
@@ -25,8 +26,10 @@ public class PuzzleJobTests : GameTest
 		Assert.Equal(new Vector3(630, 255, 0), s.Palette("Wait").transform.localPosition);
 		Assert.Equal(new Vector3(585, 255, 0), s.Palette("If").transform.localPosition);
 		Assert.Equal(new Vector3(670, 241, 0), s.Palette("Repeat_Until").transform.localPosition);
-		Assert.Equal(new Vector3(645, 175, 0), s.Palette("And").transform.localPosition);
-		Assert.Equal(new Vector3(645, 318, 0), s.Palette("Or").transform.localPosition);
+		// And (120 wide) and Or share a column; the next condition is spaced from And's width.
+		Assert.Equal(new Vector3(665, 175, 0), s.Palette("And").transform.localPosition);
+		Assert.Equal(new Vector3(665, 318, 0), s.Palette("Or").transform.localPosition);
+		Assert.Equal(new Vector3(770, 255, 0), s.Palette("NextTo").transform.localPosition);
 		Assert.Null(s.Palette("And").transform.Find("ToolTip"));
 		Assert.Same(s.Palette("My_Command_1").GetComponent<FunctionVisuals>().hasContentSprite, s.Palette("My_Command_1").GetComponent<UI2DSprite>().sprite2D);
 		float dragger = GameObject.Find("Dragger").transform.position.x;
@@ -52,6 +55,12 @@ public class PuzzleJobTests : GameTest
 		Assert.False(logicGlow.activeSelf);
 		Assert.False(moveGlow.activeSelf);
 		Assert.Null(s.Palette("Move").transform.Find("TutorialHand(Clone)"));
+
+		// Play closes the tray: the raised button comes down and the others stay at their height.
+		UICamera.Click(s.playButton);
+		Host.Step();
+		Assert.Equal(400, s.Palette("Logic_Button").transform.localPosition.y);
+		Assert.Equal(400, s.Palette("Saved_Button").transform.localPosition.y);
 		PuzzleScene.NoErrors();
 	}
 
@@ -318,7 +327,7 @@ public class PuzzleJobTests : GameTest
 	[Fact]
 	public void P9_AMyCommandIsSavedUnderItsNameAndRunsItsBodyWhereItIsPlaced()
 	{
-		PuzzleScene s = PuzzleScene.Build(typeof(Junction4), l => { l.Row(3); l.Tile(1, 2); }, C.MOVE, C.TURN_RIGHT, C.MY_COMMAND_1, C.SAVED_BUTTON);
+		PuzzleScene s = PuzzleScene.Build(typeof(Junction4), l => { l.Row(3); l.Tile(1, 2); }, C.MOVE, C.TURN_RIGHT, C.MY_COMMAND_1, C.MY_COMMAND_2, C.SAVED_BUTTON);
 		GameObject fn = s.Drop("My_Command_1", s.After(s.startPoint));
 		GameObject empty = fn.transform.Find("PopUps/EmptyFunctionPopUp").gameObject;
 		Assert.True(empty.activeSelf);
@@ -344,6 +353,15 @@ public class PuzzleJobTests : GameTest
 		Assert.Equal("Start My_Command_1 Move Right Move End", s.Play());
 		Assert.Equal("1,0,2 90", s.Pose());
 		s.Finish();
+
+		// With another My Command dropped last and the saved tray closed, Edit opens this one at the first click.
+		s.Drop("My_Command_2", s.After(placed));
+		s.Palette("My_Command_1").transform.parent.gameObject.SetActive(false);
+		UICamera.Click(placed);
+		UICamera.Click(placed.transform.Find("PopUps/HasContentPopUp/Edit").gameObject);
+		Host.Step();
+		Assert.True(s.saveButton.activeSelf);
+		Assert.Equal("Start Move(2) Right End", s.Program());
 		PuzzleScene.NoErrors();
 	}
 
