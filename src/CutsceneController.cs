@@ -98,7 +98,9 @@ public class CutsceneController : MonoBehaviour
 
 		GetComponent<MediaPlayerCtrl> ().SetVolume (muted ? 0f : 0.5f);
 
-		subtitles.enabled = true;
+		if (subtitles != null) {
+			subtitles.enabled = true;
+		}
 		StatLogger.LogEvent ("game_video", "started", "game_video_id", "cutscene" + cutsceneNameToPlay);
 
 		skipButton.SetActive (true);
@@ -150,7 +152,10 @@ public class CutsceneController : MonoBehaviour
 				{
 					loadingLabel.SetActive(true);
 				}
-				subtitles.transform.parent.gameObject.SetActive(false);
+				if(subtitles != null)
+				{
+					subtitles.transform.parent.gameObject.SetActive(false);
+				}
 
 				GameObject buttonsAndPopups = GameObject.Find("ButtonsAndPopups");
 				if(buttonsAndPopups != null)

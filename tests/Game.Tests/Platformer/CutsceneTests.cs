@@ -100,11 +100,12 @@ public class CutsceneTests : GameTest
 		Assert.DoesNotContain(AndroidJavaObject.calls, x => x.Contains("skipped"));
 	}
 
-	// Cutscene 3b goes on through the ExitCutscene scene, whose preloader then loads level 9.
+	// Cutscene 3b, in a scene with no subtitle controller, goes on through the ExitCutscene scene, whose
+	// preloader then loads level 9.
 	[Fact]
 	public void Cutscene3bSkippedWithEscapeGoesOnThroughTheExitSceneToLevel9()
 	{
-		Play("3b", 30f, "ExitCutscene");
+		Play("3b", 30f, "ExitCutscene").controller.subtitles = null;
 		Host.RegisterScene(1, "ExitCutscene", () => Menus.Menu.LoadingScreen(null, true).gameObject.AddComponent<ExitCutscene>());
 		Host.RegisterScene(2, "Platformer9", () => { });
 		Host.Run(1f);
