@@ -23,10 +23,11 @@ public class SubtitleController : MonoBehaviour
 			foreach (string line in allLines) {
 				if (line.Trim ().Length > 0) {
 					string[] parts = line.Split ('\t');
-					// Tab-separated: column 0 is the time in seconds, column 2 the text; column 1
-					// is ignored. float.Parse throws on a bad time.
+					// Tab-separated: column 0 is the time in seconds with a decimal point, whatever
+					// the device's locale, column 2 the text; column 1 is ignored. float.Parse throws
+					// on a bad time.
 					if (parts.Length >= 3) {
-						entries.Add (new Entry (float.Parse (parts [0]), parts [2]));
+						entries.Add (new Entry (float.Parse (parts [0], System.Globalization.CultureInfo.InvariantCulture), parts [2]));
 					}
 				}
 			}

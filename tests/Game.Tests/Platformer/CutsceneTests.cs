@@ -129,14 +129,24 @@ public class CutsceneTests : GameTest
 		Assert.Equal(0.5f, c.video.volume);
 	}
 
-	// A subtitle file named in the scene gives way to the cutscene's own: its lines are not kept as well.
+	// A subtitle file named in the scene gives way to the cutscene's own: its lines are not kept as well. The
+	// times are read the same on a device whose decimal separator is a comma.
 	[Fact]
 	public void TheCutscenesSubtitlesReplaceOnesNamedInTheScene()
 	{
-		Cutscene c = Play("1", 20f, "Platformer1", "Cutscene4");
-		Host.Run(1.3f);
-		Assert.Equal("Far out among the stars, a quiet ship keeps watch.", c.line.text);
-		Host.Run(8f);
-		Assert.Equal("Something is coming. Get ready.", c.line.text);
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try
+		{
+			Cutscene c = Play("1", 20f, "Platformer1", "Cutscene4");
+			Host.Run(1.3f);
+			Assert.Equal("Far out among the stars, a quiet ship keeps watch.", c.line.text);
+			Host.Run(8f);
+			Assert.Equal("Something is coming. Get ready.", c.line.text);
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
 	}
 }
