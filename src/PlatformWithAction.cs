@@ -59,9 +59,9 @@ abstract public class PlatformWithAction : MonoBehaviour
 			allTriggersTriggering = true;
 		}
 		
-        // With no triggers this branch runs every frame, so the delay restarts each frame and
-        // stays above zero, and the exit branch below never runs.
-        if ((!isTriggering && allTriggersTriggering) || triggers.Count == 0)
+        // With no triggers the platform counts as triggered from its first frame, and again after
+        // each reset; the exit branch below never runs for it.
+        if (!isTriggering && (allTriggersTriggering || triggers.Count == 0))
         {
             OnAnyTriggerEntered();
             currentActionDelay = actionDelay;

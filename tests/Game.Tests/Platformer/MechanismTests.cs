@@ -54,7 +54,7 @@ public class MechanismTests : GameTest
 	{
 		SlidingDoor door = null;
 		RotatingBridge bridge = null;
-		PlatformWithPath path = null;
+		PlatformWithPath path = null, free = null;
 		CollapsingPlatform collapsing = null;
 		PlatformCondition plate = null;
 		PlatformerScene s = PlatformerScene.Build(l =>
@@ -72,6 +72,11 @@ public class MechanismTests : GameTest
 			Set(path, "m_Acceleration", 5f);
 			Set(path, "m_ArriveThresh", 0.2f);
 			Set(path, "m_NodeList", new[] { Node(56f, 3.5f), Node(50f, 3.5f) });
+			GameObject alone = PlatformerScene.Box("Free", PlatformerScene.GroundLayer, 90f, 4f, 4f, 1f);
+			alone.AddComponent<Rigidbody2D>().gravityScale = 0f;
+			free = Acting<PlatformWithPath>(alone);
+			Set(free, "m_Acceleration", 5f);
+			Set(free, "m_NodeList", new[] { Node(96f, 3.5f), Node(90f, 3.5f) });
 			GameObject loose = PlatformerScene.Box("Loose", PlatformerScene.GroundLayer, 70f, 4f, 4f, 1f);
 			loose.AddComponent<Rigidbody2D>().isKinematic = true;
 			collapsing = Acting<CollapsingPlatform>(loose, plate);
@@ -93,6 +98,7 @@ public class MechanismTests : GameTest
 		Assert.True(Host.RunUntil(() => Y(door) > 3.5f, 0.3f));
 		Assert.True(bridge.transform.eulerAngles.z > 10f);
 		Assert.True(path.transform.position.x > 50.1f);
+		Assert.True(free.transform.position.x > 90.5f);
 		Assert.True(collapsing.rigidbody2D.isKinematic);
 		Host.Run(0.3f);
 		Assert.False(collapsing.rigidbody2D.isKinematic);
@@ -110,8 +116,9 @@ public class MechanismTests : GameTest
 		Assert.Equal(new Vector3(70f, 3.5f, 0f), collapsing.transform.position);
 		Assert.True(collapsing.rigidbody2D.isKinematic && collapsing.collider2D.enabled && !collapsing.spriteAnimator.enabled);
 		Assert.False(plate.IsTriggering());
-		float pathX = path.transform.position.x;
+		float pathX = path.transform.position.x, freeX = free.transform.position.x;
 		Host.Run(1f);
+		Assert.NotEqual(freeX, free.transform.position.x, 1);
 		Assert.Equal(3f, Y(door), 2);
 		Assert.Equal(70f, collapsing.transform.position.x);
 		Assert.Equal(3.5f, Y(collapsing), 3);
