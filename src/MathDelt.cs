@@ -144,7 +144,7 @@ public class MathDelt
         // The damp-before and damp-after orders are averaged.
         float delta = _target - _x;
         float speed2 = speed;
-        if (delta < float.Epsilon && speed2 < float.Epsilon)
+        if (Mathf.Abs(delta) < float.Epsilon && Mathf.Abs(speed2) < float.Epsilon)
         {
             _new_speed = 0.0f;
             return _target;
@@ -162,10 +162,10 @@ public class MathDelt
         float dir = Mathf.Sign(delta);
         float val = spd2 * dir;
 
-        // delta*rate lands exactly on the target. For a positive delta it is also capped at
-        // _max_new_speed.
+        // |delta|*rate lands exactly on the target; it is also capped at _max_new_speed. Both
+        // sides of the cap are speeds toward the target, whichever side the target is on.
         float rate = 1.0f / _time_step;
-        float mxV2 = delta * rate;
+        float mxV2 = delta * dir * rate;
         if (mxV2 >= 0.0f)
         {
             mxV2 = Mathf.Min(mxV2, _max_new_speed);
