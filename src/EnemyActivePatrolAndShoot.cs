@@ -99,6 +99,15 @@ public class EnemyActivePatrolAndShoot : EnemyActiveBehavior
 
     public override bool SetupBehavior()
     {
+        SMAnimController anim = GetComponent<SMAnimController>();
+        if(!string.IsNullOrEmpty(m_ArmBone))
+        {
+            m_ArmBoneTransform = anim.GetBoneTransform(m_ArmBone);
+        }
+        if(!string.IsNullOrEmpty(m_FireBone))
+        {
+            m_FireBoneTransform = anim.GetBoneTransform(m_FireBone);
+        }
         // An empty node list makes setup fail, since the patrol logic indexes m_NodeList.
         if(m_NodeList.Length > 0)
         {

@@ -39,6 +39,7 @@ public class EnemyTests : GameTest
 		Assert.Empty(Host.Errors);
 	}
 
+	// A shooting patrol turns its arm bone toward the Dalek and fires from its fire bone.
 	[Fact]
 	public void AShootingPatrolLosesTheDalekInALoseTargetArea()
 	{
@@ -48,11 +49,14 @@ public class EnemyTests : GameTest
 		{
 			l.Ground(0f, 0f, 400f);
 			enemy = l.Enemy(8f, 0f);
-			l.PatrolAndShoot(enemy, 10f, 8f, 12f);
+			Set(l.PatrolAndShoot(enemy, 10f, 8f, 12f), "m_FireBone", "Muzzle");
+			PlatformerScene.Child(enemy.anim.GetFlipNode(), "Muzzle", new Vector3(1f, 2f, 0f));
 			eyes = l.AwarenessBox(enemy, 30f);
 			l.Volume<LoseTargetArea>(-5f, 0f);
 		});
 		Assert.True(Host.RunUntil(() => PlatformerScene.Live("EnemyProjectile").Length > 0, 2f));
+		Assert.InRange(PlatformerScene.Live("EnemyProjectile")[0].transform.position.y, 4.5f, 5.5f);
+		Assert.NotEqual(0f, enemy.anim.GetFlipNode().transform.Find("Arm").eulerAngles.z);
 		Assert.True(Host.RunUntil(() => X(enemy) > 11.8f, 3f));
 		Assert.Same(s.dalekBody, eyes.GetTarget());
 		Input.SetKey(KeyCode.LeftArrow, true);
