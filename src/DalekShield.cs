@@ -261,6 +261,9 @@ public class DalekShield : MonoBehaviour
 	public void OnProjectileHit( GameObject _projectile )
 	{
 		AudioManager.PlayImmediateOneShot(hitShieldShound, AudioManager.Channel.Platform);
+		// A shield still growing or shrinking takes no damage, so its show or hide runs to the end.
+		if ( m_State == InternalState.Showing || m_State == InternalState.Hiding )
+			return;
 		m_CurrentHealth -= 1.0f;
 	
 		// Dropping under one point, not zero, is what breaks the shield.

@@ -268,13 +268,17 @@ public class DalekTests : GameTest
 		Assert.Empty(Host.Errors);
 	}
 
+	// A shot that meets the shield while it grows leaves it whole; later shots dim it until it recharges.
 	[Fact]
 	public void ADamagedShieldRechargesAfterItsDelay()
 	{
 		PlatformerScene s = Flat();
+		s.FireEnemyShot(new Vector3(3f, 1.5f, 0f), s.DalekPosition + Vector3.up * 1.5f);
 		Host.Run(0.6f);
 		SpriteRenderer sprite = s.shield.transform.Find("ShieldSprite").GetComponent<SpriteRenderer>();
 		SpriteRenderer recharge = s.shield.transform.Find("Recharge").GetComponent<SpriteRenderer>();
+		Assert.Contains("shieldHit", AudioSource.played);
+		Assert.Equal(Vector3.one, sprite.transform.localScale);
 		Assert.Equal(0.75f, sprite.color.a);
 		s.FireEnemyShot(new Vector3(8f, 1.5f, 0f), s.DalekPosition + Vector3.up * 1.5f);
 		s.FireEnemyShot(new Vector3(8f, 1.5f, 0f), s.DalekPosition + Vector3.up * 1.5f);
