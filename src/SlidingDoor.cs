@@ -64,10 +64,13 @@ public class SlidingDoor : PlatformWithAction
             case eDoorState.close:
 			{
 				// With resetToClose set, the door snaps shut every physics step instead of sliding
-				// back.
+				// back, still and silent.
 				if (resetToClose)
 				{
 					transform.position = closePosition.transform.position;
+					rigidbody2D.velocity = Vector2.zero;
+					if (audio != null)
+					    audio.Stop();
 				}
 				else
 				{

@@ -165,15 +165,16 @@ public class MechanismTests : GameTest
 		Assert.Equal(3f, Y(door), 2);
 	}
 
-	// What a door does when the Dalek leaves its plate, fully open or half way: closes at once, after its
-	// delay, or stays open.
+	// What a door does when the Dalek leaves its plate, fully open or half way: closes at once (snaps shut
+	// when it resets to close), after its delay, or stays open; then it is still and silent.
 	[Theory]
-	[InlineData(false, false, 0f, false, true, true)]
-	[InlineData(false, false, 1f, false, false, true)]
-	[InlineData(true, false, 0f, false, false, false)]
-	[InlineData(false, true, 0f, false, false, false)]
-	[InlineData(false, true, 0f, true, true, true)]
-	public void ADoorClosesWhenItsPlateIsLeftByItsRules(bool staysOpen, bool staysOpenOnceDone, float closeDelay, bool halfOpen, bool closingSoon, bool closedLater)
+	[InlineData(false, false, 0f, false, true, true, false)]
+	[InlineData(false, false, 1f, false, false, true, false)]
+	[InlineData(true, false, 0f, false, false, false, false)]
+	[InlineData(false, true, 0f, false, false, false, false)]
+	[InlineData(false, true, 0f, true, true, true, false)]
+	[InlineData(false, false, 0f, true, true, true, true)]
+	public void ADoorClosesWhenItsPlateIsLeftByItsRules(bool staysOpen, bool staysOpenOnceDone, float closeDelay, bool halfOpen, bool closingSoon, bool closedLater, bool resetToClose)
 	{
 		SlidingDoor door = null;
 		PlatformerScene s = PlatformerScene.Build(l =>
@@ -183,6 +184,7 @@ public class MechanismTests : GameTest
 			door.staysOpen = staysOpen;
 			door.staysOpenOnceDone = staysOpenOnceDone;
 			door.closeDelay = closeDelay;
+			door.resetToClose = resetToClose;
 		}, 6f);
 		Host.Run(halfOpen ? 0.6f : 1.5f);
 		float open = Y(door);
@@ -192,6 +194,8 @@ public class MechanismTests : GameTest
 		Assert.Equal(closingSoon, Y(door) < open - 1f);
 		Host.Run(2f);
 		Assert.Equal(closedLater, Y(door) < 3.5f);
+		Assert.False(door.audio.isPlaying);
+		Assert.Equal(Vector2.zero, door.rigidbody2D.velocity);
 	}
 
 	// With requiresAllTriggers a plate plays its action only while the Dalek stands on both plates; the
