@@ -232,6 +232,13 @@ public class DalekControl : MonoBehaviour
     {
         float dt = Time.deltaTime;
 
+        // A paused or disabled frame is not steered, so the next steered physics step measures
+        // its real time from zero instead of across the gap.
+        if ( dt == 0.0f || CheckControlsDisabled() )
+        {
+            m_lastTimeTick = 0.0f;
+        }
+
         // While the death countdown runs, nothing else updates; when it reaches zero, the player
         // restarts at the last checkpoint.
         if ( deathCounter > 0.0f )
@@ -304,7 +311,7 @@ public class DalekControl : MonoBehaviour
         float verticalTilt = GetVerticalInput();
 
         // Uses real time instead of the physics step, so jetpack and hover timing follows the wall
-        // clock. The first tick measures zero.
+        // clock. The first tick, and the first after a pause or disabled controls, measures zero.
         float deltaTime = 0.0f;
         if ( m_lastTimeTick != 0.0f )
         {

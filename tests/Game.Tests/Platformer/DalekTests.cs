@@ -51,6 +51,23 @@ public class DalekTests : GameTest
 		Assert.Equal(type == DalekControl.AirControlType.None ? 1f : 0f, s.flipNode.GetComponent<SmoothMoves.BoneAnimation>().GetBoneColor("Shadow").a);
 	}
 
+	// The jetpack's ramp counts only time the Dalek is steered: not a stun before the thrust, nor a pause.
+	[Fact]
+	public void TheJetpackRampSkipsTimeTheDalekIsNotSteered()
+	{
+		PlatformerScene s = Flat(l => l.control.airControlType = DalekControl.AirControlType.Jetpack);
+		Host.Run(0.2f);
+		s.control.DisableDalek(2f);
+		Input.SetKey(KeyCode.UpArrow, true);
+		Host.Run(2.1f);
+		Assert.InRange((float)Get(s.control, "m_jetpackTime"), 0.01f, 0.2f);
+		Time.timeScale = 0f;
+		Host.Run(2f);
+		Time.timeScale = 1f;
+		Host.Run(0.1f);
+		Assert.InRange((float)Get(s.control, "m_jetpackTime"), 0.01f, 0.3f);
+	}
+
 	[Fact]
 	public void AMovingCoordinatedPlatformCarriesTheDalek()
 	{
