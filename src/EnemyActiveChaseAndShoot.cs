@@ -388,7 +388,7 @@ public class EnemyActiveChaseAndShoot : EnemyActiveBehavior
         UnityEngine.Vector3 spawn_pos = GetProjectileSpawnPos();
         UnityEngine.GameObject projectileObject = (UnityEngine.GameObject)Instantiate(m_ProjectilePrefab, spawn_pos, UnityEngine.Quaternion.identity);
         ProjectileController projectile = projectileObject.GetComponent<ProjectileController>();
-        UnityEngine.Vector3 to_target = _target.transform.position - spawn_pos;
+        UnityEngine.Vector3 to_target = GetTargetPos(_target) - spawn_pos;
         // Direction is flattened to the 2D plane before normalising so z never affects projectile
         // speed.
         to_target.z = 0f;

@@ -452,7 +452,7 @@ public class EnemyActivePatrolAndShoot : EnemyActiveBehavior
         UnityEngine.Vector3 spawn_pos = GetProjectileSpawnPos();
         UnityEngine.GameObject projectileObject = (UnityEngine.GameObject)Instantiate(m_ProjectilePrefab, spawn_pos, UnityEngine.Quaternion.identity);
         ProjectileController projectile = projectileObject.GetComponent<ProjectileController>();
-        UnityEngine.Vector3 to_target = _target.transform.position - spawn_pos;
+        UnityEngine.Vector3 to_target = GetTargetPos(_target) - spawn_pos;
         to_target.z = 0f;
         to_target.Normalize();
         projectile.Setup(to_target, m_ProjectileSpeed, m_ProjectileDistance, 0);
