@@ -99,6 +99,15 @@ public class EnemyActivePatrolAndShoot : EnemyActiveBehavior
 
     public override bool SetupBehavior()
     {
+        SMAnimController anim = GetComponent<SMAnimController>();
+        if(!string.IsNullOrEmpty(m_ArmBone))
+        {
+            m_ArmBoneTransform = anim.GetBoneTransform(m_ArmBone);
+        }
+        if(!string.IsNullOrEmpty(m_FireBone))
+        {
+            m_FireBoneTransform = anim.GetBoneTransform(m_FireBone);
+        }
         // An empty node list makes setup fail, since the patrol logic indexes m_NodeList.
         if(m_NodeList.Length > 0)
         {
@@ -443,7 +452,7 @@ public class EnemyActivePatrolAndShoot : EnemyActiveBehavior
         UnityEngine.Vector3 spawn_pos = GetProjectileSpawnPos();
         UnityEngine.GameObject projectileObject = (UnityEngine.GameObject)Instantiate(m_ProjectilePrefab, spawn_pos, UnityEngine.Quaternion.identity);
         ProjectileController projectile = projectileObject.GetComponent<ProjectileController>();
-        UnityEngine.Vector3 to_target = _target.transform.position - spawn_pos;
+        UnityEngine.Vector3 to_target = GetTargetPos(_target) - spawn_pos;
         to_target.z = 0f;
         to_target.Normalize();
         projectile.Setup(to_target, m_ProjectileSpeed, m_ProjectileDistance, 0);

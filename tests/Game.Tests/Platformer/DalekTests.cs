@@ -51,6 +51,23 @@ public class DalekTests : GameTest
 		Assert.Equal(type == DalekControl.AirControlType.None ? 1f : 0f, s.flipNode.GetComponent<SmoothMoves.BoneAnimation>().GetBoneColor("Shadow").a);
 	}
 
+	// The jetpack's ramp counts only time the Dalek is steered: not a stun before the thrust, nor a pause.
+	[Fact]
+	public void TheJetpackRampSkipsTimeTheDalekIsNotSteered()
+	{
+		PlatformerScene s = Flat(l => l.control.airControlType = DalekControl.AirControlType.Jetpack);
+		Host.Run(0.2f);
+		s.control.DisableDalek(2f);
+		Input.SetKey(KeyCode.UpArrow, true);
+		Host.Run(2.1f);
+		Assert.InRange((float)Get(s.control, "m_jetpackTime"), 0.01f, 0.2f);
+		Time.timeScale = 0f;
+		Host.Run(2f);
+		Time.timeScale = 1f;
+		Host.Run(0.1f);
+		Assert.InRange((float)Get(s.control, "m_jetpackTime"), 0.01f, 0.3f);
+	}
+
 	[Fact]
 	public void AMovingCoordinatedPlatformCarriesTheDalek()
 	{
@@ -268,13 +285,17 @@ public class DalekTests : GameTest
 		Assert.Empty(Host.Errors);
 	}
 
+	// A shot that meets the shield while it grows leaves it whole; later shots dim it until it recharges.
 	[Fact]
 	public void ADamagedShieldRechargesAfterItsDelay()
 	{
 		PlatformerScene s = Flat();
+		s.FireEnemyShot(new Vector3(3f, 1.5f, 0f), s.DalekPosition + Vector3.up * 1.5f);
 		Host.Run(0.6f);
 		SpriteRenderer sprite = s.shield.transform.Find("ShieldSprite").GetComponent<SpriteRenderer>();
 		SpriteRenderer recharge = s.shield.transform.Find("Recharge").GetComponent<SpriteRenderer>();
+		Assert.Contains("shieldHit", AudioSource.played);
+		Assert.Equal(Vector3.one, sprite.transform.localScale);
 		Assert.Equal(0.75f, sprite.color.a);
 		s.FireEnemyShot(new Vector3(8f, 1.5f, 0f), s.DalekPosition + Vector3.up * 1.5f);
 		s.FireEnemyShot(new Vector3(8f, 1.5f, 0f), s.DalekPosition + Vector3.up * 1.5f);
