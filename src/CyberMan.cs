@@ -157,10 +157,14 @@ public class CyberMan : Enemy3D
 		
 		if(reverseArm)
 		{	
-			while(elapsedTime < gameSpeed * 1.0f)
+			if(elapsedTime < gameSpeed * 1.0f)
 			{
 				arm.localRotation = Quaternion.Lerp(endRot, startRot, elapsedTime / (gameSpeed * 1.0f));
 				elapsedTime += Time.deltaTime;
+			}
+			else
+			{
+				reverseArm = false;
 			}
 		}
 	}

@@ -394,11 +394,18 @@ public class PuzzleLevelTests : GameTest
 		GameObject patrol = GameObject.Find("EnemyDalek"), door = GameObject.Find("Door");
 		Animation mat = cyberMat.GetComponentInParent<Animation>();
 		s.Load(P.Act<WaitAction>("Wait", "20"));
+		// A first run is stopped while the CyberMan raises its arm: in the next one the arm rises again before it fires.
+		UICamera.Click(s.playButton);
+		Host.Run(3.5f);
+		UICamera.Click(s.stopButton);
+		Host.Run(1.5f);
 		UICamera.Click(s.playButton);
 		Host.Run(2.5f);
 		Assert.True(patrol.transform.position.x > 3.5f);
 		Assert.True(mat.IsPlaying("CyberMatMove"));
-		Host.Run(2.5f);
+		Host.Run(1);
+		Assert.False(shot.renderer.enabled);
+		Host.Run(1.5f);
 		Assert.True(door.transform.position.y > 1);
 		Assert.NotEqual(Quaternion.identity, arm.transform.localRotation);
 		Assert.True(shot.renderer.enabled && shot.transform.position.z < 8);
