@@ -77,7 +77,7 @@ public class CommandDraggingTutorial : MonoBehaviour {
 	IEnumerator RunAnimation(){
 		// Each hint lasts two seconds of game time; lerp goes from 0 to 1 across it.
 		while (elapsedTime < 2){
-			// If the ghost was destroyed, elapsedTime stops growing and this loop never yields.
+			// A ghost destroyed meanwhile (the timeline cleared under it) ends the animation.
 			if (commandObjects[currentCommmand] != null) {
 				//lerp the command
 				float lerp = elapsedTime/ 2f;
@@ -95,6 +95,9 @@ public class CommandDraggingTutorial : MonoBehaviour {
 				//add to eplasedTime
 				elapsedTime += Time.deltaTime;
 				yield return null;
+			}
+			else {
+				yield break;
 			}
 		}
 		commandObjects[currentCommmand].GetComponent<UIWidget>().alpha = 0;
@@ -185,7 +188,7 @@ public class CommandDraggingTutorial : MonoBehaviour {
 				}
 			}
 			//if no inputs for a certain amount of time and the tutorial should be shown while the command tray is shown if junction 7
-			if (timeSinceLastInput > inputCheck && showDrag) {
+			if (timeSinceLastInput > inputCheck && showDrag && commandObjects[currentCommmand] != null) {
 				// For type names with 7 the hint replays only while the tray is open; for all
 				// others it replays on any idle.
 				if (((commandTray != null && commandTray.activeSelf && win.GetType().ToString().Contains("7")) || !win.GetType().ToString().Contains("7"))) {

@@ -112,6 +112,31 @@ public class PuzzleLevelRuleTests : GameTest
 		P.NoErrors();
 	}
 
+	// Level 5: with no end point set, the ghost of the condition to drag waits in the timeline and slides to the If
+	// placed there once nothing is touched for a while; clearing the timeline on its way takes it away, and the game
+	// goes on.
+	[Fact]
+	public void OnLevel5TheConditionGhostSlidesToTheIfAndClearAllTakesItAway()
+	{
+		PuzzleScene s = PuzzleLevels.Build("Junction5", l =>
+		{
+			Hands(l, null, new List<C>(), "Drag a condition into the if");
+			Set(P.Child(l.ui, "DraggingTutorial", typeof(CommandDraggingTutorial)).GetComponent<CommandDraggingTutorial>(), "commandsToUnlock", new List<C> { C.FACING });
+		}, C.IF, C.FACING, C.LOGIC_BUTTON, C.CONDITION_BUTTON);
+		s.CloseOpeningPopUp();
+		s.Drop("If", s.After(s.startPoint));
+		GameObject ghost = s.rootScope.transform.Find("Facing(Clone)").gameObject;
+		Vector3 from = ghost.transform.localPosition;
+		Host.Run(4);
+		Assert.True(ghost.GetComponent<UIWidget>().alpha == 0.5f && ghost.transform.localPosition != from);
+		UICamera.Press(s.trashCan, true);
+		UICamera.Press(s.trashCan, false);
+		UICamera.Click(s.clearAllPopUp.transform.Find("YesButton").gameObject);
+		Host.Run(6);
+		Assert.True(ghost == null);
+		P.NoErrors();
+	}
+
 	// Level 3: the movement tray, then pointing at the wait command, then at the numbers of the wait block the
 	// level holds with a hand on it, until they are changed.
 	[Fact]
