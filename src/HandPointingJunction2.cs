@@ -153,11 +153,11 @@ public class HandPointingJunction2 : MonoBehaviour {
 					//enable and disable hand
 					yield return new WaitForSeconds(wait);
 					handList[index].SetActive(false);
-					//increase the index
+					//increase the index; one that Update moved on to the motion hands meanwhile stays
 					if (index == 1) {
 						index = 0;
 					}
-					else {
+					else if (index == 0) {
 						index += 1;
 					}
 				}

@@ -103,10 +103,10 @@ public class PuzzleLevelRuleTests : GameTest
 		Host.Run(3);
 		Assert.Equal("trays too", Chat(s));
 		Assert.True(hands[1].activeSelf && !hands[0].activeSelf);
-		// The motion lines follow, from the one after the first (Update has moved the index on meanwhile).
+		// The motion lines follow, from the first.
 		UICamera.Click(s.Palette("Movement_Button"));
-		Assert.True(Host.RunUntil(() => Chat(s) == "turn", 4));
-		Assert.True(hands[3].activeSelf && !hands[1].activeSelf);
+		Assert.True(Host.RunUntil(() => Chat(s) == "move", 4));
+		Assert.True(hands[2].activeSelf && !hands[1].activeSelf);
 		s.Drop("Move", s.After(s.startPoint));
 		Assert.True(hands.TrueForAll(h => h == null || !h.activeSelf));
 		P.NoErrors();
