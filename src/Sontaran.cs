@@ -40,8 +40,8 @@ public class Sontaran : Enemy3D
 	public override void StopActions()
 	{
 		base.StopActions();
-		// Undoes the 0.2 pauseSpeed that MoveActions sets when fire is off.
-		if(!fire)
+		// Undoes the 0.2 pauseSpeed that MoveActions sets when fire is off; one never activated set none.
+		if(!fire && speed != null)
 		{
 			speed.pauseSpeed = 1.0f;
 		}

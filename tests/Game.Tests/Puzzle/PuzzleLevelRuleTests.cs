@@ -329,7 +329,7 @@ public class PuzzleLevelRuleTests : GameTest
 		P.NoErrors();
 	}
 
-	// Level 7's spawner brings the next Sontaran when the one out falls; the reset leaves only the first one out.
+	// Level 7's spawner brings the next Sontaran when the one out falls; a reset leaves only the first one out.
 	[Fact]
 	public void TheSontaranSpawnerBringsTheNextOneAndTheResetPutsThemBack()
 	{
@@ -347,6 +347,9 @@ public class PuzzleLevelRuleTests : GameTest
 		Assert.Equal(0, spawner.check);
 		Assert.True(sontarans[0].activeSelf && Array.TrueForAll(sontarans, o => o == sontarans[0] || !o.activeSelf));
 		Assert.Equal(first, sontarans[0].transform.position);
+		// The reset a tray button makes also passes over Sontarans set not to fire that never came out.
+		foreach (GameObject o in sontarans) o.GetComponent<Sontaran>().fire = false;
+		UICamera.Click(s.Palette("Movement_Button"));
 		P.NoErrors();
 	}
 
