@@ -481,8 +481,11 @@ public class Tutorial : MonoBehaviour
 
             StopCoroutine("RunTutorial");
 
-            // turn off play button glow
-            gB.transform.Find("Glow").gameObject.SetActive(false);
+            // turn off play button glow, if the tutorial got as far as turning it on
+            if (gB != null)
+            {
+                gB.transform.Find("Glow").gameObject.SetActive(false);
+            }
 
             // destroy tutorial prefab
             Destroy(gameObject);

@@ -230,6 +230,25 @@ public class PuzzleLevelTests : GameTest
 		P.NoErrors();
 	}
 
+	// Play pressed before the tutorial gets to it (the bin's pop-up, closed, turns the button back on) ends it there.
+	[Fact]
+	public void P14_PlayPressedEarlyEndsTheTutorial()
+	{
+		Tutorial t = null;
+		PuzzleScene s = PuzzleScene.Build(typeof(Junction1), l => t = Tutorial(l), C.COLOR, C.SPEAK, C.ACTION_BUTTON);
+		GameObject hand = GameObject.Find("TutorialHand");
+		s.CloseOpeningPopUp();
+		Host.Run(3.5f);
+		Assert.False(s.playButton.collider.enabled);
+		UICamera.Press(s.trashCan, true);
+		UICamera.Click(s.clearAllPopUp.transform.Find("NoButton").gameObject);
+		Assert.True(s.playButton.collider.enabled);
+		UICamera.Click(s.playButton);
+		Host.Step();
+		Assert.True(t == null && !hand.activeSelf && s.play.runningCoroutine);
+		P.NoErrors();
+	}
+
 	// The glossary: three pages laid out in a clipped scroll view, arrows that page through it and hide at the ends.
 	static GameObject[] Glossary()
 	{
