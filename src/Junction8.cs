@@ -25,8 +25,8 @@ public class Junction8 : Winning
 
 	public override bool CheckWinningCondition()
 	{
-		// The loop stops at childCount-1, so the last child under switches is never checked.
-		for (int i = 0; i<switches.transform.childCount-1; i++)
+		// Every child under switches is checked.
+		for (int i = 0; i<switches.transform.childCount; i++)
 		{
 			// Each checked switch must have at least five materials, and slot 4 must be exactly
 			// green.

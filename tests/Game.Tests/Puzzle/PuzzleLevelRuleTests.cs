@@ -353,6 +353,20 @@ public class PuzzleLevelRuleTests : GameTest
 		P.NoErrors();
 	}
 
+	// Level 8's solution with its loop one round short turns every switch green but the last, and does not win.
+	[Fact]
+	public void OnLevel8TheLastSwitchCountsToo()
+	{
+		PuzzleScene s = PuzzleLevels.Build("Junction8");
+		s.Load(P.Repeat("9", P.Move(1), P.Turn(-90), P.If(P.Leaf("Facing", "Switch"), new[] { P.Act<ShootAction>("Shoot") }, P.Act<DropAction>("Drop"), P.Act<ShootAction>("Shoot"), P.Act<HoverAction>("Hover")), P.Turn(90)));
+		s.Play();
+		Transform switches = GameObject.Find("Switches").transform;
+		for (int i = 0; i < switches.childCount; i++) Assert.Equal(i < 3, switches.GetChild(i).renderer.materials[4].color == Color.green);
+		s.Finish();
+		Assert.False(s.winningPopUp.activeSelf);
+		P.NoErrors();
+	}
+
 	// Closing a hint's pop-up brings in the return-to-platform button; it asks first, and No keeps the puzzle.
 	[Fact]
 	public void AfterAHintTheReturnButtonComesAndNoKeepsThePuzzle()

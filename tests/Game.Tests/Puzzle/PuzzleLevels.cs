@@ -124,7 +124,7 @@ public static class PuzzleLevels
 	}
 
 	// Junction8: along a row of 11 tiles switches stand on the left, low ones shot from the ground after a drop,
-	// high ones seen and shot while hovering; the last one is not counted.
+	// high ones seen and shot while hovering; the last one three tiles off the row's end.
 	static void Switches(PuzzleScene l)
 	{
 		l.Row(11);
