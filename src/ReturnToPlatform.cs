@@ -67,6 +67,8 @@ public class ReturnToPlatform : MonoBehaviour
                 TransitionController.completedJunction = true;
                 UITardisHologramTrigger.PostPuzzleJunction = true;
                 TransitionController.completedJunctionName = GameObject.Find("Winning").GetComponent<Winning>().GetType().Name;
+                // The count is static, so it starts again for the next junction's button.
+                count = 0;
 
                 // Both junction flags must be set before the level load, because the next scene
                 // reads them.

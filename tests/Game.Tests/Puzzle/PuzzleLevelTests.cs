@@ -494,6 +494,10 @@ public class PuzzleLevelTests : GameTest
 		Assert.Equal(30f, level.DalekPosition.x, 1);
 		Assert.True(level.shield.gameObject.activeSelf);
 		Assert.Equal("Junction4", Get(level.dalek.GetComponent<DalekCheckpointController>(), "lastCheckpointName"));
+		// In a junction again later, the first press on the return button asks again.
+		s = PuzzleLevels.Build("Junction5");
+		UICamera.Click(s.returnButton);
+		Assert.True(s.returnButton.transform.Find("ReturnPopUp").gameObject.activeSelf);
 		P.NoErrors();
 	}
 }
