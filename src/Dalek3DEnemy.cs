@@ -169,7 +169,7 @@ public class Dalek3DEnemy : Enemy3D
 				yield return null;
 			}
 			this.transform.localRotation = Quaternion.Euler(endRot2);
-			dalekHead.transform.localRotation = new Quaternion(0, 0, 0, 0);
+			dalekHead.transform.localRotation = Quaternion.Euler(startRot);
 			
 			elapsedTime = 0.0f;
 			Vector3 startPos = transform.localPosition;
@@ -212,6 +212,8 @@ public class Dalek3DEnemy : Enemy3D
 				elapsedTime += Time.deltaTime;
 				yield return null;
 			}
+			this.transform.localRotation = Quaternion.Euler(endRot2);
+			dalekHead.transform.localRotation = Quaternion.Euler(startRot);
 		}
 
 		collider.enabled = true;
@@ -284,7 +286,7 @@ public class Dalek3DEnemy : Enemy3D
 					yield return null;
 				}
 				this.transform.localRotation = Quaternion.Euler(endRot2);
-				dalekHead.transform.localRotation = new Quaternion(0, 0, 0, 0);
+				dalekHead.transform.localRotation = Quaternion.Euler(startRot);
 				yield return new WaitForSeconds(0.2f);
 				
 				// The count resets only after the turn, so each later leg is a full four steps.
@@ -343,7 +345,7 @@ public class Dalek3DEnemy : Enemy3D
 		ResetBullet();
 		transform.localPosition = startInitalPos;
 		if(dalekHead)
-			dalekHead.transform.localRotation = new Quaternion(0, 0, 0, 0);
+			dalekHead.transform.localRotation = Quaternion.identity;
 		transform.localRotation = startInitalRot;
 		transform.parent.localPosition = startParentInitalPos;
 		transform.parent.localRotation = startParentInitalRot;

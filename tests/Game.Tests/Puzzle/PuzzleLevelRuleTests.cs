@@ -353,6 +353,41 @@ public class PuzzleLevelRuleTests : GameTest
 		P.NoErrors();
 	}
 
+	// Level 9's enemy Dalek, given a head and moved by its flag, turns its head, then its body, left, steps, and
+	// turns back the same way: it ends facing the way it did, its head straight.
+	[Fact]
+	public void OnLevel9TheEnemyDalekTurnsBackToFaceTheWayItDid()
+	{
+		GameObject head = null;
+		PuzzleLevels.Build("Junction9", l =>
+		{
+			head = P.Child(GameObject.Find("EnemyDalek"), "Head");
+			Set(head.transform.parent.GetComponent<Dalek3DEnemy>(), "dalekHead", head).move = true;
+		});
+		Host.Run(1);
+		Assert.Equal(Quaternion.identity, head.transform.localRotation);
+		Host.Run(2);
+		Assert.Equal(0, Mathf.RoundToInt(head.transform.parent.eulerAngles.y) % 360);
+		Assert.Equal(Quaternion.identity, head.transform.localRotation);
+		P.NoErrors();
+	}
+
+	// Level 10's enemy Dalek turns about after its four steps with its head straight, and a reset leaves it so.
+	[Fact]
+	public void OnLevel10TheEnemyDalekTurnsAboutWithItsHeadStraight()
+	{
+		PuzzleScene s = PuzzleLevels.Build("Junction10");
+		GameObject head = GameObject.Find("Head");
+		s.Load(P.Act<WaitAction>("Wait", "20"));
+		UICamera.Click(s.playButton);
+		Host.Run(17.5f);
+		Assert.Equal(180, Mathf.RoundToInt(head.transform.parent.eulerAngles.y));
+		Assert.Equal(Quaternion.identity, head.transform.localRotation);
+		UICamera.Click(s.stopButton);
+		Assert.Equal(Quaternion.identity, head.transform.localRotation);
+		P.NoErrors();
+	}
+
 	// Level 8's solution with its loop one round short turns every switch green but the last, and does not win.
 	[Fact]
 	public void OnLevel8TheLastSwitchCountsToo()
