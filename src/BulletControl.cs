@@ -160,6 +160,9 @@ public class BulletControl : MonoBehaviour {
 
 			elapsedTime = 0.0f;
 
+            // Taken before the stars spin as well, so a next shot that cuts this short puts back this
+            // enemy's own rotation.
+            startRot = col.transform.localRotation;
             Vector3 startPosEnemy = col.transform.parent.localPosition;
             Vector3 endPosEnemy = col.transform.parent.localPosition + col.transform.parent.right * 0.5f;
             while (elapsedTime < starSpinTime)
