@@ -65,6 +65,8 @@ public class CommandDraggingTutorial : MonoBehaviour {
 	//start the animation
 	public void StartAnimation(){
 		elapsedTime = 0;
+		// A hint still running would share elapsedTime with the new one, so it stops first.
+		StopCoroutine("RunAnimation");
 		StartCoroutine("RunAnimation");
 		// The hand clone is moved out from under the ghost so it lerps by itself.
 		if (commandObjects[currentCommmand].transform.FindChild("TutorialHand(Clone)") != null) {
@@ -125,6 +127,7 @@ public class CommandDraggingTutorial : MonoBehaviour {
 		}
 		endPos = newEndPos;
 		elapsedTime = 0;
+		StopCoroutine("RunAnimation");
 		StartCoroutine("RunAnimation");
 	}
 	
