@@ -160,12 +160,11 @@ public class JunctionInformation : MonoBehaviour
         // set up the medals and doctors statments.
         if (numberOfMoves == totalMoves && targetEqualsBest == false)
         {
-            // The upper bound Length-1 is excluded, so the last statement is never drawn here; it
-            // can only be reached by the step below.
-            int rand = Random.Range(0, puzzleUIInformation.doctorStatementsEqualMoves.Length - 1);
-            // Steps away from the comment shown last time so it is not repeated; with a single
-            // statement the step goes to -1 and the array read fails.
-            while (rand == PlayerPrefs.GetInt("EqualMoves"))
+            // Random.Range with ints excludes its upper bound, so every statement can be drawn.
+            int rand = Random.Range(0, puzzleUIInformation.doctorStatementsEqualMoves.Length);
+            // Steps away from the comment shown last time so it is not repeated, when there is
+            // another one.
+            while (rand == PlayerPrefs.GetInt("EqualMoves") && puzzleUIInformation.doctorStatementsEqualMoves.Length > 1)
             {
                 if (rand < puzzleUIInformation.doctorStatementsEqualMoves.Length - 1) rand += 1;
                 else rand -= 1;
@@ -181,8 +180,8 @@ public class JunctionInformation : MonoBehaviour
         }
         else if (numberOfMoves < totalMoves)
         {
-            int rand = Random.Range(0, puzzleUIInformation.doctorStatementsAboveMoves.Length - 1);
-            while (rand == PlayerPrefs.GetInt("MoreMoves"))
+            int rand = Random.Range(0, puzzleUIInformation.doctorStatementsAboveMoves.Length);
+            while (rand == PlayerPrefs.GetInt("MoreMoves") && puzzleUIInformation.doctorStatementsAboveMoves.Length > 1)
             {
                 if (rand < puzzleUIInformation.doctorStatementsAboveMoves.Length -1 ) rand +=1;
                 else rand -=1;
@@ -196,8 +195,8 @@ public class JunctionInformation : MonoBehaviour
         }
         else if (numberOfMoves > totalMoves || (numberOfMoves == totalMoves && targetEqualsBest == true))
         {
-            int rand = Random.Range(0, puzzleUIInformation.doctorStatementsLessMoves.Length - 1);
-            while (rand == PlayerPrefs.GetInt("LessMoves"))
+            int rand = Random.Range(0, puzzleUIInformation.doctorStatementsLessMoves.Length);
+            while (rand == PlayerPrefs.GetInt("LessMoves") && puzzleUIInformation.doctorStatementsLessMoves.Length > 1)
             {
                 if (rand < puzzleUIInformation.doctorStatementsLessMoves.Length - 1) rand += 1;
                 else rand -= 1;
