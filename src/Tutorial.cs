@@ -271,6 +271,7 @@ public class Tutorial : MonoBehaviour
                 //turn off command we just glowed
                 currentCommand.GetComponent<UIWidget>().alpha = alphaChange;
                 currentCommand.GetComponent<BoxCollider>().enabled = false;
+                currentCommand.transform.Find("Glow").gameObject.SetActive(false);
 
                 //turn off dropdown parameters
                 if (currentCommand.transform.FindChild("DropDownParameters"))
@@ -342,6 +343,7 @@ public class Tutorial : MonoBehaviour
                 //turn off command we just glowed
                 currentCommand.GetComponent<UIWidget>().alpha = alphaChange;
                 currentCommand.GetComponent<BoxCollider>().enabled = false;
+                currentCommand.transform.Find("Glow").gameObject.SetActive(false);
                 //turn off dropdown parameters
                 if (currentCommand.transform.FindChild("DropDownParameters"))
                 {
