@@ -271,6 +271,7 @@ public class Tutorial : MonoBehaviour
                 //turn off command we just glowed
                 currentCommand.GetComponent<UIWidget>().alpha = alphaChange;
                 currentCommand.GetComponent<BoxCollider>().enabled = false;
+                currentCommand.transform.Find("Glow").gameObject.SetActive(false);
 
                 //turn off dropdown parameters
                 if (currentCommand.transform.FindChild("DropDownParameters"))
@@ -342,6 +343,7 @@ public class Tutorial : MonoBehaviour
                 //turn off command we just glowed
                 currentCommand.GetComponent<UIWidget>().alpha = alphaChange;
                 currentCommand.GetComponent<BoxCollider>().enabled = false;
+                currentCommand.transform.Find("Glow").gameObject.SetActive(false);
                 //turn off dropdown parameters
                 if (currentCommand.transform.FindChild("DropDownParameters"))
                 {
@@ -481,8 +483,11 @@ public class Tutorial : MonoBehaviour
 
             StopCoroutine("RunTutorial");
 
-            // turn off play button glow
-            gB.transform.Find("Glow").gameObject.SetActive(false);
+            // turn off play button glow, if the tutorial got as far as turning it on
+            if (gB != null)
+            {
+                gB.transform.Find("Glow").gameObject.SetActive(false);
+            }
 
             // destroy tutorial prefab
             Destroy(gameObject);

@@ -103,12 +103,37 @@ public class PuzzleLevelRuleTests : GameTest
 		Host.Run(3);
 		Assert.Equal("trays too", Chat(s));
 		Assert.True(hands[1].activeSelf && !hands[0].activeSelf);
-		// The motion lines follow, from the one after the first (Update has moved the index on meanwhile).
+		// The motion lines follow, from the first.
 		UICamera.Click(s.Palette("Movement_Button"));
-		Assert.True(Host.RunUntil(() => Chat(s) == "turn", 4));
-		Assert.True(hands[3].activeSelf && !hands[1].activeSelf);
+		Assert.True(Host.RunUntil(() => Chat(s) == "move", 4));
+		Assert.True(hands[2].activeSelf && !hands[1].activeSelf);
 		s.Drop("Move", s.After(s.startPoint));
 		Assert.True(hands.TrueForAll(h => h == null || !h.activeSelf));
+		P.NoErrors();
+	}
+
+	// Level 5: with no end point set, the ghost of the condition to drag waits in the timeline and slides to the If
+	// placed there once nothing is touched for a while; clearing the timeline on its way takes it away, and the game
+	// goes on.
+	[Fact]
+	public void OnLevel5TheConditionGhostSlidesToTheIfAndClearAllTakesItAway()
+	{
+		PuzzleScene s = PuzzleLevels.Build("Junction5", l =>
+		{
+			Hands(l, null, new List<C>(), "Drag a condition into the if");
+			Set(P.Child(l.ui, "DraggingTutorial", typeof(CommandDraggingTutorial)).GetComponent<CommandDraggingTutorial>(), "commandsToUnlock", new List<C> { C.FACING });
+		}, C.IF, C.FACING, C.LOGIC_BUTTON, C.CONDITION_BUTTON);
+		s.CloseOpeningPopUp();
+		s.Drop("If", s.After(s.startPoint));
+		GameObject ghost = s.rootScope.transform.Find("Facing(Clone)").gameObject;
+		Vector3 from = ghost.transform.localPosition;
+		Host.Run(4);
+		Assert.True(ghost.GetComponent<UIWidget>().alpha == 0.5f && ghost.transform.localPosition != from);
+		UICamera.Press(s.trashCan, true);
+		UICamera.Press(s.trashCan, false);
+		UICamera.Click(s.clearAllPopUp.transform.Find("YesButton").gameObject);
+		Host.Run(6);
+		Assert.True(ghost == null);
 		P.NoErrors();
 	}
 
@@ -304,7 +329,7 @@ public class PuzzleLevelRuleTests : GameTest
 		P.NoErrors();
 	}
 
-	// Level 7's spawner brings the next Sontaran when the one out falls; the reset leaves only the first one out.
+	// Level 7's spawner brings the next Sontaran when the one out falls; a reset leaves only the first one out.
 	[Fact]
 	public void TheSontaranSpawnerBringsTheNextOneAndTheResetPutsThemBack()
 	{
@@ -322,6 +347,58 @@ public class PuzzleLevelRuleTests : GameTest
 		Assert.Equal(0, spawner.check);
 		Assert.True(sontarans[0].activeSelf && Array.TrueForAll(sontarans, o => o == sontarans[0] || !o.activeSelf));
 		Assert.Equal(first, sontarans[0].transform.position);
+		// The reset a tray button makes also passes over Sontarans set not to fire that never came out.
+		foreach (GameObject o in sontarans) o.GetComponent<Sontaran>().fire = false;
+		UICamera.Click(s.Palette("Movement_Button"));
+		P.NoErrors();
+	}
+
+	// Level 9's enemy Dalek, given a head and moved by its flag, turns its head, then its body, left, steps, and
+	// turns back the same way: it ends facing the way it did, its head straight.
+	[Fact]
+	public void OnLevel9TheEnemyDalekTurnsBackToFaceTheWayItDid()
+	{
+		GameObject head = null;
+		PuzzleLevels.Build("Junction9", l =>
+		{
+			head = P.Child(GameObject.Find("EnemyDalek"), "Head");
+			Set(head.transform.parent.GetComponent<Dalek3DEnemy>(), "dalekHead", head).move = true;
+		});
+		Host.Run(1);
+		Assert.Equal(Quaternion.identity, head.transform.localRotation);
+		Host.Run(2);
+		Assert.Equal(0, Mathf.RoundToInt(head.transform.parent.eulerAngles.y) % 360);
+		Assert.Equal(Quaternion.identity, head.transform.localRotation);
+		P.NoErrors();
+	}
+
+	// Level 10's enemy Dalek turns about after its four steps with its head straight, and a reset leaves it so.
+	[Fact]
+	public void OnLevel10TheEnemyDalekTurnsAboutWithItsHeadStraight()
+	{
+		PuzzleScene s = PuzzleLevels.Build("Junction10");
+		GameObject head = GameObject.Find("Head");
+		s.Load(P.Act<WaitAction>("Wait", "20"));
+		UICamera.Click(s.playButton);
+		Host.Run(17.5f);
+		Assert.Equal(180, Mathf.RoundToInt(head.transform.parent.eulerAngles.y));
+		Assert.Equal(Quaternion.identity, head.transform.localRotation);
+		UICamera.Click(s.stopButton);
+		Assert.Equal(Quaternion.identity, head.transform.localRotation);
+		P.NoErrors();
+	}
+
+	// Level 8's solution with its loop one round short turns every switch green but the last, and does not win.
+	[Fact]
+	public void OnLevel8TheLastSwitchCountsToo()
+	{
+		PuzzleScene s = PuzzleLevels.Build("Junction8");
+		s.Load(P.Repeat("9", P.Move(1), P.Turn(-90), P.If(P.Leaf("Facing", "Switch"), new[] { P.Act<ShootAction>("Shoot") }, P.Act<DropAction>("Drop"), P.Act<ShootAction>("Shoot"), P.Act<HoverAction>("Hover")), P.Turn(90)));
+		s.Play();
+		Transform switches = GameObject.Find("Switches").transform;
+		for (int i = 0; i < switches.childCount; i++) Assert.Equal(i < 3, switches.GetChild(i).renderer.materials[4].color == Color.green);
+		s.Finish();
+		Assert.False(s.winningPopUp.activeSelf);
 		P.NoErrors();
 	}
 

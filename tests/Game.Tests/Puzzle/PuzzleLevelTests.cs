@@ -230,6 +230,25 @@ public class PuzzleLevelTests : GameTest
 		P.NoErrors();
 	}
 
+	// Play pressed before the tutorial gets to it (the bin's pop-up, closed, turns the button back on) ends it there.
+	[Fact]
+	public void P14_PlayPressedEarlyEndsTheTutorial()
+	{
+		Tutorial t = null;
+		PuzzleScene s = PuzzleScene.Build(typeof(Junction1), l => t = Tutorial(l), C.COLOR, C.SPEAK, C.ACTION_BUTTON);
+		GameObject hand = GameObject.Find("TutorialHand");
+		s.CloseOpeningPopUp();
+		Host.Run(3.5f);
+		Assert.False(s.playButton.collider.enabled);
+		UICamera.Press(s.trashCan, true);
+		UICamera.Click(s.clearAllPopUp.transform.Find("NoButton").gameObject);
+		Assert.True(s.playButton.collider.enabled);
+		UICamera.Click(s.playButton);
+		Host.Step();
+		Assert.True(t == null && !hand.activeSelf && s.play.runningCoroutine);
+		P.NoErrors();
+	}
+
 	// The glossary: three pages laid out in a clipped scroll view, arrows that page through it and hide at the ends.
 	static GameObject[] Glossary()
 	{
@@ -394,11 +413,18 @@ public class PuzzleLevelTests : GameTest
 		GameObject patrol = GameObject.Find("EnemyDalek"), door = GameObject.Find("Door");
 		Animation mat = cyberMat.GetComponentInParent<Animation>();
 		s.Load(P.Act<WaitAction>("Wait", "20"));
+		// A first run is stopped while the CyberMan raises its arm: in the next one the arm rises again before it fires.
+		UICamera.Click(s.playButton);
+		Host.Run(3.5f);
+		UICamera.Click(s.stopButton);
+		Host.Run(1.5f);
 		UICamera.Click(s.playButton);
 		Host.Run(2.5f);
 		Assert.True(patrol.transform.position.x > 3.5f);
 		Assert.True(mat.IsPlaying("CyberMatMove"));
-		Host.Run(2.5f);
+		Host.Run(1);
+		Assert.False(shot.renderer.enabled);
+		Host.Run(1.5f);
 		Assert.True(door.transform.position.y > 1);
 		Assert.NotEqual(Quaternion.identity, arm.transform.localRotation);
 		Assert.True(shot.renderer.enabled && shot.transform.position.z < 8);
@@ -468,6 +494,10 @@ public class PuzzleLevelTests : GameTest
 		Assert.Equal(30f, level.DalekPosition.x, 1);
 		Assert.True(level.shield.gameObject.activeSelf);
 		Assert.Equal("Junction4", Get(level.dalek.GetComponent<DalekCheckpointController>(), "lastCheckpointName"));
+		// In a junction again later, the first press on the return button asks again.
+		s = PuzzleLevels.Build("Junction5");
+		UICamera.Click(s.returnButton);
+		Assert.True(s.returnButton.transform.Find("ReturnPopUp").gameObject.activeSelf);
 		P.NoErrors();
 	}
 }
