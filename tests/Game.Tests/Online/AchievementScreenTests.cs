@@ -73,7 +73,7 @@ public class AchievementScreenTests : OnlineTest
 	}
 
 	[Fact]
-	public void S7_PagesShowEveryAchievementWithProgress_NewUnlocksAnimateOnce_TheBadgeCountsUnseenOnes()
+	public void PagesShowEveryAchievementWithProgress_NewUnlocksAnimateOnce_TheBadgeCountsUnseenOnes()
 	{
 		PlayerPrefs.SetFloat("52103_progress", 100);
 		PlayerPrefs.SetFloat("52104_progress", 50);

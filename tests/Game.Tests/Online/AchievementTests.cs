@@ -24,7 +24,7 @@ public class AchievementTests : OnlineTest
 	}
 
 	[Fact]
-	public void S6_LevelHooksMoveProgress_SavedLoggedOnceAndPostedWhenSignedIn()
+	public void LevelHooksMoveProgress_SavedLoggedOnceAndPostedWhenSignedIn()
 	{
 		StartService();
 		Rules.StartedLevel("Platformer4");

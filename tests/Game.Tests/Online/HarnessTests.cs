@@ -15,7 +15,7 @@ public class HarnessTests : OnlineTest
 	}
 
 	[Fact]
-	public void S10_EveryShellButtonRoundTripsThroughTheServer()
+	public void EveryShellButtonRoundTripsThroughTheServer()
 	{
 		StartService();
 		Host.Build(() => new GameObject("Shell").AddComponent<GapiShell>());
@@ -84,7 +84,7 @@ public class HarnessTests : OnlineTest
 	}
 
 	[Fact]
-	public void S11_ScoresComeFromTheServerIntoPlayerPrefsAndGoBack()
+	public void ScoresComeFromTheServerIntoPlayerPrefsAndGoBack()
 	{
 		server.SignIn();
 		StartService();

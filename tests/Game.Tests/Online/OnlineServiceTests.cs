@@ -31,7 +31,7 @@ public class OnlineServiceTests : OnlineTest
 	}
 
 	[Fact]
-	public void S3_GapiInitStartsThePersistentServiceOffline_WithTheSavedData()
+	public void GapiInitStartsThePersistentServiceOffline_WithTheSavedData()
 	{
 		PlayerPrefs.SetString("dataDictionary", "currentLevelProgress:4,music_setting:0");
 		int offlineBroadcasts = 0;
@@ -75,7 +75,7 @@ public class OnlineServiceTests : OnlineTest
 	}
 
 	[Fact]
-	public void S4_TheMapIsSavedToPlayerPrefsRestoredAtTheNextStartAndUploadedWhenSignedIn()
+	public void TheMapIsSavedToPlayerPrefsRestoredAtTheNextStartAndUploadedWhenSignedIn()
 	{
 		StartService();
 		GC_Data.ReceivedMedalForLevel("Junction2", 2);
@@ -123,7 +123,7 @@ public class OnlineServiceTests : OnlineTest
 	}
 
 	[Fact]
-	public void S5_SignInFromTheButton_FirstUploadOfTheLocalDataAndTheBarAndNameShowTheUser()
+	public void SignInFromTheButton_FirstUploadOfTheLocalDataAndTheBarAndNameShowTheUser()
 	{
 		StartService();
 		BuildSignInBar();

@@ -45,7 +45,7 @@ public class StartupTests : OnlineTest
 	}
 
 	[Fact]
-	public void S1_SwitchOffOnTheServer_IsCachedAndTheNextLevelLoads()
+	public void SwitchOffOnTheServer_IsCachedAndTheNextLevelLoads()
 	{
 		Assert.Equal("next 1", StartUp());
 		Assert.Equal(60, PlayerPrefs.GetInt("killSwitchData"));
@@ -119,7 +119,7 @@ public class StartupTests : OnlineTest
 
 	// The digit buttons as the scene wires them (UIButton.onClick -> PasswordProtection.Click1..6, Reset).
 	[Fact]
-	public void S2_LabelShowsTheDigitsAndResetClearsThem_NoDigitsOpenTheGate()
+	public void LabelShowsTheDigitsAndResetClearsThem_NoDigitsOpenTheGate()
 	{
 		Host.RegisterScene(1, "MainMenu", () => { });
 		GameObject[] buttons = new GameObject[7];

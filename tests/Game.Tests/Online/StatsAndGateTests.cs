@@ -19,7 +19,7 @@ public class StatsAndGateTests : OnlineTest
 	}
 
 	[Fact]
-	public void S8_EventsReachTheActivity_TheToggleStopsThem_AndIStatsReachesTheServer()
+	public void EventsReachTheActivity_TheToggleStopsThem_AndIStatsReachesTheServer()
 	{
 		StartService();
 		GameObject toggle = null, pageButton = null;
@@ -118,7 +118,7 @@ public class StatsAndGateTests : OnlineTest
 	}
 
 	[Fact]
-	public void S9_ALinkButtonRaisesTheGate_ATwoFingerSwipeOpensTheUrl()
+	public void ALinkButtonRaisesTheGate_ATwoFingerSwipeOpensTheUrl()
 	{
 		BuildGate();
 		UICamera.Click(contact);
