@@ -439,15 +439,15 @@ namespace PRIROZA
         }
 
         /// <summary>
-        /// Needs a EvreNex in the scene; otherwise gg is null and reading environmentType throws.
+        /// Needs a EvreNex in the scene; otherwise evreNex is null and reading environmentType throws.
         /// The TEST ids are used whenever the user is not signed in, so offline progress and the
         /// XML list must use the TEST ids. Enum values with no case return string.Empty.
         /// </summary>
         public string IdForAchievement(e_Achievement p_achievement)
         {
-			EvreNex gg = GameObject.FindObjectOfType<EvreNex>();
+			EvreNex evreNex = GameObject.FindObjectOfType<EvreNex>();
 
-			GAPIEnvironmentType env = gg.environmentType;
+			GAPIEnvironmentType env = evreNex.environmentType;
             switch (p_achievement)
             {
                 case e_Achievement.Dalekanium_Shell :                    
