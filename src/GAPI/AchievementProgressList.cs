@@ -67,8 +67,7 @@ namespace GAPI
 		public string GetChecksum(Dictionary<string, object> payload)
 		{
 			string checksumString = EvreNex.service.name + EvreNex.service.secret + (string)payload["progress"] + (string)payload["timestamp"] + (string)payload["unlockableNames"];
-			string checksum = Encryption.SHA1Sum(checksumString);
-			return checksum;
+			return Encryption.SHA1Sum(checksumString);
 		}
 	}
 }

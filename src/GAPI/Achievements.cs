@@ -280,8 +280,7 @@ namespace GAPI
 		
 		private string GetObjectTypeString(object obj)
 		{
-			string fieldName = obj.GetType().Name.ToLower();
-			return fieldName;
+			return obj.GetType().Name.ToLower();
 		}
 		
 		private List<Achievements> GetAchievementsForService(string serviceName)

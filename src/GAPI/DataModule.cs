@@ -97,8 +97,7 @@ namespace GAPI
 					
 					if(data != null && data.ContainsKey("response"))
 					{
-						string IDCTAID = data["response"].ToString();
-						idctaId = IDCTAID;
+						idctaId = data["response"].ToString();
 					}
 					
 					if(idctaId == null || idctaId == string.Empty)
