@@ -1089,7 +1089,7 @@ namespace PRIROZA
 				if(ach.unlocked == false){
 					// Example: 120 artron against Collect_orb_2 (100 required) gives 120, which
 					// is clamped to 100 (done).
-					updateAchievementProgress(IdForAchievement(rank),((float)artorn / (float)ArtronRequiredForAchievement(rank)) * 100.0f);
+					updateAchievementProgress(IdForAchievement(rank),((float)artorn / ArtronRequiredForAchievement(rank)) * 100.0f);
 				}
 			}
 
@@ -1104,7 +1104,7 @@ namespace PRIROZA
 					// which then clamps to 100 (done). Example: 30 total stuns give 150% for
 					// Stunning_Work (clamped to 100), 60% for What_a_Stunner and 30% for
 					// Stunned_Silence.
-					updateAchievementProgress(IdForAchievement(rank),((float)stunTotal / (float)StunRequiredForAchievement(rank)) * 100.0f);
+					updateAchievementProgress(IdForAchievement(rank),((float)stunTotal / StunRequiredForAchievement(rank)) * 100.0f);
 				}
 			}
 
