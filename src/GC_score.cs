@@ -1,18 +1,8 @@
-using
-System.Collections
-;
-using
-System
-;
-using
-System.Collections.Generic
-;
-using
-PRIROZA
-;
-using
-UnityEngine
-;
+using System.Collections;
+using System;
+using System.Collections.Generic;
+using PRIROZA;
+using UnityEngine;
 
 /// Handles Score management between online and offline.
 public class GC_score : PRIROZA.GAPI_Service {

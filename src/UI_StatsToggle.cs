@@ -1,12 +1,6 @@
-using
-UnityEngine
-;
-using
-System.Collections
-;
-using
-PRIROZA
-;
+using UnityEngine;
+using System.Collections;
+using PRIROZA;
 
 public class UI_StatsToggle : MonoBehaviour {
 

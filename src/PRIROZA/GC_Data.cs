@@ -1,30 +1,12 @@
-using
-UnityEngine
-;
-using
-System
-;
-using
-System.Collections
-;
-using
-System.Collections.Generic
-;
-using
-PRIROZA
-;
-using
-DW_Util
-;
-using
-System.Linq
-;
-using
-System.Text
-;
-using
-SHH_GAPI
-;
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using PRIROZA;
+using DW_Util;
+using System.Linq;
+using System.Text;
+using SHH_GAPI;
 
 namespace PRIROZA
 {
