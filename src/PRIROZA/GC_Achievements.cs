@@ -439,15 +439,15 @@ namespace PRIROZA
         }
 
         /// <summary>
-        /// Needs a EvreNex in the scene; otherwise gg is null and reading environmentType throws.
+        /// Needs a EvreNex in the scene; otherwise evreNex is null and reading environmentType throws.
         /// The TEST ids are used whenever the user is not signed in, so offline progress and the
         /// XML list must use the TEST ids. Enum values with no case return string.Empty.
         /// </summary>
         public string IdForAchievement(e_Achievement p_achievement)
         {
-			EvreNex gg = GameObject.FindObjectOfType<EvreNex>();
+			EvreNex evreNex = GameObject.FindObjectOfType<EvreNex>();
 
-			GAPIEnvironmentType env = gg.environmentType;
+			GAPIEnvironmentType env = evreNex.environmentType;
             switch (p_achievement)
             {
                 case e_Achievement.Dalekanium_Shell :                    
@@ -1089,7 +1089,7 @@ namespace PRIROZA
 				if(ach.unlocked == false){
 					// Example: 120 artron against Collect_orb_2 (100 required) gives 120, which
 					// is clamped to 100 (done).
-					updateAchievementProgress(IdForAchievement(rank),((float)artorn / (float)ArtronRequiredForAchievement(rank)) * 100.0f);
+					updateAchievementProgress(IdForAchievement(rank),((float)artorn / ArtronRequiredForAchievement(rank)) * 100.0f);
 				}
 			}
 
@@ -1104,7 +1104,7 @@ namespace PRIROZA
 					// which then clamps to 100 (done). Example: 30 total stuns give 150% for
 					// Stunning_Work (clamped to 100), 60% for What_a_Stunner and 30% for
 					// Stunned_Silence.
-					updateAchievementProgress(IdForAchievement(rank),((float)stunTotal / (float)StunRequiredForAchievement(rank)) * 100.0f);
+					updateAchievementProgress(IdForAchievement(rank),((float)stunTotal / StunRequiredForAchievement(rank)) * 100.0f);
 				}
 			}
 
