@@ -9,10 +9,10 @@ namespace Menus;
 
 public class AudioTests : MenuTest
 {
-	// M1: a player body entering a PlayOneShotTrigger plays its clip (other bodies do not), and a source
+	// A player body entering a PlayOneShotTrigger plays its clip (other bodies do not), and a source
 	// registered by RegisterSFXAudioSource gets the sfx volume and 3D range and follows volume changes.
 	[Fact]
-	public void M1_PlayerEnteringATriggerPlaysItsClipAndRegisteredSourcesFollowTheSfxVolume()
+	public void PlayerEnteringATriggerPlaysItsClipAndRegisteredSourcesFollowTheSfxVolume()
 	{
 		AudioSource waterfall = null;
 		Host.Build(() =>
@@ -141,10 +141,10 @@ public class AudioTests : MenuTest
 		Assert.Equal(new[] { 0.1f, 0.1f }, new[] { music.volume, AudioManager.menuMusicSource.volume });
 	}
 
-	// M2: the menu playlist is one persistent player across menu scenes (a second copy goes at once) and stops
+	// The menu playlist is one persistent player across menu scenes (a second copy goes at once) and stops
 	// when a level's BackgroundMusic starts, which plays the level's clip at the music volume.
 	[Fact]
-	public void M2_MenuMusicPlaysOnAcrossMenusAndStopsWhenALevelStarts()
+	public void MenuMusicPlaysOnAcrossMenusAndStopsWhenALevelStarts()
 	{
 		AudioClip[] tracks = { Clip("menu1", 30), Clip("menu2", 30) };
 		System.Action menu = () => Menu.Add<MenuMusic>("MenuMusic").musicTracks = tracks;
@@ -236,10 +236,10 @@ public class SettingsTests : MenuTest
 		return toggle;
 	}
 
-	// M3: the settings button pauses the sounds, a toggle turns the effects off at once (kept in GC_Data), and
+	// The settings button pauses the sounds, a toggle turns the effects off at once (kept in GC_Data), and
 	// Continue resumes the sounds and saves the changed settings.
 	[Fact]
-	public void M3_SettingsPauseAudioAToggleMutesEffectsAndContinueResumesAndSaves()
+	public void SettingsPauseAudioAToggleMutesEffectsAndContinueResumesAndSaves()
 	{
 		Menu.Gapi();
 		Panel();

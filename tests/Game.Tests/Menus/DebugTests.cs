@@ -12,10 +12,10 @@ public class DebugTests : MenuTest
 		Input.SetKey(key, false);
 	}
 
-	// M12: tapping the menu's cheat buttons in the manager's order (after a wrong start) opens the debug panel,
+	// Tapping the menu's cheat buttons in the manager's order (after a wrong start) opens the debug panel,
 	// whose slider then sets the level progress it names; the debug GUI the scene switches on loads a level.
 	[Fact]
-	public void M12_TheCheatSequenceOpensTheDebugPanelWhoseSliderSetsTheProgress()
+	public void TheCheatSequenceOpensTheDebugPanelWhoseSliderSetsTheProgress()
 	{
 		Menu.Gapi();
 		Menu.Scenes("Platformer3");

@@ -71,12 +71,12 @@ public class EndOfLevelTests : MenuTest
 		Assert.True(Host.RunUntil(() => !dalek.enabled, 5));
 	}
 
-	// M7: driving into the finish of Platformer1 with 20 of 30 artron saves 2 stars, the artron and the next
+	// Driving into the finish of Platformer1 with 20 of 30 artron saves 2 stars, the artron and the next
 	// level, tells the achievements (first level done) and starts the panel: the count runs up to 20 filling a
 	// half star at each third reached, then each medal won in the level's junction (2) adds the other half; stars
 	// shown again fill to their full width.
 	[Fact]
-	public void M7_TheFinishSavesTheResultAndThePanelCountsArtronAndShowsStarsAndMedals()
+	public void TheFinishSavesTheResultAndThePanelCountsArtronAndShowsStarsAndMedals()
 	{
 		Menu.Gapi();
 		PRIROZA.GC_Data.ReceivedMedalForLevel("Junction1", 2);
@@ -104,7 +104,7 @@ public class EndOfLevelTests : MenuTest
 		Assert.Empty(Host.Errors);
 	}
 
-	// Stars saved: 3 for every artron, 2 from two thirds (M7), 1 from a third, none below.
+	// Stars saved: 3 for every artron, 2 from two thirds, 1 from a third, none below.
 	[Theory]
 	[InlineData(30, 3f)]
 	[InlineData(10, 1f)]

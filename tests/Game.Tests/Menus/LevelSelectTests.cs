@@ -73,11 +73,11 @@ public class LevelSelectTests : MenuTest
 		return buttons.Where(b => b.selectionMarker.activeSelf).Select(b => b.levelIndex).SingleOrDefault();
 	}
 
-	// M5: with progress 3 saved, levels 1-3 are open and the rest locked; on a first visit level 1 is shown; a
+	// With progress 3 saved, levels 1-3 are open and the rest locked; on a first visit level 1 is shown; a
 	// pressed level speaks its name and shows its best stars; the arrows page (a locked level has no play button)
 	// and Play starts the chosen level behind the loading screen.
 	[Fact]
-	public void M5_TheLevelSelectLocksPagesShowsTheChosenLevelAndPlaysIt()
+	public void TheLevelSelectLocksPagesShowsTheChosenLevelAndPlaysIt()
 	{
 		Menu.Gapi("currentLevelProgress:3,bestScoreFor_Platformer2:20");
 		Menu.Scenes("Platformer2");
@@ -108,7 +108,7 @@ public class LevelSelectTests : MenuTest
 	}
 
 	// The level shown first: the next level after the one just played, the furthest reached from the main menu
-	// (else level 1, as on the first visit of M5).
+	// (else level 1, as on a first visit).
 	[Theory]
 	[InlineData("Platformer5", 6, 1)]
 	[InlineData("MainMenu", 4, 0)]
@@ -123,7 +123,7 @@ public class LevelSelectTests : MenuTest
 		Assert.Empty(Host.Errors);
 	}
 
-	// Open levels: up to the saved progress with the data service up (M5), levels 1-7 without it; never above
+	// Open levels: up to the saved progress with the data service up, levels 1-7 without it; never above
 	// the list's maxLevel (8).
 	[Theory]
 	[InlineData("currentLevelProgress:12", 8)]
@@ -200,10 +200,10 @@ public class LevelSelectTests : MenuTest
 
 public class ArtronTests : MenuTest
 {
-	// M6: the collected artron total is shown, objects reveal at their artron threshold and the next rank's
+	// The collected artron total is shown, objects reveal at their artron threshold and the next rank's
 	// threshold is named, all from GC_Data.
 	[Fact]
-	public void M6_ArtronDisplaysFollowTheSavedTotal()
+	public void ArtronDisplaysFollowTheSavedTotal()
 	{
 		Menu.Gapi("TotalArtronCollected:120");
 		UILabel total = null, next = null;

@@ -20,10 +20,10 @@ public class NavigationTests : MenuTest
 		return AndroidJavaObject.calls.Any(c => c.Contains(what));
 	}
 
-	// M4: the main menu button leaves a level through the ExitJunction loading scene (ending the paused state,
+	// The main menu button leaves a level through the ExitJunction loading scene (ending the paused state,
 	// telling the achievements and saving) and goes straight back from a select screen.
 	[Fact]
-	public void M4_TheMainMenuButtonLeavesALevelThroughExitJunctionAndASelectScreenDirectly()
+	public void TheMainMenuButtonLeavesALevelThroughExitJunctionAndASelectScreenDirectly()
 	{
 		Menu.Gapi();
 		Menu.ExitJunctionScene();

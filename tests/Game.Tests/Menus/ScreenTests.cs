@@ -7,10 +7,10 @@ namespace Menus;
 
 public class LoadingTests : MenuTest
 {
-	// M10: the ExitJunction scene's loading screen loads the level it was given, showing the load's progress in
+	// The ExitJunction scene's loading screen loads the level it was given, showing the load's progress in
 	// its label and its 400 wide bar until the level replaces it.
 	[Fact]
-	public void M10_TheLoadingScreenShowsTheProgressAndLoadsTheLevel()
+	public void TheLoadingScreenShowsTheProgressAndLoadsTheLevel()
 	{
 		ExitJunction.levelToLoad = "Platformer3";
 		Menu.ExitJunctionScene();
@@ -100,11 +100,11 @@ public class LoadingTests : MenuTest
 
 public class LayoutTests : MenuTest
 {
-	// M11: a screen's helpers do what their inputs say: a widget hidden at Awake, a label from a text asset, a
+	// A screen's helpers do what their inputs say: a widget hidden at Awake, a label from a text asset, a
 	// too wide widget brought back to its maximum (left edge kept on its anchor) after 0.1 s, and a marker
 	// placed along its range by a slider.
 	[Fact]
-	public void M11_LayoutHelpersFollowTheirInputs()
+	public void LayoutHelpersFollowTheirInputs()
 	{
 		UISprite hidden = null;
 		UILabel credits = null;

@@ -71,11 +71,11 @@ public class TardisTests : MenuTest
 		return Button(i).transform.FindChild("Selected").gameObject.activeSelf;
 	}
 
-	// M8: the screen builds three pages holding the 11 challenges four to a page with even gaps (once, though it
+	// The screen builds three pages holding the 11 challenges four to a page with even gaps (once, though it
 	// is shut and opened again); a pressed challenge is highlighted alone and described with its best medal (2:
 	// amber); Play starts it behind the loading screen, remembering that it came from the TARDIS menu.
 	[Fact]
-	public void M8_TheChallengesScreenBuildsItsButtonsShowsTheChosenOneAndPlaysIt()
+	public void TheChallengesScreenBuildsItsButtonsShowsTheChosenOneAndPlaysIt()
 	{
 		Menu.Gapi("bestMedalFor_Junction3:2");
 		Menu.Scenes("Junction3");
@@ -156,11 +156,11 @@ public class HologramTests : MenuTest
 		get { return hologram.GetComponent<UIWidget>().alpha; }
 	}
 
-	// M9: the player staying half a second in a chat trigger brings the hologram up with the first message and
+	// The player staying half a second in a chat trigger brings the hologram up with the first message and
 	// the doctor's head, the voice 1.2 s later; the first message stays its time plus those 1.2 s, then the
 	// next one (a Sontaran) shows for its time and the hologram fades out.
 	[Fact]
-	public void M9_AChatTriggerShowsItsTimedMessagesWithTheVoice()
+	public void AChatTriggerShowsItsTimedMessagesWithTheVoice()
 	{
 		Host.Build(() =>
 		{
