@@ -57,8 +57,8 @@ public class UI_SoundMute : MonoBehaviour
                 GC_Data.SetSoundSetting(GC_Data.soundSetting.music, true, false);
                 GC_Data.SetSoundSetting(GC_Data.soundSetting.sfx, true, false);
                 // These are the "on" volumes, sfx 0.6 and music 0.3, which match UI_SoundToggle.
-                AudioManager.ChangeSFXVolume(0.6f);
-                AudioManager.ChangeMusicVolume(.3f);
+                AudioManager.ChangeSFXVolume(AudioManager.MAX_SFX_VOLUME);
+                AudioManager.ChangeMusicVolume(AudioManager.MAX_MUSIC_VOLUME);
             }
 	    }
 

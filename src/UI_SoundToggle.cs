@@ -51,11 +51,11 @@ public class UI_SoundToggle : MonoBehaviour
 
 	    if (soundSetting == GC_Data.soundSetting.sfx)
 	    {
-	        AudioManager.ChangeSFXVolume(GetComponent<UIToggle>().value ? 0.6f : 0);
+	        AudioManager.ChangeSFXVolume(GetComponent<UIToggle>().value ? AudioManager.MAX_SFX_VOLUME : 0);
         }
         else if (soundSetting == GC_Data.soundSetting.music)
         {
-            AudioManager.ChangeMusicVolume(GetComponent<UIToggle>().value ? 0.3f : 0);
+            AudioManager.ChangeMusicVolume(GetComponent<UIToggle>().value ? AudioManager.MAX_MUSIC_VOLUME : 0);
         }
 
 		// UI_SoundMute and UI_SettingsContinueButton listen for this to refresh the icon or mark a
