@@ -31,7 +31,7 @@ public class RewardAnimationCameraSize : MonoBehaviour
 	public Rect CalculateNewCameraX(Rect r)
 		{
 		//find the viewport aspect ratio
-		float aspect = (float)Screen.width / (float)Screen.height;
+		float aspect = (float)Screen.width / Screen.height;
 		
 		// The screen width scaled to the fixed 1536 height.
 		float adjustedScreenWidth = screenHeight * aspect;

@@ -25,7 +25,7 @@ public class UI_LevelSelectionCircle : MonoBehaviour
 			dot.transform.parent = transform.parent;
 			dot.transform.localScale = transform.localScale;
 
-			dot.transform.localPosition = Vector2.Lerp (transform.localPosition, targetGameObject.transform.localPosition, (float)i / 10.0f);
+			dot.transform.localPosition = Vector2.Lerp (transform.localPosition, targetGameObject.transform.localPosition, i / 10.0f);
 
 		}
 	}
