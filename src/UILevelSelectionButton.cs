@@ -49,8 +49,7 @@ public class UILevelSelectionButton : MonoBehaviour {
 	// Use this for initialization
 	void Start () 
 	{
-		Object obj = Resources.Load("LevelInformations/PlatformerLevelInformations");
-		informations = (PlatformerLevelInformations)obj;
+		informations = (PlatformerLevelInformations)Resources.Load("LevelInformations/PlatformerLevelInformations");
 		// levelIndex must be between 1 and the list length, or this throws.
 		levelInformation = informations.levels[levelIndex - 1];
 		

@@ -62,8 +62,7 @@ public class UILevelSelectionScrollView : MonoBehaviour {
 	void Start () {
 		// Deferred a little so panel and grid sizes are known before pages are laid out.
 		Invoke("PopulateView",0.01f);
-		Object obj = Resources.Load("LevelInformations/PlatformerLevelInformations");
-		PlatformerLevelInformations m_informations = (PlatformerLevelInformations)obj;
+		PlatformerLevelInformations m_informations = (PlatformerLevelInformations)Resources.Load("LevelInformations/PlatformerLevelInformations");
 		m_maxLevel = m_informations.maxLevel;
 	}
 	
@@ -96,8 +95,7 @@ public class UILevelSelectionScrollView : MonoBehaviour {
 	
 	void DefaultSelection()
 	{
-		Object obj = Resources.Load("LevelInformations/PlatformerLevelInformations");
-		PlatformerLevelInformations informations = (PlatformerLevelInformations)obj;
+		PlatformerLevelInformations informations = (PlatformerLevelInformations)Resources.Load("LevelInformations/PlatformerLevelInformations");
 		int maxLevel = informations.maxLevel;
 		
 		

@@ -6,8 +6,7 @@ public class UI_LevelTitleLabel : MonoBehaviour
 {
 	void Start ()
 	{
-		UnityEngine.Object levelInfos = Resources.Load ("LevelInformations/PlatformerLevelInformations");
-		PlatformerLevelInformations infos = (PlatformerLevelInformations)levelInfos;
+		PlatformerLevelInformations infos = (PlatformerLevelInformations)Resources.Load ("LevelInformations/PlatformerLevelInformations");
 
 		// Looks up this scene's display name; if none matches, the label keeps its text.
 		foreach (UILevelInformation info in infos.levels) {
