@@ -62,8 +62,8 @@ public class UILevelSelectionScrollView : MonoBehaviour {
 	void Start () {
 		// Deferred a little so panel and grid sizes are known before pages are laid out.
 		Invoke("PopulateView",0.01f);
-		PlatformerLevelInformations m_informations = (PlatformerLevelInformations)Resources.Load("LevelInformations/PlatformerLevelInformations");
-		m_maxLevel = m_informations.maxLevel;
+		PlatformerLevelInformations informations = (PlatformerLevelInformations)Resources.Load("LevelInformations/PlatformerLevelInformations");
+		m_maxLevel = informations.maxLevel;
 	}
 	
 	void CurrentlyDisplayedValueChanged()
