@@ -62,9 +62,8 @@ public class UILevelSelectionScrollView : MonoBehaviour {
 	void Start () {
 		// Deferred a little so panel and grid sizes are known before pages are laid out.
 		Invoke("PopulateView",0.01f);
-		Object obj = Resources.Load("LevelInformations/PlatformerLevelInformations");
-		PlatformerLevelInformations m_informations = (PlatformerLevelInformations)obj;
-		m_maxLevel = m_informations.maxLevel;
+		PlatformerLevelInformations informations = (PlatformerLevelInformations)Resources.Load("LevelInformations/PlatformerLevelInformations");
+		m_maxLevel = informations.maxLevel;
 	}
 	
 	void CurrentlyDisplayedValueChanged()
@@ -96,8 +95,7 @@ public class UILevelSelectionScrollView : MonoBehaviour {
 	
 	void DefaultSelection()
 	{
-		Object obj = Resources.Load("LevelInformations/PlatformerLevelInformations");
-		PlatformerLevelInformations informations = (PlatformerLevelInformations)obj;
+		PlatformerLevelInformations informations = (PlatformerLevelInformations)Resources.Load("LevelInformations/PlatformerLevelInformations");
 		int maxLevel = informations.maxLevel;
 		
 		
