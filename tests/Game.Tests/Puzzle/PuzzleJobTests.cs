@@ -3,14 +3,14 @@ using UnityEngine;
 using Xunit;
 using C = CommandList.commands;
 
-// Jobs P1-P10: building a program in the coding puzzle and running it, each driven from the touch, button or
+// Building a program in the coding puzzle and running it, each driven from the touch, button or
 // hook that starts it.
 public class PuzzleJobTests : GameTest
 {
 	static readonly C[] actions = { C.MOVE, C.TURN_LEFT, C.TURN_RIGHT, C.WAIT, C.SHOOT, C.COLOR, C.IF, C.REPEAT, C.REPEAT_FOREVER, C.FACING, C.MOVEMENT_BUTTON };
 
 	[Fact]
-	public void P1_StartUnlocksAndLaysOutThePaletteAndTheCategoryButtonsOpenTheirTray()
+	public void StartUnlocksAndLaysOutThePaletteAndTheCategoryButtonsOpenTheirTray()
 	{
 		PlayerPrefs.SetString("My_Command_1", "saved");
 		PuzzleScene s = PuzzleScene.Build(typeof(Junction4), l =>
@@ -65,7 +65,7 @@ public class PuzzleJobTests : GameTest
 	}
 
 	[Fact]
-	public void P2_DroppedBlocksJoinTheTreeWhereTheyLandAndAreLaidOut()
+	public void DroppedBlocksJoinTheTreeWhereTheyLandAndAreLaidOut()
 	{
 		PuzzleScene s = PuzzleScene.Build(typeof(Junction4), null, actions);
 		GameObject move = s.Drop("Move", s.After(s.startPoint));
@@ -92,7 +92,7 @@ public class PuzzleJobTests : GameTest
 	}
 
 	[Fact]
-	public void P3_ConditionBlocksDroppedOnAnIfFillItsCondition()
+	public void ConditionBlocksDroppedOnAnIfFillItsCondition()
 	{
 		PuzzleScene s = PuzzleScene.Build(typeof(Junction4), null, C.IF, C.REPEAT_UNTIL, C.FACING, C.NEXTTO, C.TOUCHING, C.AND, C.OR, C.NOT);
 		GameObject iff = s.Drop("If", s.After(s.startPoint));
@@ -115,7 +115,7 @@ public class PuzzleJobTests : GameTest
 	}
 
 	[Fact]
-	public void P4_DropDownsSetTheBlocksParameters()
+	public void DropDownsSetTheBlocksParameters()
 	{
 		PuzzleScene s = PuzzleScene.Build(typeof(Junction4), null, C.MOVE, C.COLOR, C.REPEAT, C.IF, C.FACING);
 		GameObject move = s.Drop("Move", s.After(s.startPoint));
@@ -149,7 +149,7 @@ public class PuzzleJobTests : GameTest
 	}
 
 	[Fact]
-	public void P5_PlayRunsTheProgramAndAWinShowsTheResultsAndSavesTheMedal()
+	public void PlayRunsTheProgramAndAWinShowsTheResultsAndSavesTheMedal()
 	{
 		PuzzleScene s = PuzzleScene.Build(typeof(Junction4), l =>
 		{
@@ -178,7 +178,7 @@ public class PuzzleJobTests : GameTest
 	}
 
 	[Fact]
-	public void P6_StopResetsTheRunFastForwardCyclesAndPauseStopsTime()
+	public void StopResetsTheRunFastForwardCyclesAndPauseStopsTime()
 	{
 		PuzzleScene s = PuzzleScene.Build(typeof(Junction4), l => l.Row(11), actions);
 		GameObject move = s.Drop("Move", s.After(s.startPoint));
@@ -224,7 +224,7 @@ public class PuzzleJobTests : GameTest
 	}
 
 	[Fact]
-	public void P7_TheTimelineSnapsAndTheArrowsScrollALongProgram()
+	public void TheTimelineSnapsAndTheArrowsScrollALongProgram()
 	{
 		GameObject pages = null;
 		PuzzleScene s = PuzzleScene.Build(typeof(Junction4), l => pages = PageButtons(), actions);
@@ -289,7 +289,7 @@ public class PuzzleJobTests : GameTest
 	}
 
 	[Fact]
-	public void P8_TheBinDeletesABlockWithWhatItHoldsAndClearAllLeavesStartAndEnd()
+	public void TheBinDeletesABlockWithWhatItHoldsAndClearAllLeavesStartAndEnd()
 	{
 		PuzzleScene s = PuzzleScene.Build(typeof(Junction4), null, actions);
 		GameObject move = s.Drop("Move", s.After(s.startPoint));
@@ -325,7 +325,7 @@ public class PuzzleJobTests : GameTest
 	}
 
 	[Fact]
-	public void P9_AMyCommandIsSavedUnderItsNameAndRunsItsBodyWhereItIsPlaced()
+	public void AMyCommandIsSavedUnderItsNameAndRunsItsBodyWhereItIsPlaced()
 	{
 		PuzzleScene s = PuzzleScene.Build(typeof(Junction4), l => { l.Row(3); l.Tile(1, 2); }, C.MOVE, C.TURN_RIGHT, C.MY_COMMAND_1, C.MY_COMMAND_2, C.SAVED_BUTTON);
 		GameObject fn = s.Drop("My_Command_1", s.After(s.startPoint));
@@ -366,7 +366,7 @@ public class PuzzleJobTests : GameTest
 	}
 
 	[Fact]
-	public void P10_StoredProgramsLoadWithTheirBlocksAndSaveBackTheSame()
+	public void StoredProgramsLoadWithTheirBlocksAndSaveBackTheSame()
 	{
 		PuzzleScene s = PuzzleScene.Build(typeof(Junction6), null, C.MOVE);
 		s.CloseOpeningPopUp();

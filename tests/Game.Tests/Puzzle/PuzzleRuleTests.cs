@@ -137,7 +137,7 @@ public class PuzzleRuleTests : GameTest
 		P.NoErrors();
 	}
 
-	// A repeat's two drop downs give tens and ones (an action's are P4's).
+	// A repeat's two drop downs give tens and ones (an action's are in DropDownsSetTheBlocksParameters).
 	[Fact]
 	public void ARepeatsTwoDropDownsGiveTensAndOnes()
 	{
