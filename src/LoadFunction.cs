@@ -152,7 +152,7 @@ public class LoadFunction : MonoBehaviour
         // element instead of being instantiated.
         if (element is StartEndCommand)
         {
-            element.attachedObject = (SyntaxVisuals)getGameObject(element.NameOfObject).GetComponent<SyntaxVisuals>();
+            element.attachedObject = getGameObject(element.NameOfObject).GetComponent<SyntaxVisuals>();
             ((SyntaxVisuals)element.attachedObject).syntaxElement = element;
             ((SyntaxVisuals)element.attachedObject).gameObject.GetComponent<SyntaxContainer>().syntaxElement = element;
             
@@ -304,8 +304,8 @@ public class LoadFunction : MonoBehaviour
                     g.GetComponent<ConditionVisuals>().SetUpRepeatValues();
                 }
                 
-                if (((Condition)g.GetComponent<ConditionVisuals>().condition).conditionType == Condition.ConditionType.OR ||
-                    ((Condition)g.GetComponent<ConditionVisuals>().condition).conditionType == Condition.ConditionType.AND)
+                if (g.GetComponent<ConditionVisuals>().condition.conditionType == Condition.ConditionType.OR ||
+                    g.GetComponent<ConditionVisuals>().condition.conditionType == Condition.ConditionType.AND)
                 {
                     g.GetComponent<ConditionVisuals>().LoadingIn = true;
                     g.GetComponent<ConditionVisuals>().LeftOfOrAnd = true;
