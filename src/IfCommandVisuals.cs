@@ -289,9 +289,9 @@ public class IfCommandVisuals : SyntaxVisuals {
 	public override void Reposition(Vector2 pos) {
         // The width follows the cell count; with 4 cells of 100 it is 400, and the background is
         // 90 less, so 310.
-        float height = GetComponent<SyntaxContainer>().syntaxElement.getWidthInCellsRecursive() * parentContainer.rootContainer.cellWidth;
+        float width = GetComponent<SyntaxContainer>().syntaxElement.getWidthInCellsRecursive() * parentContainer.rootContainer.cellWidth;
 
-        background.transform.GetComponent<UIWidget>().width = (int)height - 90;
+        background.transform.GetComponent<UIWidget>().width = (int)width - 90;
         contractedWidth = background.transform.GetComponent<UIWidget>().width;
 
         // AND and OR conditions take up more room, so the block moves half a cell right and uses a
@@ -309,7 +309,7 @@ public class IfCommandVisuals : SyntaxVisuals {
                 transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y - 50f, 0f);
                 background.transform.localPosition = new Vector3(-339f, background.transform.localPosition.y - 50f);
                 background.transform.GetComponent<UIWidget>().height = (int)(GetComponent<SyntaxContainer>().syntaxElement.getHeightInCellsRecursive() * parentContainer.rootContainer.cellHeight) - 100;
-                background.transform.GetComponent<UIWidget>().width = (int)height - 100;
+                background.transform.GetComponent<UIWidget>().width = (int)width - 100;
             }
         }
         else
