@@ -15,12 +15,12 @@ public class ContinueToPlatformer : MonoBehaviour {
         TransitionController.completedJunction = true;
         UITardisHologramTrigger.PostPuzzleJunction = true;
         // The Winning subclass name identifies the junction for skipping and logging.
-        string m = UnityEngine.GameObject.Find("Winning").GetComponent<Winning>().GetType().Name;
+        string levelName = UnityEngine.GameObject.Find("Winning").GetComponent<Winning>().GetType().Name;
         if (gameObject.name == "Skip")
         {
-            TransitionController.completedJunctionName = m;
+            TransitionController.completedJunctionName = levelName;
         }
-        StatLogger.LogEvent("game_level", "continue", "game_level_name", m);
+        StatLogger.LogEvent("game_level", "continue", "game_level_name", levelName);
         ExitJunction.levelToLoad = TransitionController.platformerLevel;
         Application.LoadLevel("ExitJunction");
     }
