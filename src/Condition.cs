@@ -77,9 +77,7 @@ else if(conditionType==ConditionType.OR)
 	else if(ifConditions.Count>0)
 		if(ifConditions[0]!=null)
 		{
-			bool ans=false;
-		ans=ifConditions[0].GetAnswer(target);
-			return ans;
+			return ifConditions[0].GetAnswer(target);
 		}
 			return false;
 	}

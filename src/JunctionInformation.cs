@@ -115,8 +115,7 @@ public class JunctionInformation : MonoBehaviour
         {
             cam.GetComponent<RewardAnimationCameraSize>().boxX = 543;
             cam.GetComponent<RewardAnimationCameraSize>().boxY = 89;
-            Rect newRect1 = cam.rect;
-            cam.rect = cam.GetComponent<RewardAnimationCameraSize>().CalculateNewCameraX(newRect1);
+            cam.rect = cam.GetComponent<RewardAnimationCameraSize>().CalculateNewCameraX(cam.rect);
         }
 
         puzzleUIInformation = GameObject.Find("PuzzleUIInformation").GetComponent<PuzzleUIInformation>();
