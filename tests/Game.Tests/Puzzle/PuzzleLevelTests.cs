@@ -5,7 +5,7 @@ using Xunit;
 using C = CommandList.commands;
 using P = PuzzleScene;
 
-// Jobs P11-P18: the puzzle levels, their set-up, hints, demos and tutorials, the sandboxes, the 3D enemies and the
+// The puzzle levels, their set-up, hints, demos and tutorials, the sandboxes, the 3D enemies and the
 // hand-over back to the platformer, each driven from the button, hook or frame that starts it.
 public class PuzzleLevelTests : GameTest
 {
@@ -51,7 +51,7 @@ public class PuzzleLevelTests : GameTest
 	[InlineData("Junction11")]
 	[InlineData("SandBox")]
 	[InlineData("BurnSandBox")]
-	public void P11_EachLevelWinsWithItsSolutionAndNotWithAWrongProgram(string name)
+	public void EachLevelWinsWithItsSolutionAndNotWithAWrongProgram(string name)
 	{
 		PuzzleScene s = PuzzleLevels.Build(name);
 		s.Load(wrong[name]());
@@ -96,7 +96,7 @@ public class PuzzleLevelTests : GameTest
 	}
 
 	[Fact]
-	public void P12_TheOpeningScreenShowsTheLevelAndClosingItSetsTheLevelUp()
+	public void TheOpeningScreenShowsTheLevelAndClosingItSetsTheLevelUp()
 	{
 		JunctionInformation ji = null;
 		PuzzleScene s = PuzzleScene.Build(typeof(Junction5), l => ji = Information(l, 12), C.MOVE, C.HOVER, C.REPEAT);
@@ -125,7 +125,7 @@ public class PuzzleLevelTests : GameTest
 	}
 
 	[Fact]
-	public void P13_HintsComeOneByOneWithTheDemoAndSolvePlaysTheAnswer()
+	public void HintsComeOneByOneWithTheDemoAndSolvePlaysTheAnswer()
 	{
 		PuzzleScene s = PuzzleLevels.Build("Junction3");
 		GameObject hint = GameObject.Find("HintButton"), skip = (GameObject)Get(s.play, "skipNoCommandDemo");
@@ -179,7 +179,7 @@ public class PuzzleLevelTests : GameTest
 	}
 
 	[Fact]
-	public void P14_TheTutorialGoesOnAsTheBlocksArePlacedAndEndsWithPlay()
+	public void TheTutorialGoesOnAsTheBlocksArePlacedAndEndsWithPlay()
 	{
 		Tutorial t = null;
 		PuzzleScene s = PuzzleScene.Build(typeof(Junction1), l => t = Tutorial(l), C.COLOR, C.SPEAK, C.ACTION_BUTTON);
@@ -232,7 +232,7 @@ public class PuzzleLevelTests : GameTest
 
 	// Play pressed before the tutorial gets to it (the bin's pop-up, closed, turns the button back on) ends it there.
 	[Fact]
-	public void P14_PlayPressedEarlyEndsTheTutorial()
+	public void PlayPressedEarlyEndsTheTutorial()
 	{
 		Tutorial t = null;
 		PuzzleScene s = PuzzleScene.Build(typeof(Junction1), l => t = Tutorial(l), C.COLOR, C.SPEAK, C.ACTION_BUTTON);
@@ -273,7 +273,7 @@ public class PuzzleLevelTests : GameTest
 	}
 
 	[Fact]
-	public void P15_TheGlossaryPagesThePaletteTogglesAndASceneClickClosesTheTray()
+	public void TheGlossaryPagesThePaletteTogglesAndASceneClickClosesTheTray()
 	{
 		GameObject[] g = null;
 		GameObject accessibility = null;
@@ -327,7 +327,7 @@ public class PuzzleLevelTests : GameTest
 	// The monsters sandbox: 3 to 7 of its enemy prefabs on as many of its 8 spawn points, no prefab or turn twice
 	// in a row; the nearest, shot, only sees stars as sandbox enemies do; the level never ends in a win.
 	[Fact]
-	public void P16_TheMonstersSandboxSpawnsItsEnemiesAndRunsWithoutAWin()
+	public void TheMonstersSandboxSpawnsItsEnemiesAndRunsWithoutAWin()
 	{
 		Vector3[] points = new Vector3[8];
 		for (int i = 0; i < 8; i++) points[i] = new Vector3(0, 0, i + 2);
@@ -379,7 +379,7 @@ public class PuzzleLevelTests : GameTest
 	// Dalek patrols, the door opens, the CyberMat goes through its moves and the CyberMan raises its arm and fires;
 	// the shot Dalek dies and the run resets, and every enemy with it.
 	[Fact]
-	public void P17_TheEnemiesActWhileAProgramRunsAndResetWithIt()
+	public void TheEnemiesActWhileAProgramRunsAndResetWithIt()
 	{
 		GameObject cyberMan = null, arm = null, shot = null, cyberMat = null;
 		PuzzleScene s = PuzzleScene.Build(typeof(Junction10), l =>
@@ -447,7 +447,7 @@ public class PuzzleLevelTests : GameTest
 	[InlineData("ContinueButton")]
 	[InlineData("Skip")]
 	[InlineData("ReturnToPlat")]
-	public void P18_FromTheJunctionBackToItsPlatformerLevel(string button)
+	public void FromTheJunctionBackToItsPlatformerLevel(string button)
 	{
 		PuzzleJunction junction = null;
 		PlatformerScene level = null;
