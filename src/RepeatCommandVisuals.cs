@@ -465,11 +465,11 @@ public class RepeatCommandVisuals : SyntaxVisuals
         if (this.gameObject.GetComponentInChildren<UIPopupList>()!=null)
         {
             // With a dropdown present the label moves 20 units left to make room for it.
-            label.transform.localPosition = new Vector3((int)(Repeatwidth/2)-20,-41);
+            label.transform.localPosition = new Vector3(Repeatwidth/2-20,-41);
         }
         else
         {
-            label.transform.localPosition = new Vector3((int)(0+Repeatwidth/2),-41);
+            label.transform.localPosition = new Vector3(0+Repeatwidth/2,-41);
         }
 
         ((BoxCollider)collider).size = new Vector3(((BoxCollider)collider).size.x + colliderAllowance, ((BoxCollider)collider).size.y, 80);

@@ -481,7 +481,7 @@ public class RepeatUntilVisuals: SyntaxVisuals
 		banner.transform.GetComponent<UIWidget>().width = width + transform.GetComponent<UIWidget>().width + 50;
 		contractedWidthBanner = banner.transform.GetComponent<UIWidget>().width;
 
-		label.transform.localPosition = new Vector3((int)(banner.transform.GetComponent<UIWidget>().width/2 - blockWidth/2), 114f);
+		label.transform.localPosition = new Vector3(banner.transform.GetComponent<UIWidget>().width/2 - blockWidth/2, 114f);
 		
 		if(firstDrop)
 			{

@@ -116,7 +116,7 @@ public class StartEndVisuals: SyntaxVisuals
             }
         else
             {
-            transform.localPosition = (Vector3) pos;
+            transform.localPosition = pos;
             } 
 		GetComponent<UIWidget>().UpdateAnchors();
 		}

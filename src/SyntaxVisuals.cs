@@ -76,7 +76,7 @@ public class SyntaxVisuals : MonoBehaviour,SyntaxElement.IAttachedObject
 			defaultLeft = gameObject.GetComponentInChildren<UIPopupList>().gameObject.GetComponentInChildren<UILabel>().text;
 		}
 		
-		tcb = GameObject.FindObjectOfType<TrashCanButton>() as TrashCanButton;
+		tcb = GameObject.FindObjectOfType<TrashCanButton>();
 
         handPointer = GameObject.Find("HandPointing");
 
