@@ -199,7 +199,7 @@ public class RepeatUntilVisuals: SyntaxVisuals
 	/// </summary>
 	protected override void SetupDraggingVisuals()
 		{
-		UISprite texture = base.gameObject.GetComponent<UISprite>();
+		UISprite texture = gameObject.GetComponent<UISprite>();
 		texture.spriteName = draggingSpriteBox.name;
 		texture.type = UIBasicSprite.Type.Simple;
 		texture.MakePixelPerfect();
@@ -280,7 +280,7 @@ public class RepeatUntilVisuals: SyntaxVisuals
 						return;
 						}
 				
-					UISprite texture = base.gameObject.GetComponent<UISprite>();
+					UISprite texture = gameObject.GetComponent<UISprite>();
 					texture.spriteName = newSpriteBox.name;
 					texture.MakePixelPerfect();
 					texture.type = UIBasicSprite.Type.Sliced;
@@ -408,7 +408,7 @@ public class RepeatUntilVisuals: SyntaxVisuals
 	/// </summary>
 	public void LoadInVisuals()
 		{
-		UISprite texture = base.gameObject.GetComponent<UISprite>();
+		UISprite texture = gameObject.GetComponent<UISprite>();
 		texture.spriteName = newSpriteBox.name;
 		texture.MakePixelPerfect();
 		texture.type = UIBasicSprite.Type.Sliced;
