@@ -343,9 +343,7 @@ public class RepeatCommandVisuals : SyntaxVisuals
                 {
                     // A forever loop is stored as Int32.MaxValue so it counts down for practical
                     // purposes without ending.
-                    int tempMax = System.Int32.MaxValue;
-
-                    syntaxElement.Parameter = System.Convert.ToString(tempMax);
+                    syntaxElement.Parameter = System.Convert.ToString(System.Int32.MaxValue);
 
                 }
 	            DoRepositioning();

@@ -59,7 +59,6 @@ public abstract partial class SyntaxElement
             DtdProcessing = DtdProcessing.Prohibit,
             XmlResolver = null
         };
-        SyntaxElement se = (SyntaxElement)ser.Deserialize(XmlReader.Create(strdr, readerSettings));
-        return se;
+        return (SyntaxElement)ser.Deserialize(XmlReader.Create(strdr, readerSettings));
     }
 }
