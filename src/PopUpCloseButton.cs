@@ -161,11 +161,11 @@ public class PopUpCloseButton : MonoBehaviour
                 chatHand.transform.localScale = new Vector3(1, 1, 1);
                 chatHand.transform.rotation = new Quaternion(180, chatHand.transform.rotation.y, chatHand.transform.rotation.z, chatHand.transform.rotation.w);
                 chatHand.transform.localPosition = new Vector3(13, 190, 0);
-                NewCommandsGlow temp2 = Object.FindObjectOfType<NewCommandsGlow>();
-                temp2.hands.Add(chatHand);
-                temp2.chatHand = true;
-                temp2.startPos = chatHand.transform.localPosition;
-                temp2.endPos = new Vector3(chatHand.transform.localPosition.x, 500, 0);
+                NewCommandsGlow commandsGlow = Object.FindObjectOfType<NewCommandsGlow>();
+                commandsGlow.hands.Add(chatHand);
+                commandsGlow.chatHand = true;
+                commandsGlow.startPos = chatHand.transform.localPosition;
+                commandsGlow.endPos = new Vector3(chatHand.transform.localPosition.x, 500, 0);
             }
         }
         else if (!hB.resetBackButton)
