@@ -112,8 +112,8 @@ public class TrashCanButton : MonoBehaviour {
                 DeleteRepeat(child);
             }
 
-            var joker = (SyntaxVisuals) child.attachedObject;
-            Destroy(joker.gameObject);
+            var visuals = (SyntaxVisuals) child.attachedObject;
+            Destroy(visuals.gameObject);
         }
         foreach (SyntaxElement child in ((IfCommand)g).yesBranch.childElements)
         {
@@ -125,8 +125,8 @@ public class TrashCanButton : MonoBehaviour {
             {
                 DeleteRepeat(child);
             }
-            var joker = (SyntaxVisuals) child.attachedObject;
-            Destroy(joker.gameObject);
+            var visuals = (SyntaxVisuals) child.attachedObject;
+            Destroy(visuals.gameObject);
         }
     }
 
@@ -141,10 +141,10 @@ public class TrashCanButton : MonoBehaviour {
             {
                 DeleteIf(child);
             }
-            var joker = (SyntaxVisuals) child.attachedObject;
-            if (joker != null)
+            var visuals = (SyntaxVisuals) child.attachedObject;
+            if (visuals != null)
             {
-                Destroy(joker.gameObject);
+                Destroy(visuals.gameObject);
             }
         }
     }
@@ -165,10 +165,10 @@ public class TrashCanButton : MonoBehaviour {
             {
                 DeleteRepeat(child);
             }
-            var joker = (SyntaxVisuals) child.attachedObject;
-            if (joker != null)
+            var visuals = (SyntaxVisuals) child.attachedObject;
+            if (visuals != null)
             {
-                Destroy(joker.gameObject);
+                Destroy(visuals.gameObject);
             }
         }
     }
