@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class SkipDemo : MonoBehaviour
 {
-    GameObject enemy;
+    GameObject demoCamera;
 
     [SerializeField]
     private CorrectInstructionDemo CID;
@@ -15,11 +15,11 @@ public class SkipDemo : MonoBehaviour
 	void Start ()
     {
         // With no demo camera in the scene, the skip button has nothing to stop and hides itself.
-        enemy = GameObject.Find("PuzzleMainCamera");
-        if (enemy == null)
+        demoCamera = GameObject.Find("PuzzleMainCamera");
+        if (demoCamera == null)
             gameObject.SetActive(false);
         else
-            ED = enemy.GetComponent<EnemyDemo>();
+            ED = demoCamera.GetComponent<EnemyDemo>();
 	}
 
     /// <summary>
