@@ -343,9 +343,7 @@ public class RepeatCommandVisuals : SyntaxVisuals
                 {
                     // A forever loop is stored as Int32.MaxValue so it counts down for practical
                     // purposes without ending.
-                    int tempMax = System.Int32.MaxValue;
-
-                    syntaxElement.Parameter = System.Convert.ToString(tempMax);
+                    syntaxElement.Parameter = System.Convert.ToString(System.Int32.MaxValue);
 
                 }
 	            DoRepositioning();
@@ -465,11 +463,11 @@ public class RepeatCommandVisuals : SyntaxVisuals
         if (this.gameObject.GetComponentInChildren<UIPopupList>()!=null)
         {
             // With a dropdown present the label moves 20 units left to make room for it.
-            label.transform.localPosition = new Vector3((int)(Repeatwidth/2)-20,-41);
+            label.transform.localPosition = new Vector3(Repeatwidth/2-20,-41);
         }
         else
         {
-            label.transform.localPosition = new Vector3((int)(0+Repeatwidth/2),-41);
+            label.transform.localPosition = new Vector3(0+Repeatwidth/2,-41);
         }
 
         ((BoxCollider)collider).size = new Vector3(((BoxCollider)collider).size.x + colliderAllowance, ((BoxCollider)collider).size.y, 80);

@@ -199,7 +199,7 @@ public class RepeatUntilVisuals: SyntaxVisuals
 	/// </summary>
 	protected override void SetupDraggingVisuals()
 		{
-		UISprite texture = base.gameObject.GetComponent<UISprite>();
+		UISprite texture = gameObject.GetComponent<UISprite>();
 		texture.spriteName = draggingSpriteBox.name;
 		texture.type = UIBasicSprite.Type.Simple;
 		texture.MakePixelPerfect();
@@ -280,7 +280,7 @@ public class RepeatUntilVisuals: SyntaxVisuals
 						return;
 						}
 				
-					UISprite texture = base.gameObject.GetComponent<UISprite>();
+					UISprite texture = gameObject.GetComponent<UISprite>();
 					texture.spriteName = newSpriteBox.name;
 					texture.MakePixelPerfect();
 					texture.type = UIBasicSprite.Type.Sliced;
@@ -408,7 +408,7 @@ public class RepeatUntilVisuals: SyntaxVisuals
 	/// </summary>
 	public void LoadInVisuals()
 		{
-		UISprite texture = base.gameObject.GetComponent<UISprite>();
+		UISprite texture = gameObject.GetComponent<UISprite>();
 		texture.spriteName = newSpriteBox.name;
 		texture.MakePixelPerfect();
 		texture.type = UIBasicSprite.Type.Sliced;
@@ -481,7 +481,7 @@ public class RepeatUntilVisuals: SyntaxVisuals
 		banner.transform.GetComponent<UIWidget>().width = width + transform.GetComponent<UIWidget>().width + 50;
 		contractedWidthBanner = banner.transform.GetComponent<UIWidget>().width;
 
-		label.transform.localPosition = new Vector3((int)(banner.transform.GetComponent<UIWidget>().width/2 - blockWidth/2), 114f);
+		label.transform.localPosition = new Vector3(banner.transform.GetComponent<UIWidget>().width/2 - blockWidth/2, 114f);
 		
 		if(firstDrop)
 			{
