@@ -2,7 +2,7 @@ using SmoothMoves;
 using UnityEngine;
 using Xunit;
 
-// L13 the SmoothMoves glue: the rig spawners, the animation controller playing the Dalek's states, the small
+// The SmoothMoves glue: the rig spawners, the animation controller playing the Dalek's states, the small
 // animation and particle helpers.
 public class AnimationTests : GameTest
 {
@@ -40,7 +40,7 @@ public class AnimationTests : GameTest
 	}
 
 	[Fact]
-	public void L13_TheSpawnedRigPlaysIdleAccelerateMoveBrakeAndStunnedWithTheDalek()
+	public void TheSpawnedRigPlaysIdleAccelerateMoveBrakeAndStunnedWithTheDalek()
 	{
 		Material old = new Material(Shader.Find("Diffuse")), swap = new Material(Shader.Find("Diffuse"));
 		PlatformerScene s = PlatformerScene.Build(l =>

@@ -2,7 +2,7 @@ using PRIROZA;
 using UnityEngine;
 using Xunit;
 
-// L11 the video cutscene scene, its subtitles, and the scene after it.
+// The video cutscene scene, its subtitles, and the scene after it.
 public class CutsceneTests : GameTest
 {
 	sealed class Cutscene
@@ -53,7 +53,7 @@ public class CutsceneTests : GameTest
 	}
 
 	[Fact]
-	public void L11_TheCutscenePlaysWithItsSubtitlesUntilSkippedThenLoadsTheNextScene()
+	public void TheCutscenePlaysWithItsSubtitlesUntilSkippedThenLoadsTheNextScene()
 	{
 		Cutscene c = Play("1", 20f, "Platformer1");
 		Host.Step(2);

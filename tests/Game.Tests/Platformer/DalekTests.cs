@@ -2,7 +2,7 @@ using PRIROZA;
 using UnityEngine;
 using Xunit;
 
-// L1 drive, L2 shoot, L3 shield: the Dalek run by its own Update/FixedUpdate from fed input.
+// Drive, shoot, shield: the Dalek run by its own Update/FixedUpdate from fed input.
 public class DalekTests : GameTest
 {
 	static PlatformerScene Flat(System.Action<PlatformerScene> level = null)
@@ -15,7 +15,7 @@ public class DalekTests : GameTest
 	}
 
 	[Fact]
-	public void L1_KeysDriveTheDalekAlongTheGroundFacingItsWay()
+	public void KeysDriveTheDalekAlongTheGroundFacingItsWay()
 	{
 		PlatformerScene s = Flat();
 		PlatformerScene.Hold(KeyCode.RightArrow, 1.5f);
@@ -166,7 +166,7 @@ public class DalekTests : GameTest
 	}
 
 	[Fact]
-	public void L2_SpaceFiresAfterTheCooldownAndTheShotStunsAnEnemy()
+	public void SpaceFiresAfterTheCooldownAndTheShotStunsAnEnemy()
 	{
 		PlatformerScene.Rig enemy = null;
 		PlatformerScene s = Flat(l => enemy = l.Enemy(12f, 0f));
@@ -261,7 +261,7 @@ public class DalekTests : GameTest
 	}
 
 	[Fact]
-	public void L3_EnemyShotsWearTheShieldDownToCriticalThenKillAndTheRespawnRestoresIt()
+	public void EnemyShotsWearTheShieldDownToCriticalThenKillAndTheRespawnRestoresIt()
 	{
 		PlatformerScene s = Flat(l =>
 		{

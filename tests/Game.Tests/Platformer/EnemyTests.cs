@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// L7 enemy AI: EnemyBrain with its behaviours and awareness variants, the spawner, stunner and lose-target areas.
+// Enemy AI: EnemyBrain with its behaviours and awareness variants, the spawner, stunner and lose-target areas.
 public class EnemyTests : GameTest
 {
 	static float X(PlatformerScene.Rig enemy)
@@ -10,7 +10,7 @@ public class EnemyTests : GameTest
 	}
 
 	[Fact]
-	public void L7_AnEnemyPatrolsThenNoticesChasesAndShootsTheDalek()
+	public void AnEnemyPatrolsThenNoticesChasesAndShootsTheDalek()
 	{
 		PlatformerScene.Rig enemy = null;
 		EnemyAwarenessCollider eyes = null;

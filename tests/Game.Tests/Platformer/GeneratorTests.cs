@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// L14 (and ShadowGenerator of L9): the level-building tools, run as the editor runs them (Generate, the
+// The level-building tools and ShadowGenerator, run as the editor runs them (Generate, the
 // placer's queries) and at play (Start, the debug button).
 public class GeneratorTests : GameTest
 {
@@ -43,7 +43,7 @@ public class GeneratorTests : GameTest
 	}
 
 	[Fact]
-	public void L14_TheGradientGeneratorFillsItsOutlineWithAColourRampFromBottomToTop()
+	public void TheGradientGeneratorFillsItsOutlineWithAColourRampFromBottomToTop()
 	{
 		GradientGenerator gradient = Generator<GradientGenerator>(LShape);
 		Host.Step();

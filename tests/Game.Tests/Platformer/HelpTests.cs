@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// L12 contextual help: trigger zones in the level and the hint panel they show.
+// Contextual help: trigger zones in the level and the hint panel they show.
 public class HelpTests : GameTest
 {
 	sealed class Panel
@@ -49,7 +49,7 @@ public class HelpTests : GameTest
 	}
 
 	[Fact]
-	public void L12_DrivingIntoAHelpZoneShowsItsHintWhichHidesAfterItsTime()
+	public void DrivingIntoAHelpZoneShowsItsHintWhichHidesAfterItsTime()
 	{
 		Panel p = null;
 		PlatformerScene.Build(l =>

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// L8 level mechanisms: plates and switches driving doors, bridges, moving and collapsing platforms; RESET;
+// Level mechanisms: plates and switches driving doors, bridges, moving and collapsing platforms; RESET;
 // sections; the gravity flipper; the puzzle's door sensor and breakpoints panel.
 public class MechanismTests : GameTest
 {
@@ -50,7 +50,7 @@ public class MechanismTests : GameTest
 	}
 
 	[Fact]
-	public void L8_APlateOpensTheDoorTurnsTheBridgeMovesThePlatformAndDropsTheOtherUntilReset()
+	public void APlateOpensTheDoorTurnsTheBridgeMovesThePlatformAndDropsTheOtherUntilReset()
 	{
 		SlidingDoor door = null;
 		RotatingBridge bridge = null;

@@ -3,11 +3,11 @@ using PRIROZA;
 using UnityEngine;
 using Xunit;
 
-// L4 death and respawn, L5 spawn-in, L6 collectibles.
+// Death and respawn, spawn-in, collectibles.
 public class RespawnTests : GameTest
 {
 	[Fact]
-	public void L4_AnEnemyKillsTheDalekWhichComesBackAtTheCheckpointWithTheLevelReset()
+	public void AnEnemyKillsTheDalekWhichComesBackAtTheCheckpointWithTheLevelReset()
 	{
 		PlatformerScene.Rig stunned = null;
 		GameObject key = new GameObject("Key");
@@ -100,7 +100,7 @@ public class RespawnTests : GameTest
 	}
 
 	[Fact]
-	public void L5_TheSpawnerBringsTheDalekInAndSetsTheFirstCheckpoint()
+	public void TheSpawnerBringsTheDalekInAndSetsTheFirstCheckpoint()
 	{
 		PlayerSpawner spawner = null;
 		SpriteRenderer pod = null;
@@ -138,7 +138,7 @@ public class RespawnTests : GameTest
 	}
 
 	[Fact]
-	public void L6_CollectiblesAddToTheCounterOnceEach()
+	public void CollectiblesAddToTheCounterOnceEach()
 	{
 		Dalek_CollectibleCounter counter = null;
 		Collectible first = null, hidden = null;

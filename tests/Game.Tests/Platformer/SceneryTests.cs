@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// L9 camera and scenery.
+// Camera and scenery.
 public class SceneryTests : GameTest
 {
 	static FixedCameraTrigger Zone(PlatformerScene l, float x, float zoom, Vector3? shot)
@@ -17,7 +17,7 @@ public class SceneryTests : GameTest
 	}
 
 	[Fact]
-	public void L9_TheCameraShakesOnLandingLooksAheadAndHoldsInAFixedZone()
+	public void TheCameraShakesOnLandingLooksAheadAndHoldsInAFixedZone()
 	{
 		PlatformerScene s = PlatformerScene.Build(l =>
 		{

@@ -3,7 +3,7 @@ using PRIROZA;
 using UnityEngine;
 using Xunit;
 
-// L10 scripted sequences: the final level's power core explosion, the level 8 end and the level 11 drive.
+// Scripted sequences: the final level's power core explosion, the level 8 end and the level 11 drive.
 public class SequenceTests : GameTest
 {
 	// Loads the level as a scene of that name (so the level's name is known), with "Cutscene" to go on to.
@@ -68,7 +68,7 @@ public class SequenceTests : GameTest
 	}
 
 	[Fact]
-	public void L10_ThePowerCoreExplodesThenTheStarsAndBestScoreAreSavedAndTheLastCutsceneLoads()
+	public void ThePowerCoreExplodesThenTheStarsAndBestScoreAreSavedAndTheLastCutsceneLoads()
 	{
 		Core c = null;
 		PlatformerScene s = Level("Platformer12", l => { l.Ground(0f, 0f, 200f); c = PowerCore(l, 2); });
