@@ -19,11 +19,11 @@ public class EnemyActiveChaseAndShoot : EnemyActiveBehavior
 	private float m_ProjectileDistance = 20f;
 
 	[SerializeField]
-	private UnityEngine.GameObject m_ProjectilePrefab;
+	private GameObject m_ProjectilePrefab;
 	[SerializeField]
-	private UnityEngine.GameObject m_MuzzleFlashPrefab;
+	private GameObject m_MuzzleFlashPrefab;
     [SerializeField]
-    private UnityEngine.Vector2 m_FireOffset = new UnityEngine.Vector2(1f, 3f);
+    private Vector2 m_FireOffset = new Vector2(1f, 3f);
 	[SerializeField]
 	private string m_RaiseArmAnim;
 	[SerializeField]
@@ -89,7 +89,7 @@ public class EnemyActiveChaseAndShoot : EnemyActiveBehavior
         return true;
     }
 
-    public override void StartBehavior(UnityEngine.GameObject _target)
+    public override void StartBehavior(GameObject _target)
     {
         if(IsInFiringRange(_target, 0.9f))
         {
@@ -139,7 +139,7 @@ public class EnemyActiveChaseAndShoot : EnemyActiveBehavior
         }
     }
 
-    public override void UpdateBehavior(UnityEngine.GameObject _target, float _time_step)
+    public override void UpdateBehavior(GameObject _target, float _time_step)
     {
         SMAnimController anim = GetComponent<SMAnimController>();
         FacingManager facing = GetComponent<FacingManager>();
@@ -158,7 +158,7 @@ public class EnemyActiveChaseAndShoot : EnemyActiveBehavior
             {
                 // Standing, chasing and range checks dereference the target, so a null target with
                 // no remembered one throws here.
-                UnityEngine.Vector3 to_target = _target.transform.position - transform.position;
+                Vector3 to_target = _target.transform.position - transform.position;
                 float move_direction = Mathf.Sign(to_target.x);
 				facing.SetFacingManual(move_direction);
                 // Starting range uses 90 percent of fire distance and chasing uses 80 percent,
@@ -234,17 +234,17 @@ public class EnemyActiveChaseAndShoot : EnemyActiveBehavior
         }
     }
 
-    public void ApplyChaseVelocity(UnityEngine.GameObject _target)
+    public void ApplyChaseVelocity(GameObject _target)
     {
-        UnityEngine.Vector3 to_target = _target.transform.position - transform.position;
+        Vector3 to_target = _target.transform.position - transform.position;
         float move_direction = Mathf.Sign(to_target.x);
-        UnityEngine.Rigidbody2D rb = rigidbody2D;
+        Rigidbody2D rb = rigidbody2D;
         // Force is added only while speed toward the target is under m_MaxSpeed; speed away from
         // the target counts as negative, so the enemy always pushes to turn around. Force is
         // scaled by mass so m_Acceleration acts as an acceleration.
         if(rb.velocity.x * move_direction < m_MaxSpeed)
         {
-            UnityEngine.Vector2 force = new UnityEngine.Vector2(move_direction * m_Acceleration * rb.mass, 0f);
+            Vector2 force = new Vector2(move_direction * m_Acceleration * rb.mass, 0f);
             rb.AddForce(force);
         }
     }
@@ -252,7 +252,7 @@ public class EnemyActiveChaseAndShoot : EnemyActiveBehavior
     /// <summary>
     /// Runs after animation so the added arm rotation sits on top of the animated pose each frame.
     /// </summary>
-    public override void LateUpdateBehavior(UnityEngine.GameObject _target, float _time_step)
+    public override void LateUpdateBehavior(GameObject _target, float _time_step)
     {
         if(m_ArmBoneTransform != null)
         {
@@ -261,7 +261,7 @@ public class EnemyActiveChaseAndShoot : EnemyActiveBehavior
             {
                 Vector3 target_pos = GetTargetPos(_target);
 
-                UnityEngine.Vector3 to_target = target_pos - m_ArmBoneTransform.transform.position;
+                Vector3 to_target = target_pos - m_ArmBoneTransform.transform.position;
                 FacingManager facing = GetComponent<FacingManager>();
                 float sign_mod = facing.GetFacingSign();
                 // Mirrors x by facing so the angle is measured from the facing direction; the
@@ -278,7 +278,7 @@ public class EnemyActiveChaseAndShoot : EnemyActiveBehavior
             // pose untouched.
             if(Mathf.Abs(m_ArmBoneMod) > float.Epsilon)
             {
-                UnityEngine.Vector3 euler_angles = m_ArmBoneTransform.eulerAngles;
+                Vector3 euler_angles = m_ArmBoneTransform.eulerAngles;
                 euler_angles.z = MathUtil.AddAngle(euler_angles.z, m_ArmBoneMod);
                 m_ArmBoneTransform.eulerAngles = euler_angles;
             }
@@ -290,14 +290,14 @@ public class EnemyActiveChaseAndShoot : EnemyActiveBehavior
 		return m_ProjectilePrefab != null;
     }
 
-    private bool IsInFiringRange(UnityEngine.GameObject _target, float _buffer)
+    private bool IsInFiringRange(GameObject _target, float _buffer)
     {
         if(!CanFire())
         {
             return false;
         }
 
-        UnityEngine.Vector3 to_target = _target.transform.position - transform.position;
+        Vector3 to_target = _target.transform.position - transform.position;
         float move_direction = Mathf.Sign(to_target.x);
         float dist_to_target = move_direction * to_target.x;
         FacingManager facing = GetComponent<FacingManager>();
@@ -329,7 +329,7 @@ public class EnemyActiveChaseAndShoot : EnemyActiveBehavior
         }
     }
 
-	private UnityEngine.Vector3 GetProjectileSpawnPos()
+	private Vector3 GetProjectileSpawnPos()
 	{
         Transform spawn_transform;
         if(m_FireBoneTransform != null)
@@ -343,15 +343,15 @@ public class EnemyActiveChaseAndShoot : EnemyActiveBehavior
         }
         // w is set to 1 so the matrix applies translation and the offset is treated as a point in
         // the spawn transform's space.
-        UnityEngine.Vector4 local_offset = m_FireOffset;
+        Vector4 local_offset = m_FireOffset;
         local_offset.w = 1f;
-        UnityEngine.Vector4 pos = spawn_transform.localToWorldMatrix * local_offset;
+        Vector4 pos = spawn_transform.localToWorldMatrix * local_offset;
         return pos;
 	}
 
-    private UnityEngine.Vector3 GetTargetPos(UnityEngine.GameObject _target)
+    private Vector3 GetTargetPos(GameObject _target)
     {
-        UnityEngine.Vector3 target_pos = _target.transform.position;
+        Vector3 target_pos = _target.transform.position;
         // Aims higher on targets carrying DalekControl.
         if(_target.GetComponent<DalekControl>())
         {
@@ -383,12 +383,12 @@ public class EnemyActiveChaseAndShoot : EnemyActiveBehavior
         }
     }
 
-    private void SpawnProjectile(UnityEngine.GameObject _target)
+    private void SpawnProjectile(GameObject _target)
     {
-        UnityEngine.Vector3 spawn_pos = GetProjectileSpawnPos();
-        UnityEngine.GameObject projectileObject = (UnityEngine.GameObject)Instantiate(m_ProjectilePrefab, spawn_pos, UnityEngine.Quaternion.identity);
+        Vector3 spawn_pos = GetProjectileSpawnPos();
+        GameObject projectileObject = (GameObject)Instantiate(m_ProjectilePrefab, spawn_pos, Quaternion.identity);
         ProjectileController projectile = projectileObject.GetComponent<ProjectileController>();
-        UnityEngine.Vector3 to_target = GetTargetPos(_target) - spawn_pos;
+        Vector3 to_target = GetTargetPos(_target) - spawn_pos;
         // Direction is flattened to the 2D plane before normalising so z never affects projectile
         // speed.
         to_target.z = 0f;

@@ -35,11 +35,11 @@ public class EnemyActivePatrolAndShoot : EnemyActiveBehavior
     private float m_ProjectileDistance = 20f;
     
 	[SerializeField]
-	private UnityEngine.GameObject m_ProjectilePrefab;
+	private GameObject m_ProjectilePrefab;
 	[SerializeField]
-	private UnityEngine.GameObject m_MuzzleFlashPrefab;
+	private GameObject m_MuzzleFlashPrefab;
     [SerializeField]
-    private UnityEngine.Vector2 m_FireOffset = new UnityEngine.Vector2(1f, 3f);
+    private Vector2 m_FireOffset = new Vector2(1f, 3f);
     [SerializeField]
     private string m_RaiseArmAnim;
 	[SerializeField]
@@ -135,7 +135,7 @@ public class EnemyActivePatrolAndShoot : EnemyActiveBehavior
         m_Timer = 0f;
     }
 
-    public override void StartBehavior(UnityEngine.GameObject _target)
+    public override void StartBehavior(GameObject _target)
     {
         SetState(State.Moving);
         SetShootingState(ShootingState.Standing);
@@ -154,12 +154,12 @@ public class EnemyActivePatrolAndShoot : EnemyActiveBehavior
         case State.Waiting:
             anim.PlayIdle();
             m_Timer = 0f;
-            rigidbody2D.velocity = UnityEngine.Vector2.zero;
+            rigidbody2D.velocity = Vector2.zero;
             break;
         }
     }
 
-    public override void UpdateBehavior(UnityEngine.GameObject _target, float _time_step)
+    public override void UpdateBehavior(GameObject _target, float _time_step)
     {
         SMAnimController anim = GetComponent<SMAnimController>();
         FacingManager facing = GetComponent<FacingManager>();
@@ -169,7 +169,7 @@ public class EnemyActivePatrolAndShoot : EnemyActiveBehavior
         case State.Moving:
             {
                 PatrolNode node = m_NodeList[m_TargetIndex];
-                UnityEngine.Vector3 to_node = node.m_Node.position - transform.position;
+                Vector3 to_node = node.m_Node.position - transform.position;
                 float move_direction = Mathf.Sign(to_node.x);
                 // Arrival compares horizontal distance only, so the height of a node is ignored
                 // even when hovering.
@@ -183,15 +183,15 @@ public class EnemyActivePatrolAndShoot : EnemyActiveBehavior
                     bool line_collide = false;
                     if(m_LineCheckDistance > 0f)
                     {
-                        UnityEngine.Vector3 line_start_pos = transform.position;
+                        Vector3 line_start_pos = transform.position;
                         // Checks for a blocker 3 units above the feet, up to the nearer of the
                         // node and m_LineCheckDistance; a hit stops the enemy and waits as if it
                         // had arrived.
                         line_start_pos.y += 3f;
-                        UnityEngine.Vector3 line_end_pos = line_start_pos;
+                        Vector3 line_end_pos = line_start_pos;
                         line_end_pos.x += Mathf.Min(dist_to_node, m_LineCheckDistance) * move_direction;
                         int layer_mask = (1 << LayerMask.NameToLayer("Ground")) | (1 << LayerMask.NameToLayer("Objects"));
-                        UnityEngine.RaycastHit2D hit_result = Physics2D.Linecast(line_start_pos, line_end_pos, layer_mask);
+                        RaycastHit2D hit_result = Physics2D.Linecast(line_start_pos, line_end_pos, layer_mask);
                         if(hit_result.collider != null)
                         {
                             line_collide = true;
@@ -203,15 +203,15 @@ public class EnemyActivePatrolAndShoot : EnemyActiveBehavior
                     }
                     else
                     {
-                        UnityEngine.Rigidbody2D rb = rigidbody2D;
-                        UnityEngine.Vector2 current_velocity = rb.velocity;
+                        Rigidbody2D rb = rigidbody2D;
+                        Vector2 current_velocity = rb.velocity;
                         if(!m_Hovering)
                         {
                             // Ground movement pushes with mass-scaled force only along x, capped
                             // by speed toward the node.
                             if(current_velocity.x * move_direction < m_MaxSpeed)
                             {
-                                UnityEngine.Vector2 force = new UnityEngine.Vector2(move_direction * m_Acceleration * rb.mass, 0f);
+                                Vector2 force = new Vector2(move_direction * m_Acceleration * rb.mass, 0f);
                                 rb.AddForce(force);
                             }
                         }
@@ -222,7 +222,7 @@ public class EnemyActivePatrolAndShoot : EnemyActiveBehavior
                             // m_MaxSpeed.
                             if(current_velocity.magnitude < m_MaxSpeed)
                             {
-                                rb.velocity += new UnityEngine.Vector2(to_node.normalized.x, to_node.normalized.y) * m_Acceleration;
+                                rb.velocity += new Vector2(to_node.normalized.x, to_node.normalized.y) * m_Acceleration;
                             }
                         }
                     }
@@ -301,7 +301,7 @@ public class EnemyActivePatrolAndShoot : EnemyActiveBehavior
         }
     }
 
-    public override void LateUpdateBehavior(UnityEngine.GameObject _target, float _time_step)
+    public override void LateUpdateBehavior(GameObject _target, float _time_step)
     {
         if(m_ArmBoneTransform != null)
         {
@@ -310,7 +310,7 @@ public class EnemyActivePatrolAndShoot : EnemyActiveBehavior
             {
                 Vector3 target_pos = GetTargetPos(_target);
 
-                UnityEngine.Vector3 to_target = target_pos - m_ArmBoneTransform.transform.position;
+                Vector3 to_target = target_pos - m_ArmBoneTransform.transform.position;
                 FacingManager facing = GetComponent<FacingManager>();
                 float sign_mod = facing.GetFacingSign();
                 // Mirrors x by facing so the arm angle is relative to the facing direction, then
@@ -323,7 +323,7 @@ public class EnemyActivePatrolAndShoot : EnemyActiveBehavior
             m_ArmBoneMod = MathDelt.DeltExpGainAngle(m_ArmBoneMod, target_angle, -4f, _time_step);
             if(Mathf.Abs(m_ArmBoneMod) > float.Epsilon)
             {
-                UnityEngine.Vector3 euler_angles = m_ArmBoneTransform.eulerAngles;
+                Vector3 euler_angles = m_ArmBoneTransform.eulerAngles;
                 euler_angles.z = MathUtil.AddAngle(euler_angles.z, m_ArmBoneMod);
                 m_ArmBoneTransform.eulerAngles = euler_angles;
             }
@@ -370,14 +370,14 @@ public class EnemyActivePatrolAndShoot : EnemyActiveBehavior
         return m_ProjectilePrefab != null;
     }
 
-    private bool IsInFiringRange(UnityEngine.GameObject _target, float _buffer)
+    private bool IsInFiringRange(GameObject _target, float _buffer)
     {
         if(!CanFire())
         {
             return false;
         }
 
-        UnityEngine.Vector3 to_target = _target.transform.position - transform.position;
+        Vector3 to_target = _target.transform.position - transform.position;
         float move_direction = Mathf.Sign(to_target.x);
         float dist_to_target = move_direction * to_target.x;
         FacingManager facing = GetComponent<FacingManager>();
@@ -399,7 +399,7 @@ public class EnemyActivePatrolAndShoot : EnemyActiveBehavior
         }
     }
 
-	private UnityEngine.Vector3 GetProjectileSpawnPos()
+	private Vector3 GetProjectileSpawnPos()
 	{
         Transform spawn_transform;
         if(m_FireBoneTransform != null)
@@ -411,16 +411,16 @@ public class EnemyActivePatrolAndShoot : EnemyActiveBehavior
             SMAnimController anim = GetComponent<SMAnimController>();
             spawn_transform = anim.GetFlipNode().transform;
         }
-        UnityEngine.Vector4 local_offset = m_FireOffset;
+        Vector4 local_offset = m_FireOffset;
         local_offset.w = 1f;
         // w of 1 makes the matrix apply translation to the fire offset.
-        UnityEngine.Vector4 pos = spawn_transform.localToWorldMatrix * local_offset;
+        Vector4 pos = spawn_transform.localToWorldMatrix * local_offset;
         return pos;
 	}
 
-    private UnityEngine.Vector3 GetTargetPos(UnityEngine.GameObject _target)
+    private Vector3 GetTargetPos(GameObject _target)
     {
-        UnityEngine.Vector3 target_pos = _target.transform.position;
+        Vector3 target_pos = _target.transform.position;
         if(_target.GetComponent<DalekControl>())
         {
             target_pos += _target.transform.up * 2.5f;
@@ -447,12 +447,12 @@ public class EnemyActivePatrolAndShoot : EnemyActiveBehavior
         }
     }
 
-    private void SpawnProjectile(UnityEngine.GameObject _target)
+    private void SpawnProjectile(GameObject _target)
     {
-        UnityEngine.Vector3 spawn_pos = GetProjectileSpawnPos();
-        UnityEngine.GameObject projectileObject = (UnityEngine.GameObject)Instantiate(m_ProjectilePrefab, spawn_pos, UnityEngine.Quaternion.identity);
+        Vector3 spawn_pos = GetProjectileSpawnPos();
+        GameObject projectileObject = (GameObject)Instantiate(m_ProjectilePrefab, spawn_pos, Quaternion.identity);
         ProjectileController projectile = projectileObject.GetComponent<ProjectileController>();
-        UnityEngine.Vector3 to_target = GetTargetPos(_target) - spawn_pos;
+        Vector3 to_target = GetTargetPos(_target) - spawn_pos;
         to_target.z = 0f;
         to_target.Normalize();
         projectile.Setup(to_target, m_ProjectileSpeed, m_ProjectileDistance, 0);
