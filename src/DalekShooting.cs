@@ -142,7 +142,7 @@ public class DalekShooting : AbstractShooting
 					m_ShotCounter = (m_ShotCounter+1) % cycle_count;
 
 					int indexInHalf = cycle_len>>1;
-					float angleIncrement = max_angle / (float)indexInHalf;
+					float angleIncrement = max_angle / indexInHalf;
 					float num = (indexInHalf - Mathf.Abs(m_ShotCounter - indexInHalf));
 
 					m_TargetGunAngle = num *angleIncrement;

@@ -238,7 +238,7 @@ public class PlatformerCamera : MonoBehaviour {
     private Vector2 GetTargetPosition()
     {
         // Follow above the middle of the character...
-        Vector2 target_pos = (Vector2)m_Target.transform.position;
+        Vector2 target_pos = m_Target.transform.position;
         // The look point sits up to 4 units on the side opposite gravity, going below the target
         // when gravity is reversed and shrinking as the gravity scale nears zero.
         target_pos.y += 4 * Mathf.Sign(m_Target.rigidbody2D.gravityScale) * Mathf.Abs(Mathf.Clamp(m_Target.rigidbody2D.gravityScale, -1.0f, 1.0f));

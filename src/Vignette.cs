@@ -43,7 +43,7 @@ public class Vignette : MonoBehaviour {
 	{
 		UpdateSize ();
 
-		Vector2 position_param = m_GameLayer.GetPositionParam ((Vector2)m_Camera.transform.position);
+		Vector2 position_param = m_GameLayer.GetPositionParam (m_Camera.transform.position);
 		SetAlpha (Mathf.Lerp (m_StartAlpha, m_EndAlpha, position_param.x));
 	}
 
