@@ -143,9 +143,9 @@ public class DalekShooting : AbstractShooting
 
 					int indexInHalf = cycle_len>>1;
 					float angleIncrement = max_angle / indexInHalf;
-					float num = (indexInHalf - Mathf.Abs(m_ShotCounter - indexInHalf));
+					float angleSteps = (indexInHalf - Mathf.Abs(m_ShotCounter - indexInHalf));
 
-					m_TargetGunAngle = num *angleIncrement;
+					m_TargetGunAngle = angleSteps *angleIncrement;
 				}
 				else
 				{
