@@ -70,16 +70,16 @@ if (collider_index >= 0) {
 m_ColliderList.RemoveAt(collider_index);
 
 				// If no colliders with the same responder component remain, then remove the responder
-bool absent = false;
+bool present = false;
 foreach (Collider2D collider in m_ColliderList) {
 TintVolumeResponder r = collider.GetComponent<TintVolumeResponder>();
 if (r == responder) {
-absent = true;
+present = true;
 break;
 }
 }
 
-if (!absent) {
+if (!present) {
 int responder_index = m_ResponderList.IndexOf(responder);
 m_ResponderList.RemoveAt(responder_index);
 responder.OnVolumeExit(this);
