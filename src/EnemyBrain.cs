@@ -38,9 +38,9 @@ public class EnemyBrain : MonoBehaviour
     {
         // Requires a parent; colliders and bodies are gathered from the parent so the whole enemy
         // rig is switched together.
-        GameObject target = this.transform.parent.gameObject;
-        m_ColliderList = target.GetComponentsInChildren<Collider2D>();
-        Rigidbody2D[] bodyList = target.GetComponentsInChildren<Rigidbody2D>();
+        GameObject root = this.transform.parent.gameObject;
+        m_ColliderList = root.GetComponentsInChildren<Collider2D>();
+        Rigidbody2D[] bodyList = root.GetComponentsInChildren<Rigidbody2D>();
         foreach(Rigidbody2D body in bodyList)
         {
             if (body.isKinematic == false)
@@ -178,8 +178,8 @@ public class EnemyBrain : MonoBehaviour
             case InternalState.Falling:
                 // Falling ends only once GroundCheck's timer climbs back to zero, which debounces
                 // brief contact.
-                bool inSight = GroundCheck(dt);
-                if (inSight)
+                bool grounded = GroundCheck(dt);
+                if (grounded)
                 {
                     SetState(InternalState.Passive);
                 }
@@ -262,8 +262,8 @@ public class EnemyBrain : MonoBehaviour
             // Enemies without a fall animation never enter Falling.
             if (!string.IsNullOrEmpty(m_FallAnimation))
             {
-                bool inSight = GroundCheck(_time_step);
-                if (!inSight)
+                bool grounded = GroundCheck(_time_step);
+                if (!grounded)
                 {
                     SetState(InternalState.Falling);
                 }
