@@ -594,14 +594,14 @@ public class DalekControl : MonoBehaviour
         // Probes three rays, at the centre and one unit to each side along the body's local right,
         // each one unit long down the local up axis. The closest hit wins; the initial testDist of
         // 2 is longer than any ray.
-        float[] testAngles = new float[] { 0.0f, 1.0f, -1.0f };
+        float[] testOffsets = new float[] { 0.0f, 1.0f, -1.0f };
 
         RaycastHit2D testContact = new RaycastHit2D();
         int groundMask = 1 << LayerMask.NameToLayer( "Ground" );
         float testDist = 2.0f;
-        for ( int i = 0; i < testAngles.Length; i++ )
+        for ( int i = 0; i < testOffsets.Length; i++ )
         {
-            float xOffset = testAngles[i];
+            float xOffset = testOffsets[i];
             Vector3 pos = transform.position + transform.right * xOffset;
             Vector3 end = pos - transform.up * 1.0f;
             RaycastHit2D contact = Physics2D.Linecast( pos, end, groundMask );
