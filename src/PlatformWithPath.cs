@@ -93,8 +93,8 @@ public class PlatformWithPath : PlatformWithAction
                 float sign = Mathf.Sign(v.x);
                 float sign2 = Mathf.Sign(v.y);
                 // Uses full 2D distance, unlike the horizontal check on patrolling enemies.
-                float xDist = v.magnitude;
-                if (xDist < m_ArriveThresh)
+                float dist = v.magnitude;
+                if (dist < m_ArriveThresh)
                 {
                     SetState(State.Waiting);
                 }
