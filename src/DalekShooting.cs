@@ -142,10 +142,10 @@ public class DalekShooting : AbstractShooting
 					m_ShotCounter = (m_ShotCounter+1) % cycle_count;
 
 					int indexInHalf = cycle_len>>1;
-					float angleIncrement = max_angle / (float)indexInHalf;
-					float num = (indexInHalf - Mathf.Abs(m_ShotCounter - indexInHalf));
+					float angleIncrement = max_angle / indexInHalf;
+					float angleSteps = (indexInHalf - Mathf.Abs(m_ShotCounter - indexInHalf));
 
-					m_TargetGunAngle = num *angleIncrement;
+					m_TargetGunAngle = angleSteps *angleIncrement;
 				}
 				else
 				{
