@@ -656,7 +656,7 @@ public class ConditionVisuals : SyntaxVisuals
 			parentContainer.transform.FindChild("Label").transform.localPosition = new Vector3(-317,48,0);
 			// The label is moved under the container before Destroy below, so it survives this
 			// block's removal.
-			UILabel orLabel = base.gameObject.transform.FindChild(labelName).GetComponent<UILabel>();
+			UILabel orLabel = gameObject.transform.FindChild(labelName).GetComponent<UILabel>();
 			orLabel.transform.parent = parentContainer.transform;
 			orLabel.transform.localPosition = new Vector2(14,0);
 		}
@@ -669,7 +669,7 @@ public class ConditionVisuals : SyntaxVisuals
 			ifBlock.GetComponent<UIWidget>().MakePixelPerfect();
 			//the labelname is moved source/first condition appropriately 
 			ifBlock.transform.localPosition = new Vector2(0,-40);
-			UILabel orLabel = base.gameObject.transform.FindChild(labelName).GetComponent<UILabel>();
+			UILabel orLabel = gameObject.transform.FindChild(labelName).GetComponent<UILabel>();
 			orLabel.transform.parent = parentContainer.transform;
 			orLabel.transform.localPosition = new Vector2(14,-40);
 		}

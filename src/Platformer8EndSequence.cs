@@ -92,7 +92,7 @@ public class Platformer8EndSequence : PlatformCondition
         // real time.
         Time.timeScale = 0.5f;
 
-		base.StartCoroutine ("TransitionTardis");
+		StartCoroutine ("TransitionTardis");
 
 		m_Dalek.DisableForPuzzleJunction();
 		m_Dalek.rigidbody2D.gravityScale = 0.5f;
